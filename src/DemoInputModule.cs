@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// 入力取りまくる
+/// </summary>
+public class DemoInputModule : ApplicationInputModuleBase
+{
+
+}

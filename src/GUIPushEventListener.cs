@@ -1,0 +1,73 @@
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+
+
+/// <summary>
+/// Stores actions for later registration, or forwards them at once, depending on the instant flag.
+/// </summary>
+public class GUIPushEventListener<Action> :
+    IGUIDelayListener,
+    IGUIPushEventListener<Action>,
+    IGUIEventListener<Action>
+{
+    public GUIPushEventListener()
+    {
+
+    }
+
+    #region IGUIDelayListener member
+    public virtual void SetEntity(IGUIDelayActionEntity e)
+    {
+        entity = e;
+    }
+
+    public virtual void AddListener()
+    {
+        var i = entity as IGUIPushEventListener<Action>;
+        // Registers whatever was stored through AddListener(calls, false); passing false sends
+        // them straight back into this class's storage path on the entity.
+        i.AddListener(actions, false);
+    }
+
+    public IGUIDelayActionEntity entity
+    {
+        get;
+        set;
+    }
+
+    #endregion
+
+    #region IGUIEventListenerInterface member
+
+    public virtual void AddListener(Action call)
+    {   
+        var i = entity as IGUIPushEventListener<Action>;
+        ((IGUIEventListener<Action>)i).AddListener(call);
+    }
+
+    public virtual void AddListener(IEnumerable<Action> calls)
+    {
+        var i = entity as IGUIPushEventListener<Action>;
+        ((IGUIEventListener<Action>)i).AddListener(calls);
+    }
+
+    /// <summary>
+    /// When instant is false the calls only replace the stored set, and nothing reaches the entity
+    /// until AddListener() runs.
+    /// </summary>
+    public virtual void AddListener(IEnumerable<Action> calls, bool instant)
+    {
+        if(instant)
+            AddListener(calls);
+        else
+            actions = calls;
+    }
+
+    public IEnumerable<Action> actions 
+    {
+        get;
+        set;
+    }
+    #endregion
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class PlayerStateJavelinAttackAir : PlayerStateJavelinAttackLand
+{
+    /// <summary>
+    /// Same as the land javelin attack, except the stock skill check is built with its second flag
+    /// false.
+    /// </summary>
+    public PlayerStateJavelinAttackAir( Player player )
+        : base( player )
+    {
+        this.stockSkillEventCheck = new StockSkillEventCheck( 0, false, false );
+    }
+}
