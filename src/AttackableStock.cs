@@ -115,8 +115,8 @@ public abstract class AttackableStock : GatherStockBase, IBeginContactB2D, IPost
 		// transform copied in both directions rather than a kinematic type.
 		PhysicsObject.body.BodyType = Box2D.b2BodyType.b2_dynamicBody;
 		PhysicsObject.body.CurrentTransformCopyType = isControlPlayer ?
-		BodyB2D.TransformCopyType.FromTransform | BodyB2D.TransformCopyType.ToTransform :
-		BodyB2D.TransformCopyType.ToTransform;
+		BodyB2D.TransformCopyType.FromUnityTransform | BodyB2D.TransformCopyType.FromB2Body :
+		BodyB2D.TransformCopyType.FromB2Body;
 		// A controlled ball stays inactive until StartAttack sets IsAttackEnable.
 		PhysicsObject.body.Body.SetActive(!isControlPlayer);
 		PhysicsObject.body.Body.SetGravityScale(isControlPlayer ? 0.0f : 1.0f);

@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using static UnityEngine.Object;
 
 /// <summary>
 /// Boss attack run as a per-frame coroutine: wait 60 frames, raise three lava pillars over 60

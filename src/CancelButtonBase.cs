@@ -3,7 +3,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using UnityEngine.Events;
 using UnityEngine.Serialization;
-using AK;
+using static AK;
 using System;
 
 /// <summary>

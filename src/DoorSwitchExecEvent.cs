@@ -84,7 +84,7 @@ public class DoorSwitchExecEvent : ICamera,IEvent
 			if(door.Locked)
 			{
 				door.ExecLockSwitch();
-				yield return new Wait(2.0f/6.0f);
+				yield return new WaitTime((int)Frame.TimeToFrame(2.0f/6.0f));
 			}
 		}
 	}

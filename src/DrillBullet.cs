@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using Box2D;
-using TagDefinition;
 
 /// <summary>
 /// ドリル発射用バレット

@@ -27,7 +27,7 @@ public class DropForce {
 			// Without an attacker the impulse and velocity stay zero, so only the attack type and
 			// contact point shape the result.
 			if ( damage.Attacker ) {
-				if ( damage.Attacker.FrontDir == CharacterBase.LEFT ) {
+				if ( damage.Attacker.FrontDir == CharacterBase.Dir.Left ) {
 					returnVal.linearImpulse.impulse.x = power.x;
 					returnVal.linearImpulse.impulse.y = power.y;
 					returnVal.LinearVelocity.x = linearV.x;

@@ -62,7 +62,7 @@ public class DropPieceObject {
     /// chips gives three effects of 20, 20 and 5.
     /// </summary>
     public static void SetSkillChipEffect( Vector3 pos, int nanoCount ) {
-        if ( MainGamePersistData.MainGameProcess.MainGameMode != MainGamePersistData.GAME_MODE.ADVENTURE_MODE ) return;
+        if ( MainGamePersistData.MainGameProcess.MainGameMode != MainGameProcess.Mode.Story ) return;
         if ( nanoCount >= nanoBigCount ) {
             int tmpNano = nanoCount;
             int loopc = 0;

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using MoonSharp.Interpreter.Loaders;
-using moon_st;
 using Box2D;
 
 public abstract class EnemyBase : CharacterBase, IEnemyAction, IDamageResponder, IInitializableObject
@@ -119,7 +118,7 @@ public abstract class EnemyBase : CharacterBase, IEnemyAction, IDamageResponder,
     /// Removing by index shifts every later entry down. Ids held for later entries become one
     /// lower.
     /// </summary>
-    protected void ResetGuardPartsEffect(int id)
+    protected void ResetGuardPartsEffect(int id = 0)
     {
         var effectInfo = guardPartsEffectInfo[id];
         effectInfo.win.SetActive(false);
@@ -239,7 +238,7 @@ public abstract class EnemyBase : CharacterBase, IEnemyAction, IDamageResponder,
             fieldProcess.GameControlEffectManager.SetEffect(GameControlEffectManager.EffectID.EnemyGuard, false);
         }
     }
-    public void SetGuardBreakEffect(int id)
+    public void SetGuardBreakEffect(int id = 0)
     {
         var effectInfo = guardPartsEffectInfo[id];
         string letter = GetSizeLetter(effectInfo.size, true);
@@ -255,7 +254,7 @@ public abstract class EnemyBase : CharacterBase, IEnemyAction, IDamageResponder,
             fieldProcess.GameControlEffectManager.SetEffect(effect, false);
         }
     }
-    public void SetOptionBreakEffect(int id)
+    public void SetOptionBreakEffect(int id = 0)
     {
         DamagePartsInfo info = optionPartsInfo[id];
         // Needs at least one hide part whose bone exists under this object. The explosion plays at

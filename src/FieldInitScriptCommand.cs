@@ -1,7 +1,5 @@
 using MoonSharp.Interpreter;
 using System;
-using UDK;
-using UDK.Save;
 
 // LuaScript内で用いる、GameSoundCueを再生する関数を管理する
 public class FieldInitScriptCommand

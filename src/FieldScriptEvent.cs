@@ -19,7 +19,7 @@ public class FieldScriptEvent : MainGameScriptEvent
 	//---------------------------------------------
 	// スクリプトファイルの読み込み
 	//---------------------------------------------
-	public FieldScriptEvent LoadAreaScript(string funcName, bool isDisableEventBar, Action<Script> commandRegistFunc = null)
+	public FieldScriptEvent LoadAreaScript(string funcName, bool isDisableEventBar = false, Action<Script> commandRegistFunc = null)
 	{
 		Script script = null;
 		// Stored before loading, so RegistCommand can use it while the script is being set up.
@@ -123,7 +123,7 @@ public class FieldScriptEvent : MainGameScriptEvent
 	void SetPlayerDir(bool isRight)
 	{
 		// Called with R or L only; the script cannot leave the direction unset.
-		field.CharacterManager.Player.SetFrontDirForce(isRight ? CharacterBase.Dir.R : CharacterBase.Dir.L);
+		field.CharacterManager.Player.SetFrontDirForce(isRight ? CharacterBase.Dir.Right : CharacterBase.Dir.Left);
 	}
 
 	void GetSkill(string skillID)

@@ -200,7 +200,7 @@ public abstract class FixtureB2D : MonoBehaviour
         Fixture = Body.Body.CreateFixture(fixtureDef);
 
 		// UserDataをC#のオブジェクトで設定したい
-		gch = GCHandle.Alloc(this, GCHandleType.Pinned);
+		gch = GCHandle.Alloc(this, GCHandleType.Normal);
 		var userData = GCHandle.ToIntPtr(gch);
 		fixture.SetUserData(userData);
     }

@@ -11,7 +11,7 @@ public class Frame {
 	public static readonly int FPS = 60;
 	static readonly float ONE_FRAME_TIME = 1.0f / FPS;
 
-	public Frame( int frame ) {
+	public Frame( int frame = 0 ) {
 		Set( frame );
 	}
 

@@ -6,7 +6,7 @@ using UnityEngine;
 /// Camera settings panel: six numeric input fields and a mode drop-down, each bound by index to
 /// getter and setter commands from GUICommand.
 /// </summary>
-public class GUICameraPanel : GUIElementEntity<GUICameraPanel>, IGUIActivePanel
+public class GUICameraPanel : GUIElementEntity<GUICameraPanel>, IGUIActivePanel, IGUICommandListenerEntity
 {
     public enum CommandID
     {

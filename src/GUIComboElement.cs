@@ -8,7 +8,7 @@ using UnityEngine.UI;
 /// Base for a single list entry, placed inside a ScrollRect's content.
 /// </summary>
 public abstract class GUIComboElement<Element, Entity, Item, Action>
-    : GUIItemElementEntity<Entity, Item>, IGUIEventListener<Action>
+    : GUIItemElementEntity<Entity, Item>, IGUITemplateItemElement<Entity, Item>, IGUIEventListener<Action>
     where Entity : GUIComboElement<Element, Entity, Item, Action>, new()
 {
     public Vector3 space { get; set; }

@@ -3,8 +3,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using GameSystem;
-using MapParameter;
+using static GameSystem;
 
 /// <summary>
 /// Dropdown that swaps in its own item class, plays sound on select and open/close, and reports

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using GameSystem;
-using MapParameter;
+using static GameSystem;
 
 /// <summary>
 /// Tells the map editor when typing starts and stops so it can react to text entry.
@@ -13,7 +12,7 @@ public class GUICustumInputField : InputField
 		base.OnSelect(eventData);
 
 		//	なぜか、初期ではまだ生成されていない時があるのでヌルチェック
-		var app = ApplicationManager.FindApplication<MapEditorApplication>();
+		var app = GameSystem.ApplicationManager.FindApplication<MapEditorApplication>();
 		if(app == null)
 		{
 			return;
@@ -27,7 +26,7 @@ public class GUICustumInputField : InputField
 		base.OnDeselect(eventData);
 
 		//	なぜか、初期ではまだ生成されていない時があるのでヌルチェック
-		var app = ApplicationManager.FindApplication<MapEditorApplication>();
+		var app = GameSystem.ApplicationManager.FindApplication<MapEditorApplication>();
 		if (app == null)
 		{
 			return;

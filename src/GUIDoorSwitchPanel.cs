@@ -6,7 +6,7 @@ using UnityEngine.Events;
 
 /// <summary>扉スイッチ板</summary>
 public class GUIDoorSwitchPanel : GUIElementEntity<GUIDoorSwitchPanel>
-                                , IGUIActivePanel, IGUICommandListenerEntity
+                                , IGUIActivePanel, IGUICommandListenerEntity, IGUITemplateElement<GUIDoorSwitchPanel>
 {
 	#region define
 

@@ -6,7 +6,7 @@ using UnityEngine.Events;
 
 /// <summary>ドロップダウン欄</summary>
 public class GUIDropDownPanel : GUILabelPanel<GUIDropDownPanel>
-							  , IGUIDropDown<String>, IGUIActivePanel
+							  , IGUIDropDown<String>, IGUIActivePanel, IGUITemplateElement<GUIDropDownPanel>
 {
 	/// <summary>コンストラクタ</summary>
 	public GUIDropDownPanel()

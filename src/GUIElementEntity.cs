@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// Entity is the derived type itself, so clones are returned with their concrete type.
 /// </summary>
-public class GUIElementEntity<Entity> : GUIEntity<Entity> where Entity : GUIElementEntity<Entity>, new() {
+public class GUIElementEntity<Entity> : GUIEntity<Entity>, IGUITemplateElement<Entity> where Entity : GUIElementEntity<Entity>, new() {
 	public GUIElementEntity() : base() {
 		initializeAction += OnInitializeAction;
 	}

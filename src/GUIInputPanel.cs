@@ -5,7 +5,7 @@ using UnityEngine.Events;
 
 /// <summary>単純入力欄(入力欄だけN個を置くパターンが数パターンあるので共通化)</summary>
 public class GUIInputPanel : GUILabelPanel<GUIInputPanel>
-							  , IGUIEventListener<UnityAction<string>>, IGUIActivePanel
+							  , IGUIEventListener<UnityAction<string>>, IGUIActivePanel, IGUITemplateElement<GUIInputPanel>
 {
 	/// <summary>コンストラクタ</summary>
 	public GUIInputPanel()

@@ -88,7 +88,7 @@ public class GUIInputWindow : GUITitleWindow<GUIInputWindow>, IGUIButtonWindow, 
 		{
 			// Because && binds before ||, this stops at index 2 for every type, and also at index
 			// 1 for types other than NewStage.
-			if (type != GUIParameter.InputWindowType.NewStage && n == 1 || n == 2) break;
+			if (type != GUIParameter.InputWindowType.CreateStage && n == 1 || n == 2) break;
 
 			var inputPanel = GetInputPanel(n);
 			inputPanel.onValidateInput = OnValidateInput;

@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-public class GUIItemElementEntity<Entity, Item>: GUIElementEntity<Entity>
+public class GUIItemElementEntity<Entity, Item>: GUIElementEntity<Entity>, IGUIItemElement<Item>
 	where Entity: GUIElementEntity<Entity>, new()
 {
 	public virtual Item elementItem { get; set; }

@@ -1,16 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-public interface IGUILabelPanel
-{
-	string label { get; set; }
-}
-
-public interface IGUISyncLabelPanel
-{
-	void SyncPanel(bool isPositionOnly, bool isLabelOnly =false);
-}
-
 public class GUILabelPanel <Entity> : GUIElementEntity <Entity> , IGUILabelPanel, IGUISyncLabelPanel
 	where Entity : GUIElementEntity <Entity>, new ()
 {

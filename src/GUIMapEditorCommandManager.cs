@@ -435,7 +435,7 @@ public class GUIMapEditorCommandManager : GUIMapEditorPropertyManager
 			Directory.Delete(SteamworksParameter.uploadfolder, true);
 		}
 		// On success the item's workshop page is opened in the system browser.
-		System.Diagnostics.Process.Start(SteamworksParameter.steamURL + item.publishedFileID.ToString());
+		Application.OpenURL(SteamworksParameter.steamURL + item.publishedFileID.ToString());
 	}
 
 	/// <summary>

@@ -2,9 +2,8 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using MapParameter;
 using System.Reflection;
-using GameSystem;
+using static GameSystem;
 using UnityEngine.UI;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Anchor = GUIAsset.Anchor;
 
 /// <summary>
 /// Panel whose text is pushed right by the asset's textX; message panels can nest, and GetContents

@@ -1,6 +1,5 @@
 using UnityEngine;
 using AnchorType = UnityEngine.RectTransform.Axis;
-using Anchor = GUIAsset.Anchor;
 
 public class GUIMessageWindow : GUITitleWindow<GUIMessageWindow>, IGUIButtonWindow, IGUIMessageWindow
 {

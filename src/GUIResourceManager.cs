@@ -115,7 +115,7 @@ public class GUIResourceManager {
 	/// <param name="isMask">選択不可にするマスクを作るかどうか</param>
 	/// <param name="isActive">表示状況</param>
 	/// <returns>作られたエンティティ</returns>
-	public Entity Instantiate<Entity>(bool isMask, bool isActive) where Entity : IGUIEntity, new()
+	public Entity Instantiate<Entity>(bool isMask = false, bool isActive = false) where Entity : IGUIEntity, new()
 	{
 		for (int i = 0;i < assets.Length; i++) {
 			// Matching is by the asset's className string, so the string must equal the entity
@@ -173,7 +173,7 @@ public class GUIResourceManager {
 /// GUIEntityのコマンドの引数を入力管理用クラスに渡すためのクラス
 /// </summary>
 public class GUICommandParameter<Action> : IGUIListenerParameter {
-	public GUICommandParameter(IEnumerable<Action> parameter)
+	public GUICommandParameter(params Action[] parameter)
 	{
 		actionType = typeof(Action);
 		commands = parameter;

@@ -2,13 +2,12 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
-using Anchor = GUIAsset.Anchor;
 
 ///====================================================
 /// <summary>
 /// スクリプトイベント表示パネル
 /// </summary>
-public class GUIScriptEventPanel : GUIElementEntity<GUIScriptEventPanel>, IGUIActivePanel {
+public class GUIScriptEventPanel : GUIElementEntity<GUIScriptEventPanel>, IGUIActivePanel, IGUICommandListenerEntity {
 
 	/// <summary>
 	/// Index into the UnityAction&lt;string&gt; group; the order has to match the four lambdas in

@@ -4,7 +4,7 @@ using System.Collections;
 //機　能:アイテム選択ウィンドウ
 //--------------------------------------------------------------------------
 
-public class GUISelectItemPanel : GUIItemElementEntity<GUISelectItemPanel, string >, IGUIRequestData, IGUIActivePanel {
+public class GUISelectItemPanel : GUIItemElementEntity<GUISelectItemPanel, string >, IGUIRequestData, IGUIActivePanel, IGUICommandListenerEntity {
 
 	/// <summary>要素</summary>
 	public enum ElementID

@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using GameSystem;
+using static GameSystem;
 
 /// <summary>
 /// Button that keeps a selected state of its own; deselect events leave it unchanged.

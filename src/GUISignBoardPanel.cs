@@ -2,12 +2,11 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
-using Anchor = GUIAsset.Anchor;
 
 /// <summary>
 /// 立て札表示パネル
 /// </summary>
-public class GUISignBoardPanel : GUIElementEntity<GUISignBoardPanel>, IGUIActivePanel {
+public class GUISignBoardPanel : GUIElementEntity<GUISignBoardPanel>, IGUIActivePanel, IGUICommandListenerEntity {
 	public enum CommandID {
 		Name,//スクリプト名
 		Max,

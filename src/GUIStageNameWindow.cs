@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Anchor = GUIAsset.Anchor;
 
 /// <summary>
 /// エリア名表示ウィンドウ

@@ -1,8 +1,8 @@
 using UnityEngine;
 using System.Collections.Generic;
 using UnityEngine.UI;
-using GameSystem;
-using SteamworksParameter;
+using static GameSystem;
+using static SteamworksParameter;
 using System;
 
 /// <summary>

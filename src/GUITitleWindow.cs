@@ -60,7 +60,7 @@ public abstract class GUITitleWindow< Entity >
 		this.titlePanel.ChangeLabel( id );
 	}
 
-	public void AddListener< Action >( int id, IEnumerable< Action > calls )
+	public void AddListener< Action >( int id, params Action[] calls )
 	{
 		// Buttons are taken from consecutive child entities beginning at id, one per call; there
 		// must be enough children.

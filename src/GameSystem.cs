@@ -176,7 +176,7 @@ public class SoundManager : EnumlateProcessBase{
 		finishFunc();
 	}
 	
-	public static void PosEvent( uint in_eventID, GameObject in_gameObjectID ){
+	public static void PosEvent( uint in_eventID, GameObject in_gameObjectID = null ){
 		// A null object posts on the WwiseGlobal instance, which exists only after Initialize has
 		// run.
 		AkSoundEngine.PostEvent( in_eventID, ( in_gameObjectID != null ) ? in_gameObjectID : soundManager.wwiseGlobal );
@@ -202,7 +202,7 @@ public class SoundManager : EnumlateProcessBase{
 	}
 
 	/// RTPC に値を登録
-	public static void SetRTPCValue( uint in_rtpcID, float in_value, GameObject in_gameObjectID, int in_uValueChangeDuration ){
+	public static void SetRTPCValue( uint in_rtpcID, float in_value, GameObject in_gameObjectID, int in_uValueChangeDuration = 0 ){
 		AkSoundEngine.SetRTPCValue( in_rtpcID, in_value, in_gameObjectID, in_uValueChangeDuration );
 	}
 	public static void SetRTPCValue( uint in_rtpcID, float in_value ){

@@ -128,7 +128,7 @@ public class GimmickRubberFall : MonoBehaviour, IBeginContactB2D, IFieldObject, 
 
             // ブロックと空以外はスルー
             if (goh.type != SaveType.Block
-                && goh.type != SaveType.None) continue;
+                && goh.type != SaveType.Land) continue;
 
             // ブロックを含まない矩形を判定
             if (comb != null) continue;

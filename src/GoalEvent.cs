@@ -1,5 +1,4 @@
 using UnityEngine;
-using Util;
 
 /// <summary>
 /// ゴール地点に触れて上キーを押すとこのイベントが発生する

@@ -6,7 +6,7 @@ public class JavelinObject {
 	public JavelinObject() {
 	}
 
-	public event AttackEventHandler OnAttackEvent {
+	public event AttackerObject.AttackEventHandler OnAttackEvent {
 		add { attacker.OnAttackEvent += value; }
 		remove { attacker.OnAttackEvent -= value; }
 	}

@@ -75,7 +75,7 @@ public class LandObjectManager
 		foreach( GameObject item in list )
 		{
 			var header = item.GetComponent<GameObjectHeader> ();
-			if (header != null && header.type == SaveType.BlockGlass)
+			if (header != null && header.type == SaveType.Block)
 			{
 				AddInstanceList (item);
 			}

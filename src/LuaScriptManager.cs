@@ -1,5 +1,4 @@
 using MoonSharp.Interpreter;
-using UDK;
 using System.Collections;
 
 /// <summary>

@@ -53,7 +53,7 @@ public class MainGameScriptEvent : IEvent
         MsgWinProcess = msgWin;
         Debug.Log(MsgWinProcess);
     }
-    public MainGameScriptEvent LoadScriptFromAssets(string path, string funcName, bool isDisableEventBar, System.Action<Script> commandRegistFunc = null)
+    public MainGameScriptEvent LoadScriptFromAssets(string path, string funcName, bool isDisableEventBar = false, System.Action<Script> commandRegistFunc = null)
     {
         //コマンド登録フック
         this.commandRegistFunc = commandRegistFunc;

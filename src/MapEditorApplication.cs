@@ -1217,7 +1217,7 @@ public class MapEditorApplication : ApplicationBase
 			{
 				result = CheckType.Land;
 			}
-			else if(obj.GetComponent<PhysicsObject>() && obj.GetComponent<GameObjectHeader>().type == SaveType.StaticObj && obj.GetComponent<BodyB2D>().BodyType == BodyType.Static)
+			else if(obj.GetComponent<PhysicsObject>() && obj.GetComponent<GameObjectHeader>().type == SaveType.StaticObj && obj.GetComponent<BodyB2D>().BodyType == Box2D.b2BodyType.b2_staticBody)
 			{
 				result = CheckType.Obj;
 			}
@@ -1337,13 +1337,13 @@ public class MapEditorApplication : ApplicationBase
 
 	void PutGameObject()
 	{
-		// A start point is refused while the area already reports a goal.
+		// A second start point is refused.
 		if(putObjectId == "STARTPOINT")
 		{
 			bool isStart = false;
 			bool isGoal = false;
-			SerializeStaticObject.CheckStartGoalPoint(ref isGoal, ref isStart, stageBuilder.CurrentStageData, editAreaId);
-			if(isGoal)
+			SerializeStaticObject.CheckStartGoalPoint(ref isStart, ref isGoal, stageBuilder.CurrentStageData, editAreaId);
+			if(isStart)
 			{
 				return;
 			}
@@ -2244,7 +2244,7 @@ public class MapEditorApplication : ApplicationBase
 					info.itemID = work.GetComponent<GameObjectHeader>().itemID;
 					info.doorName = string.Empty;
 					info.exitDoorName = string.Empty;
-					info.cameraType = CameraType.Fix;
+					info.cameraType = CameraType.Center;
 					info.offset = Vector3.zero;
 					info.smoothSpeed = 0;
 					info.size = Vector2.zero;

@@ -1,4 +1,4 @@
-using AK;
+using static AK;
 using System;
 using System.Collections;
 using System.Collections.Generic;

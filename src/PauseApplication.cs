@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using AK;
+using static AK;
 
 /// <summary>
 /// Pause overlay: a button list with optional sub-applications per button, plus a yes/no system

@@ -37,7 +37,7 @@ public class PauseInputModule : ApplicationInputModuleBase
     {
         if (input.GetButtonTrigger(BUTTON.OK))
         {
-            AK.SoundManager.PosEvent(AK.EVENTS.PLAY_SE_SELECT_BUTTON, null);
+            SoundManager.PosEvent(AK.EVENTS.PLAY_SE_SELECT_BUTTON, null);
             var onOk = commands.GetCommand<Func<bool>>(0);
             // OnOk returns false when no window opened, so input stays in menu mode.
             if( onOk() == false )
@@ -49,7 +49,7 @@ public class PauseInputModule : ApplicationInputModuleBase
         }
         else if (input.GetButtonTrigger(BUTTON.CANCEL)||input.GetButtonTrigger(BUTTON.START))
         {
-            AK.SoundManager.PosEvent(AK.EVENTS.PLAY_SE_CANCEL_BUTTON, null);
+            SoundManager.PosEvent(AK.EVENTS.PLAY_SE_CANCEL_BUTTON, null);
             var onCancel = commands.GetCommand<Action>(0);
             onCancel();
         }
@@ -61,7 +61,7 @@ public class PauseInputModule : ApplicationInputModuleBase
 
             if (onChangeRequest(InputDir.Down))
             {
-                AK.SoundManager.PosEvent(AK.EVENTS.PLAY_SE_CURSOR_MOVE, null);
+                SoundManager.PosEvent(AK.EVENTS.PLAY_SE_CURSOR_MOVE, null);
             }
 
             var repeatData = new AxisEventData(eventSystem);
@@ -74,7 +74,7 @@ public class PauseInputModule : ApplicationInputModuleBase
 
             if (onChangeRequest(InputDir.Up))
             {
-                AK.SoundManager.PosEvent(AK.EVENTS.PLAY_SE_CURSOR_MOVE, null);
+                SoundManager.PosEvent(AK.EVENTS.PLAY_SE_CURSOR_MOVE, null);
             }
 
 
@@ -93,11 +93,11 @@ public class PauseInputModule : ApplicationInputModuleBase
             // submit handler then runs the chosen exit call.
             if (onWindowOk())
             {
-                AK.SoundManager.PosEvent(AK.EVENTS.PLAY_SE_SELECT_BUTTON, null);
+                SoundManager.PosEvent(AK.EVENTS.PLAY_SE_SELECT_BUTTON, null);
             }
             else
             {
-                AK.SoundManager.PosEvent(AK.EVENTS.PLAY_SE_CANCEL_BUTTON, null);
+                SoundManager.PosEvent(AK.EVENTS.PLAY_SE_CANCEL_BUTTON, null);
             }
 
             BaseEventData ev = new BaseEventData(eventSystem);
@@ -106,7 +106,7 @@ public class PauseInputModule : ApplicationInputModuleBase
         }
         else if (input.GetButtonTrigger(BUTTON.CANCEL))
         {
-            AK.SoundManager.PosEvent(AK.EVENTS.PLAY_SE_CANCEL_BUTTON, null);
+            SoundManager.PosEvent(AK.EVENTS.PLAY_SE_CANCEL_BUTTON, null);
             var onWindowNo = commands.GetCommand<Action>(1);
             onWindowNo();
             mainInput = MainInputMode;
@@ -131,7 +131,7 @@ public class PauseInputModule : ApplicationInputModuleBase
             // Any Up or Down toggles between the two buttons, so both directions act the same.
             var onChaneRequest = commands.GetCommand<Action<InputDir>>(0);
             onChaneRequest(inputDir);
-            AK.SoundManager.PosEvent(AK.EVENTS.PLAY_SE_CURSOR_MOVE, null);
+            SoundManager.PosEvent(AK.EVENTS.PLAY_SE_CURSOR_MOVE, null);
         }
     }
 }

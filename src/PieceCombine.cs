@@ -247,7 +247,7 @@ public class PieceCombine : CombineBase, IBeginContactB2D, IDamageResponder, IIn
             }
 
             // スルーだったら引き継いでおく
-            if (strCs.ThroughPlatform != FixtureB2D.ThroughPlatformType.Off)
+            if (strCs.ThroughPlatform != FixtureB2D.ThroughPlatformType.ThroughOff)
             {
                 bFixtureCs.ThroughPlatform = FixtureB2D.ThroughPlatformType.FromOriginal;
             }

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Box2D;
 using MoonSharp.Interpreter;
-using UtilDefine;
 
 /// <summary>
 /// Exposed to MoonSharp scripts as userdata, so its public members can be reached from Lua as well

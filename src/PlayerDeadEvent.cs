@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Watermelon;
 
 /// <summary>
 /// プレイヤーの死亡時のイベント

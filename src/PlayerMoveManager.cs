@@ -39,7 +39,7 @@ public class PlayerMoveManager : PlayerModuleBase
         }
     }
 
-    public void SetMoveForce(float speedScale, bool needInput)
+    public void SetMoveForce(float speedScale, bool needInput = true)
     {
         if (!CanSetPlayerMoveForce(needInput))
         {

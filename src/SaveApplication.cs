@@ -76,7 +76,7 @@ public class SaveApplication : ApplicationBase
 
     protected override IEnumerator InitializeProcess()
     {
-        this.canvas = new CanvasManager(canvasPrefabName: "Prefabs/Application/Save/SaveCanvas");
+        this.canvas = new CanvasManager("Prefabs/Application/Save/SaveCanvas");
         var init = this.canvas.InitializeCanvas();
         while (init.MoveNext())
         {
@@ -112,10 +112,10 @@ public class SaveApplication : ApplicationBase
         // so the info panel may show an empty location until loading ends.
         for (int index = 0; index < 3; ++index)
         {
-            if (SaveData.SaveGameDataExists(id: index))
+            if (SaveData.SaveGameDataExists(index))
             {
                 SaveData save = new SaveData();
-                save.Load(savePointNumber:index);
+                save.Load(index);
                 while( save.MoveNext() )
                 {
                     yield return null;
@@ -174,7 +174,7 @@ public class SaveApplication : ApplicationBase
             // Stored before branching so the sub-window and new-game setup both read the chosen
             // slot.
             VolatilityData.SelectSaveIndex = this.saveIndex;
-            if (SaveData.SaveGameDataExists(id: this.saveIndex))
+            if (SaveData.SaveGameDataExists(this.saveIndex))
             {
                 this.SetNextUpdater(CallSubWindow());
             }

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
+using Debug = UnityEngine.Debug;
 using System.Reflection;
 using System.Threading;
 
@@ -144,16 +145,16 @@ public class AreaInterFace : IAreaInterFace<AreaSave>
 /// </summary>
 public class StageBuilder
 {
-	public static readonly string appFolderPath = UnityEngine.Application.dataPath + "\\..\\";
-	public static readonly string stageSaveFolderPath = appFolderPath + "Saves\\";
-	public static readonly string maingameLevelSaveFolderPath = stageSaveFolderPath + "MainGame\\";
+	public static readonly string appFolderPath = UnityEngine.Application.dataPath + "/../";
+	public static readonly string stageSaveFolderPath = appFolderPath + "Saves/";
+	public static readonly string maingameLevelSaveFolderPath = stageSaveFolderPath + "MainGame/";
 
-	public static readonly string streamingFolderPath = Application.streamingAssetsPath + "\\MapEdit\\";
-	public static readonly string stageUserFolderPath = appFolderPath + "Levels\\";
+	public static readonly string streamingFolderPath = Application.streamingAssetsPath + "/MapEdit/";
+	public static readonly string stageUserFolderPath = appFolderPath + "Levels/";
 	/// <summary>
 	/// Only this field, the name of its path, refers to Easy mode; LoadStage does nothing for Easy.
 	/// </summary>
-	private static readonly string stageUserEasyFolderPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Desktop) + "\\";
+	private static readonly string stageUserEasyFolderPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Desktop) + "/";
 	private static readonly string stageFileExt2 = ".level";
 
 	public StageInterFace CurrentStageData;
@@ -939,7 +940,7 @@ public class StageBuilder
 
 	static string GetSaveStageFolderPath( int saveIndex )
 	{
-		return stageSaveFolderPath + SaveDataBase.GetSaveStageFolderName( saveIndex ) + "\\";
+		return stageSaveFolderPath + SaveDataBase.GetSaveStageFolderName( saveIndex ) + "/";
 	}
 
 	//マルチスレッド用

@@ -59,7 +59,7 @@ public class StockFactory
     }
 
 
-    internal StockRubberBall CreateStockRubberBall(StockMold src, bool isControlPlayer, bool isGeneratedPlayer)
+    internal StockRubberBall CreateStockRubberBall(StockMold src, bool isControlPlayer = true, bool isGeneratedPlayer = true)
     {
         var stock = new StockRubberBall(physicsObjectManager,player, isControlPlayer,isGeneratedPlayer);
         stock.TransStock(src,0);

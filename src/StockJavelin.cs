@@ -37,7 +37,7 @@ public class StockJavelin : GeneratableMoldBase,IBeginContactB2D
         trailEffectRoot = player.effect.InstantiateInChildDir("pl_javelin_trail_o", javelinObject.RootObject.transform);
         trailEffect = trailEffectRoot.GetComponentsInChildren<ParticleSystem>();
 
-        player.effect.Instantiate("pl_javelin_shoot_o", javelinObject.RootObject.transform.position, Quaternion.Euler(0,frontDir == CharacterBase.Dir.right ? 0 : 180,0));
+        player.effect.Instantiate("pl_javelin_shoot_o", javelinObject.RootObject.transform.position, Quaternion.Euler(0,frontDir == CharacterBase.Dir.Right ? 0 : 180,0));
     }
 
     private void OnInitialized(PhysicsObject obj)
@@ -46,8 +46,8 @@ public class StockJavelin : GeneratableMoldBase,IBeginContactB2D
         javelinObject.OnInitialized -= OnInitialized;
         // Flight is horizontal at 30 with gravity off, so it travels straight until the first
         // solid contact.
-        obj.LinearVelocity = frontDir == CharacterBase.Dir.right ? new b2Vec2(javelinSpeed, 0) : new b2Vec2(-javelinSpeed, 0);
-        obj.Angle = frontDir == CharacterBase.Dir.right ? 0 : Mathf.PI;
+        obj.LinearVelocity = frontDir == CharacterBase.Dir.Right ? new b2Vec2(javelinSpeed, 0) : new b2Vec2(-javelinSpeed, 0);
+        obj.Angle = frontDir == CharacterBase.Dir.Right ? 0 : Mathf.PI;
         obj.body.Body.SetGravityScale(0);
         obj.AddBeginContact(this);
         this.PhysicsObject = obj;
@@ -90,7 +90,7 @@ public class StockJavelin : GeneratableMoldBase,IBeginContactB2D
 
         EndTrailEffect();
 
-        player.effect.Instantiate("pl_javelin_hit_o",javelinObject.physicsObject.transform.position, Quaternion.Euler(0, frontDir == CharacterBase.Dir.right ? 0 : 180, 0));
+        player.effect.Instantiate("pl_javelin_hit_o",javelinObject.physicsObject.transform.position, Quaternion.Euler(0, frontDir == CharacterBase.Dir.Right ? 0 : 180, 0));
 
     }
 

@@ -141,7 +141,7 @@ public class SubscribeMapApplication : GUIApplication {
 		};
 	}
 
-	public override void SetInputModule(BaseInputModule module) {
+	public override void SetInputModule(UnityEngine.EventSystems.BaseInputModule module) {
 		inputModule = module as SubscribeMapInputModule;
 		inputModule.commands = new GUICommand(
 			new GUICommandParameter<System.Func<bool, bool>>(
@@ -341,7 +341,7 @@ public class SubscribeMapApplication : GUIApplication {
 
 		stageBuilder = new StageBuilder(new GameObjectManager());
 		// The separator is appended here, so folder is expected without a trailing backslash.
-		stageBuilder.LoadStage(name, folder + "\\");
+		stageBuilder.LoadStage(name, folder + "/");
 		steamworksController.RequestLoadStageWait(new SubscribeMapApplicationRequestLoadWaitCommand.CommandParameter(this, stageBuilder, StartGame));
 	}
 
@@ -649,7 +649,7 @@ public class SubscribeMapApplication : GUIApplication {
 		}else if(type == ResultType.WorkShop){
 			// Opens the item's store page in the external browser. The result panel stays as it
 			// is.
-			System.Diagnostics.Process.Start(SteamworksParameter.steamURL + installItem.publishedFileID);
+			Application.OpenURL(SteamworksParameter.steamURL + installItem.publishedFileID);
 			SoundManager.PosEvent(AK.EVENTS.PLAY_SE_SELECT_BUTTON, null);
 			return false;
 		}else if (type == ResultType.Retry){

@@ -32,7 +32,7 @@ public class TimeWarpEvent : ICamera, IEvent
 	#endregion
 	
 	//コンストラクタ
-	public TimeWarpEvent(MainGameProcess MainProcess, CameraManager CameraManager, Vector3 effectPos, Vector3 returnPos, bool useLandEffect, bool areaChange = true)
+	public TimeWarpEvent(MainGameProcess MainProcess, CameraManager CameraManager, Vector3 effectPos, Vector3 returnPos, bool useLandEffect = true, bool areaChange = true)
 	{
 		this.MainProcess = MainProcess;	//MainProcessをセット
 		this.CameraManager = CameraManager;

@@ -138,8 +138,8 @@ public class WorkShopItem : IWorkShopItem
             {
                 return null;
             }
-            // Splits on backslash only; with forward-slash paths the whole path is kept.
-            string[] filesSplit = files[0].Split(new char[]{'\\'});
+            // Splits on '/' only.
+            string[] filesSplit = files[0].Split(new char[]{'/'});
             string lastName = filesSplit[filesSplit.Length - 1];
             // Strips the item file suffix, e.g. "stage1" plus the tail gives "stage1".
             return lastName.EndsWith(SteamworksParameter.itemFileTail)

@@ -287,15 +287,16 @@ public enum InputType
 {
     AxisPositive,
     AxisNegative,
-    Button
+    Button,
+    JoystickPositive = AxisPositive,
+    JoystickNegative = AxisNegative,
+    Key = Button
 }
 
 public interface IDamageResponder
 {
     void SetDamage(Damage damage, out Damage.Response response);
 }
-
-public delegate void StockBallAttackHandler(Box2D.b2Contact contact, Damage damage, Damage.Response response);
 
 public delegate void InitializeAction(GUIInitializeActionData data);
 

@@ -1,0 +1,4 @@
+-- Save point
+function FieldSave()
+	Save()
+end

@@ -1,0 +1,5 @@
+-- Stopper
+function StopperMes()
+	SysMsg("EV_STOPPER")
+	CloseMsg()
+end

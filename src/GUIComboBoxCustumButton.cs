@@ -1,0 +1,6 @@
+/// <summary>
+/// Custom button of a combo box entry.
+/// </summary>
+public class GUIComboBoxCustumButton : GUICustumButton
+{
+}

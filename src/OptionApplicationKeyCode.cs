@@ -1,0 +1,20 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public partial class OptionApplication
+{
+    /// <summary>
+    /// キーボードで割り当てられるキーの一覧（表示名つき）
+    /// </summary>
+    void SetupKeyCodeList()
+    {
+        keyCodeList = new List<OptionConfigKey>();
+        foreach (KeyCode keyCode in System.Enum.GetValues(typeof(KeyCode)))
+        {
+            if (keyCode > KeyCode.None && keyCode < KeyCode.Mouse0)
+            {
+                keyCodeList.Add(new OptionConfigKey(keyCode));
+            }
+        }
+    }
+}

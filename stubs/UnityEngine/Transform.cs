@@ -1,0 +1,171 @@
+// Stand-in for the Unity engine (Transform and RectTransform: hierarchy and local/world placement).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public enum Space { World, Self }
+
+	public class Transform : Component, IEnumerable
+	{
+		internal Transform parentT;
+		internal readonly List<Transform> children = new List<Transform>();
+		Vector3 lp, ls = Vector3.one;
+		Quaternion lr = Quaternion.identity;
+		public bool hasChanged { get; set; }
+		public Vector3 localPosition { get { return lp; } set { lp = value; hasChanged = true; } }
+		public Quaternion localRotation { get { return lr; } set { lr = value; hasChanged = true; } }
+		public Vector3 localScale { get { return ls; } set { ls = value; hasChanged = true; } }
+		public Transform parent { get { return parentT; } set { SetParent(value); } }
+		public Transform root { get { Transform t = this; while (t.parentT != null) t = t.parentT; return t; } }
+		public int childCount => children.Count;
+		public Transform GetChild(int i)
+		{
+			while (go.placeholder && children.Count <= i) Engine.Child(go, "Child" + children.Count);
+			return children[i];
+		}
+		public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
+		public Vector3 position
+		{
+			get { return parentT == null ? lp : parentT.TransformPoint(lp); }
+			set { localPosition = parentT == null ? value : parentT.InverseTransformPoint(value); }
+		}
+		public Quaternion rotation
+		{
+			get { return parentT == null ? lr : parentT.rotation * lr; }
+			set { localRotation = parentT == null ? value : Quaternion.Inverse(parentT.rotation) * value; }
+		}
+		public Vector3 lossyScale => parentT == null ? ls : Vector3.Scale(parentT.lossyScale, ls);
+		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
+		public Vector3 localEulerAngles { get { return lr.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
+		public Vector3 right { get { return rotation * Vector3.right; } set { rotation = Quaternion.FromToRotation(Vector3.right, value); } }
+		public Vector3 up { get { return rotation * Vector3.up; } set { rotation = Quaternion.FromToRotation(Vector3.up, value); } }
+		public Vector3 forward => rotation * Vector3.forward;
+		public Vector3 TransformPoint(Vector3 p)
+		{
+			Vector3 r = lr * Vector3.Scale(ls, p) + lp;
+			return parentT == null ? r : parentT.TransformPoint(r);
+		}
+		public Vector3 InverseTransformPoint(Vector3 p)
+		{
+			if (parentT != null) p = parentT.InverseTransformPoint(p);
+			Vector3 v = Quaternion.Inverse(lr) * (p - lp);
+			return new Vector3(ls.x == 0 ? 0 : v.x / ls.x, ls.y == 0 ? 0 : v.y / ls.y, ls.z == 0 ? 0 : v.z / ls.z);
+		}
+		public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
+		public void SetPositionAndRotation(Vector3 p, Quaternion q) { position = p; rotation = q; }
+		public void Translate(Vector3 d, Space s = Space.Self) => position += s == Space.World ? d : rotation * d;
+		public void Translate(float x, float y, float z, Space s = Space.Self) => Translate(new Vector3(x, y, z), s);
+		public void Rotate(Vector3 e, Space s = Space.Self)
+		{
+			Quaternion q = Quaternion.Euler(e);
+			if (s == Space.Self) localRotation = lr * q; else rotation = q * rotation;
+		}
+		public void Rotate(float x, float y, float z, Space s = Space.Self) => Rotate(new Vector3(x, y, z), s);
+		public void Rotate(Vector3 axis, float angle, Space s = Space.Self)
+		{
+			Quaternion q = Quaternion.AngleAxis(angle, axis);
+			if (s == Space.Self) localRotation = lr * q; else rotation = q * rotation;
+		}
+		public void RotateAround(Vector3 point, Vector3 axis, float angle)
+		{
+			Quaternion q = Quaternion.AngleAxis(angle, axis);
+			position = point + q * (position - point);
+			rotation = q * rotation;
+		}
+		public void LookAt(Vector3 p) => rotation = Quaternion.LookRotation(p - position);
+		public void LookAt(Transform t) => LookAt(t.position);
+		public void SetParent(Transform p) => SetParent(p, true);
+		public void SetParent(Transform p, bool worldStays)
+		{
+			if (p == this || ReferenceEquals(p, parentT) && p != null) return;
+			Vector3 wp = position, ws = lossyScale; Quaternion wr = rotation;
+			bool was = go.activeInHierarchy;
+			parentT?.children.Remove(this);
+			parentT = p;
+			p?.children.Add(this);
+			if (p != null && p.go.keep) go.keep = true;
+			if (worldStays)
+			{
+				position = wp; rotation = wr;
+				Vector3 ps = p == null ? Vector3.one : p.lossyScale;
+				localScale = new Vector3(ps.x == 0 ? ws.x : ws.x / ps.x, ps.y == 0 ? ws.y : ws.y / ps.y, ps.z == 0 ? ws.z : ws.z / ps.z);
+			}
+			if (was != go.activeInHierarchy) Engine.ActiveChanged(go, !was);
+		}
+		public Transform Find(string n)
+		{
+			Transform t = this;
+			foreach (string part in n.Split('/'))
+			{
+				Transform f = null;
+				if (part == "..") f = t.parentT;
+				else foreach (Transform c in t.children) if (c.go.name == part && Alive(c)) { f = c; break; }
+				if (f == null && go.placeholder && part != "..") f = Engine.Child(t.go, part).transform;
+				if (f == null) return null;
+				t = f;
+			}
+			return t;
+		}
+		public Transform FindChild(string n) => Find(n);
+		public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.parentT) if (t == p) return true; return false; }
+		public int GetSiblingIndex() => parentT == null ? 0 : parentT.children.IndexOf(this);
+		public void SetSiblingIndex(int i)
+		{
+			if (parentT == null) return;
+			parentT.children.Remove(this);
+			parentT.children.Insert(Math.Max(0, Math.Min(i, parentT.children.Count)), this);
+		}
+		public void SetAsFirstSibling() => SetSiblingIndex(0);
+		public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
+		public void DetachChildren() { foreach (Transform c in children.ToArray()) c.SetParent(null); }
+	}
+
+	public class RectTransform : Transform
+	{
+		public enum Axis { Horizontal, Vertical }
+		public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
+		public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
+		public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
+		public Vector2 sizeDelta { get; set; } = new Vector2(100, 100);
+		public Vector2 anchoredPosition
+		{
+			get { return new Vector2(localPosition.x, localPosition.y); }
+			set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
+		}
+		Vector2 ParentSize => parentT is RectTransform p ? p.rect.size : new Vector2(Screen.width, Screen.height);
+		public Rect rect
+		{
+			get
+			{
+				Vector2 s = sizeDelta + Vector2.Scale(anchorMax - anchorMin, ParentSize);
+				return new Rect(-pivot.x * s.x, -pivot.y * s.y, s.x, s.y);
+			}
+		}
+		public Vector2 offsetMin
+		{
+			get { return anchoredPosition - Vector2.Scale(sizeDelta, pivot); }
+			set { Vector2 d = value - offsetMin; sizeDelta -= d; anchoredPosition += Vector2.Scale(d, Vector2.one - pivot); }
+		}
+		public Vector2 offsetMax
+		{
+			get { return anchoredPosition + Vector2.Scale(sizeDelta, Vector2.one - pivot); }
+			set { Vector2 d = value - offsetMax; sizeDelta += d; anchoredPosition += Vector2.Scale(d, pivot); }
+		}
+		public void SetSizeWithCurrentAnchors(Axis a, float size)
+		{
+			Vector2 s = sizeDelta, ps = ParentSize;
+			if (a == Axis.Horizontal) s.x = size - (anchorMax.x - anchorMin.x) * ps.x; else s.y = size - (anchorMax.y - anchorMin.y) * ps.y;
+			sizeDelta = s;
+		}
+		public void GetWorldCorners(Vector3[] c) => Corners(c, true);
+		public void GetLocalCorners(Vector3[] c) => Corners(c, false);
+		void Corners(Vector3[] c, bool world)
+		{
+			Rect r = rect;
+			c[0] = new Vector3(r.xMin, r.yMin); c[1] = new Vector3(r.xMin, r.yMax); c[2] = new Vector3(r.xMax, r.yMax); c[3] = new Vector3(r.xMax, r.yMin);
+			if (world) for (int i = 0; i < 4; i++) c[i] = TransformPoint(c[i]);
+		}
+	}
+}

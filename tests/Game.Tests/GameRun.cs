@@ -1,0 +1,64 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Starts the game as the start program does (the stand-in's player loop) in a fresh data folder and keeps its log.
+/// </summary>
+public class GameRun
+{
+	public string DataDir { get; private set; }
+	readonly StringWriter log = new StringWriter();
+
+	public GameRun(string dataDir = null)
+	{
+		DataDir = dataDir ?? Directory.CreateTempSubdirectory("game").FullName;
+		Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
+		Environment.SetEnvironmentVariable("STEAM_WORKSHOP_DIR", Path.Combine(DataDir, "Workshop"));
+	}
+
+	public string Log { get { return log.ToString(); } }
+
+	public GameRun Boot(string scene, string keys = "", int frames = 0)
+	{
+		var old = Console.Out;
+		Console.SetOut(log);
+		try
+		{
+			UnityEngine.Input.LoadKeyScript(keys);
+			PlayerLoopHost.Boot(scene, typeof(GameStartup).Assembly);
+			Step(frames);
+		}
+		finally { Console.SetOut(old); }
+		return this;
+	}
+
+	public GameRun Step(int frames)
+	{
+		var old = Console.Out;
+		Console.SetOut(log);
+		try
+		{
+			for (int i = 0; i < frames && !PlayerLoopHost.QuitRequested; i++) PlayerLoopHost.Step();
+		}
+		finally { Console.SetOut(old); }
+		return this;
+	}
+
+	/// <summary>Steps until the condition holds; fails after the given number of frames.</summary>
+	public GameRun StepUntil(Func<bool> condition, int maxFrames = 1200)
+	{
+		for (int i = 0; i < maxFrames && !condition(); i++) Step(1);
+		Assert.True(condition(), "condition not reached; log:\n" + Tail());
+		return this;
+	}
+
+	public string Tail(int chars = 4000)
+	{
+		var s = Log;
+		return s.Length > chars ? s.Substring(s.Length - chars) : s;
+	}
+}
