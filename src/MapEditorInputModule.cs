@@ -220,13 +220,13 @@ public class MapEditorInputModule : ApplicationInputModuleBase
 			{
 				Send((handler, data) => handler.OnMouseButtonDown(this, id));
 			}
+			else if (UnityEngine.Input.GetMouseButtonUp(id))
+			{
+				Send((handler, data) => handler.OnMouseButtonUp(this, id));
+			}
 			else if (mouseButton[id] && isEditable)
 			{
 				OnButtonHold(id);
-			}
-			if (UnityEngine.Input.GetMouseButtonUp(id))
-			{
-				Send((handler, data) => handler.OnMouseButtonUp(this, id));
 			}
 		}
 

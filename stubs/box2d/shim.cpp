@@ -30,12 +30,12 @@ template <class T> static T& ref(T* p, const char* f) {
 #define PTR(C, F, T) X T* C##_##F##_get(C* o) { return (T*)o->F; } X void C##_##F##_set(C* o, T* v) { o->F = v; }
 #define ARRAY(C, F, T, N) X T* C##_##F##_get(C* o) { return o->F; } \
 	X void C##_##F##_set(C* o, T* v) { for (int i = 0; i < N; i++) o->F[i] = v[i]; }
-// Names that Box2D itself declares get their symbol through an asm label.
 // Debian builds libbox2d with assertions on. Where Box2D's release build returns (or goes on) when the world is
 // locked inside Step's callbacks, the shim returns the same way instead of aborting; SetActive is applied after the step.
 #include <vector>
 static thread_local std::vector<std::pair<b2Body*, bool>> pendingActive;
 #define LOCKED(w) if ((w)->IsLocked()) return
+// Names that Box2D itself declares get their symbol through an asm label.
 #define XN(N, T, ARGS) X T x_##N ARGS __asm__(#N); T x_##N ARGS
 #define CONST(N, T, V) X T N##_get() { return V; }
 
@@ -160,7 +160,8 @@ X void b2World_Step(b2World* w, float dt, int vi, int pi) {
 }
 X void b2World_QueryAABB(b2World* w, b2QueryCallback* cb, b2AABB* aabb) { w->QueryAABB(cb, R(aabb)); }
 X void b2World_RayCast(b2World* w, b2RayCastCallback* cb, b2Vec2* p1, b2Vec2* p2) {
-	if (b2DistanceSquared(R(p1), R(p2)) > 0) w->RayCast(cb, *p1, *p2); // a zero-length ray hits nothing
+	b2Vec2 &a = R(p1), &b = R(p2);
+	if (b2DistanceSquared(a, b) > 0) w->RayCast(cb, a, b); // a zero-length ray hits nothing
 }
 
 // 2.3's soft distance joint: frequencyHz > 0 makes a spring about length, 0 a rigid rod.

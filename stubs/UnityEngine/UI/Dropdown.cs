@@ -86,8 +86,15 @@ namespace UnityEngine.UI
 			m_Dropdown.name = "Dropdown List";
 			m_Dropdown.transform.SetParent(m_Template.parent, false);
 			m_Dropdown.SetActive(true);
-			// A placeholder template answers with the parts Unity's default template has.
-			var itemTemplate = m_Dropdown.placeholder ? m_Dropdown.transform.Find("Viewport/Content/Item").GetComponent<DropdownItem>() : m_Dropdown.GetComponentInChildren<DropdownItem>(true);
+			DropdownItem itemTemplate;
+			if (!m_Dropdown.placeholder) itemTemplate = m_Dropdown.GetComponentInChildren<DropdownItem>(true);
+			else
+			{
+				// A placeholder template answers with the parts of Unity's default template: the toggle on the item, its "Item Label" text.
+				itemTemplate = m_Dropdown.transform.Find("Viewport/Content/Item").GetComponent<DropdownItem>();
+				itemTemplate.toggle = itemTemplate.GetComponent<Toggle>();
+				itemTemplate.text = itemTemplate.transform.Find("Item Label").GetComponent<Text>();
+			}
 			if (itemTemplate == null) return;
 			itemTemplate.gameObject.SetActive(true);
 			for (int i = 0; i < options.Count; i++)

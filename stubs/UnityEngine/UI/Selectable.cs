@@ -75,7 +75,7 @@ namespace UnityEngine.UI
 		}
 
 		// Nearest active, interactable selectable lying toward dir (by position); with no layout, falls back to sibling order.
-		public Selectable FindSelectable(Vector3 dir)
+		Selectable FindSelectable(Vector3 dir)
 		{
 			Selectable best = null;
 			float bestScore = float.PositiveInfinity;
@@ -108,20 +108,15 @@ namespace UnityEngine.UI
 			return null;
 		}
 
-		public virtual Selectable FindSelectableOnLeft() { return Find(m_Navigation.selectOnLeft, Vector3.left, Navigation.Mode.Horizontal); }
-		public virtual Selectable FindSelectableOnRight() { return Find(m_Navigation.selectOnRight, Vector3.right, Navigation.Mode.Horizontal); }
-		public virtual Selectable FindSelectableOnUp() { return Find(m_Navigation.selectOnUp, Vector3.up, Navigation.Mode.Vertical); }
-		public virtual Selectable FindSelectableOnDown() { return Find(m_Navigation.selectOnDown, Vector3.down, Navigation.Mode.Vertical); }
-
 		public virtual void OnMove(AxisEventData eventData)
 		{
 			Selectable sel = null;
 			switch (eventData.moveDir)
 			{
-				case MoveDirection.Right: sel = FindSelectableOnRight(); break;
-				case MoveDirection.Up: sel = FindSelectableOnUp(); break;
-				case MoveDirection.Left: sel = FindSelectableOnLeft(); break;
-				case MoveDirection.Down: sel = FindSelectableOnDown(); break;
+				case MoveDirection.Right: sel = Find(m_Navigation.selectOnRight, Vector3.right, Navigation.Mode.Horizontal); break;
+				case MoveDirection.Up: sel = Find(m_Navigation.selectOnUp, Vector3.up, Navigation.Mode.Vertical); break;
+				case MoveDirection.Left: sel = Find(m_Navigation.selectOnLeft, Vector3.left, Navigation.Mode.Horizontal); break;
+				case MoveDirection.Down: sel = Find(m_Navigation.selectOnDown, Vector3.down, Navigation.Mode.Vertical); break;
 			}
 			if (sel != null && sel.IsActive()) eventData.selectedObject = sel.gameObject;
 		}
@@ -155,7 +150,7 @@ namespace UnityEngine.UI
 	{
 		[Serializable] public class ToggleEvent : UnityEvent<bool> { }
 		public ToggleEvent onValueChanged = new ToggleEvent();
-		[SerializeField] ToggleGroup m_Group;
+		ToggleGroup m_Group;
 		[SerializeField] bool m_IsOn;
 
 		public ToggleGroup group
