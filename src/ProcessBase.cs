@@ -6,7 +6,7 @@ using UnityEngine;
 /// then Update or PauseUpdate while paused, then Finalize), then updates the children in priority
 /// order. A process whose Update sequence ends goes on to finalize.
 /// </summary>
-public class ProcessBase : UnityEngine.Object, IProcessBase {
+public class ProcessBase : IProcessBase {
 	public ProcessBase( string processName ) {
 		this.processName = processName;
 		ChildProcessManager = new ProcessManager();

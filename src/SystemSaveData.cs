@@ -13,6 +13,7 @@ public class SystemSaveData : SaveDataBase
 	/// One binding: inputType holds an InputType value, joystickIndex is an axis index, and keyCode
 	/// is a KeyCode. joystickIndex -1 marks the slot unbound.
 	/// </summary>
+	[System.Serializable]
 	public struct Config
 	{
 		public int inputType;
@@ -159,6 +160,7 @@ public class SystemSaveData : SaveDataBase
 	/// </summary>
 	public override void ClearSave ()
 	{
+		version = SystemSaveDataInfo.SaveDataVersion;
 		seVolume = 50;
 		bgmVolume = 50;
 		screenMode = (int)ScreenMode.Full;

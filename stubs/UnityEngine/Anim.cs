@@ -33,7 +33,6 @@ namespace UnityEngine
 		public AnimatorCullingMode cullingMode { get; set; }
 		public AnimatorUpdateMode updateMode { get; set; }
 		public Vector3 deltaPosition => Vector3.zero;
-		public static int StringToHash(string n) { unchecked { int h = (int)2166136261; foreach (char c in n) h = (h ^ c) * 16777619; return h; } }
 		public void Play(string s, int layer = -1, float t = float.NegativeInfinity) { state = s; playedFrame = Time.frameCount; }
 		public void Play(int hash, int layer = -1, float t = float.NegativeInfinity) => Play(hash.ToString(), layer, t);
 		public void PlayInFixedTime(string s, int layer = -1, float t = 0) => Play(s, layer);

@@ -26,7 +26,6 @@ namespace UnityEngine
 	public class Shader : Object
 	{
 		public static Shader Find(string n) => new Shader { name = n };
-		public static int PropertyToID(string n) => n.GetHashCode();
 	}
 	public class Material : Object
 	{
@@ -88,8 +87,6 @@ namespace UnityEngine
 		public static RenderTexture active { get; set; }
 		public bool Create() => true;
 		public void Release() { }
-		public static RenderTexture GetTemporary(int w, int h, int d = 0) => new RenderTexture(w, h, d);
-		public static void ReleaseTemporary(RenderTexture t) { }
 	}
 	public class Sprite : Object
 	{
@@ -105,9 +102,7 @@ namespace UnityEngine
 		public Font(string n) { name = n; }
 		public Material material { get; set; }
 		public bool dynamic => true;
-		public int fontSize => 16;
 		public void RequestCharactersInTexture(string s, int size = 0, FontStyle st = FontStyle.Normal) { }
-		public static Font CreateDynamicFontFromOSFont(string n, int size) => new Font(n);
 	}
 	public class Mesh : Object
 	{
@@ -141,7 +136,6 @@ namespace UnityEngine
 	public class MeshFilter : Component
 	{
 		public Mesh mesh { get; set; } = new Mesh();
-		public Mesh sharedMesh { get { return mesh; } set { mesh = value; } }
 	}
 	public class TrailRenderer : Renderer
 	{

@@ -17,8 +17,6 @@ namespace UnityEngine
 		public static Vector2 mouseScrollDelta { get; private set; }
 		public static string inputString { get; private set; } = "";
 		public static bool anyKeyDown => held.Any(k => !last.Contains(k));
-		public static IMECompositionMode imeCompositionMode { get; set; }
-		public static Vector2 compositionCursorPos { get; set; }
 
 		public static void LoadKeyScript(string text)
 		{
@@ -90,10 +88,8 @@ namespace UnityEngine
 			return 0;
 		}
 		public static string[] GetJoystickNames() => new string[0];
-		public static void ResetInputAxes() { held.Clear(); axes.Clear(); }
 	}
 
-	public enum IMECompositionMode { Auto, On, Off }
 
 	public enum KeyCode
 	{

@@ -50,7 +50,7 @@ namespace UnityEngine
 			if (e != null) { JsonArray a = new JsonArray(); if (v != null) foreach (object x in (IEnumerable)v) a.Add(Write(x, e, depth + 1)); return a; }
 			JsonObject ob = new JsonObject();
 			if (depth > 10) return ob;
-			if (v == null) v = Activator.CreateInstance(t, true);
+			if (v == null) v = New(t);
 			foreach (FieldInfo f in Fields(t)) ob[f.Name] = Write(f.GetValue(v), f.FieldType, depth + 1);
 			return ob;
 		}
@@ -59,7 +59,7 @@ namespace UnityEngine
 		public static object FromJson(string json, Type t)
 		{
 			if (string.IsNullOrEmpty(json)) return t.IsValueType ? Activator.CreateInstance(t) : null;
-			object o = typeof(ScriptableObject).IsAssignableFrom(t) ? ScriptableObject.CreateInstance(t) : Activator.CreateInstance(t, true);
+			object o = New(t);
 			return Fill(o, JsonNode.Parse(json, null, read) as JsonObject);
 		}
 		public static void FromJsonOverwrite(string json, object o) { if (!string.IsNullOrEmpty(json)) Fill(o, JsonNode.Parse(json, null, read) as JsonObject); }
@@ -85,8 +85,9 @@ namespace UnityEngine
 				foreach (object x in items) l.Add(x);
 				return l;
 			}
-			return Fill(old ?? Activator.CreateInstance(t, true), n as JsonObject);
+			return Fill(old ?? New(t), n as JsonObject);
 		}
+		static object New(Type t) => t.IsValueType || t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null ? Activator.CreateInstance(t, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
 		static double Num(JsonNode n)
 		{
 			JsonValue v = (JsonValue)n;

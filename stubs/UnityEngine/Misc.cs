@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (Debug, Application, Screen, QualitySettings, SceneManager, Cursor, Gizmos, LayerMask).
+// Stand-in for the Unity engine (Debug, Application, Screen, QualitySettings, SceneManager, Gizmos, LayerMask).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -10,23 +10,15 @@ namespace UnityEngine
 	{
 		public static void Log(object m) => Console.WriteLine(m);
 		public static void Log(object m, Object c) => Log(m);
-		public static void LogFormat(string f, params object[] a) => Log(string.Format(f, a));
 		public static void LogWarning(object m) => Console.WriteLine("Warning: " + m);
 		public static void LogWarning(object m, Object c) => LogWarning(m);
-		public static void LogWarningFormat(string f, params object[] a) => LogWarning(string.Format(f, a));
 		public static void LogError(object m) => Console.WriteLine("Error: " + m);
 		public static void LogError(object m, Object c) => LogError(m);
-		public static void LogErrorFormat(string f, params object[] a) => LogError(string.Format(f, a));
 		public static void LogException(Exception e) => Console.WriteLine("Exception: " + e);
-		public static void Assert(bool c, object m = null) { if (!c) LogError("Assertion failed: " + m); }
-		public static void DrawLine(Vector3 a, Vector3 b, Color c = default, float t = 0) { }
-		public static void DrawRay(Vector3 a, Vector3 d, Color c = default, float t = 0) { }
-		public static void Break() { }
 	}
 
 	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, LinuxPlayer = 13, LinuxEditor = 16 }
 	public enum SystemLanguage { Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese, Finnish, French, German, Greek, Hebrew, Hugarian, Icelandic, Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown, Hungarian = 18 }
-	public enum ThreadPriority { Low, BelowNormal, Normal, High = 4 }
 
 	public static class Application
 	{
@@ -37,18 +29,11 @@ namespace UnityEngine
 		public static string streamingAssetsPath => Root + "/Data/StreamingAssets";
 		public static string loadedLevelName => SceneManagement.SceneManager.GetActiveScene().name;
 		public static bool isEditor => false;
-		public static bool isPlaying => true;
-		public static bool isFocused => true;
-		public static bool runInBackground { get; set; }
 		public static int targetFrameRate { get; set; } = -1;
-		public static ThreadPriority backgroundLoadingPriority { get; set; }
 		public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
 		public static SystemLanguage systemLanguage => SystemLanguage.English;
-		public static string version => "1.0";
 		public static void Quit() => PlayerLoopHost.QuitRequested = true;
 		public static void OpenURL(string u) => Debug.Log("OpenURL " + u);
-		public static void LoadLevel(string n) => SceneManagement.SceneManager.LoadScene(n);
-		public static AsyncOperation LoadLevelAsync(string n) { LoadLevel(n); return new AsyncOperation(); }
 		public static AsyncOperation LoadLevelAdditiveAsync(string n) => new AsyncOperation();
 	}
 
@@ -71,7 +56,6 @@ namespace UnityEngine
 		public static int width { get; private set; } = 1920;
 		public static int height { get; private set; } = 1080;
 		public static bool fullScreen { get; set; }
-		public static int sleepTimeout { get; set; }
 		public static Resolution[] resolutions => new[] { (1280, 720), (1366, 768), (1600, 900), (1920, 1080) }.Select(r => new Resolution { width = r.Item1, height = r.Item2, refreshRate = 60 }).ToArray();
 		public static void SetResolution(int w, int h, bool full, int rate = 0) { width = w; height = h; fullScreen = full; }
 	}
@@ -82,17 +66,6 @@ namespace UnityEngine
 		public static string[] names { get; } = { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" };
 		public static int GetQualityLevel() => level;
 		public static void SetQualityLevel(int l, bool applyExpensive = true) => level = Mathf.Clamp(l, 0, names.Length - 1);
-		public static int vSyncCount { get; set; } = 1;
-		public static int antiAliasing { get; set; }
-	}
-
-	public enum CursorLockMode { None, Locked, Confined }
-	public enum CursorMode { Auto, ForceSoftware }
-	public static class Cursor
-	{
-		public static bool visible { get; set; } = true;
-		public static CursorLockMode lockState { get; set; }
-		public static void SetCursor(Texture2D t, Vector2 hot, CursorMode m) { }
 	}
 
 	public static class Gizmos
@@ -103,7 +76,6 @@ namespace UnityEngine
 		public static void DrawSphere(Vector3 c, float r) { }
 		public static void DrawWireSphere(Vector3 c, float r) { }
 		public static void DrawCube(Vector3 c, Vector3 s) { }
-		public static void DrawWireCube(Vector3 c, Vector3 s) { }
 	}
 
 	public static class Profiler { public static int maxNumberOfSamplesPerFrame { get; set; } }
@@ -116,8 +88,6 @@ namespace UnityEngine
 		public static implicit operator int(LayerMask m) => m.value;
 		public static implicit operator LayerMask(int v) => new LayerMask { value = v };
 		public static int NameToLayer(string n) { if (!names.Contains(n)) names.Add(n); return names.IndexOf(n); }
-		public static string LayerToName(int l) => l >= 0 && l < names.Count ? names[l] : "";
-		public static int GetMask(params string[] n) => n.Aggregate(0, (m, x) => m | 1 << NameToLayer(x));
 	}
 
 	[AttributeUsage(AttributeTargets.Field)] public abstract class PropertyAttribute : Attribute { }
@@ -145,7 +115,5 @@ namespace UnityEngine.SceneManagement
 			if (m == LoadSceneMode.Single) SetName(n);
 		}
 		public static void LoadScene(int i, LoadSceneMode m = LoadSceneMode.Single) => LoadScene(active.name, m);
-		public static AsyncOperation LoadSceneAsync(string n, LoadSceneMode m = LoadSceneMode.Single) { LoadScene(n, m); return new AsyncOperation(); }
-		public static AsyncOperation UnloadSceneAsync(string n) => new AsyncOperation();
 	}
 }

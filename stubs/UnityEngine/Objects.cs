@@ -109,15 +109,7 @@ namespace UnityEngine
 				foreach (Component c in p.gameObject.comps) if (Alive(c) && t.IsInstanceOfType(c)) return c;
 			return null;
 		}
-		public T[] GetComponentsInParent<T>(bool inactive = false)
-		{
-			List<T> r = new List<T>();
-			for (Transform p = transform; p != null; p = p.parent) r.AddRange(p.gameObject.GetComponents<T>());
-			return r.ToArray();
-		}
 		public void SendMessage(string m, object arg = null, SendMessageOptions o = SendMessageOptions.RequireReceiver) => Engine.Send(this, m, arg);
-		public void SendMessage(string m, SendMessageOptions o) => Engine.Send(this, m, null);
-		public void BroadcastMessage(string m, object arg = null, SendMessageOptions o = SendMessageOptions.RequireReceiver) { foreach (GameObject g in Engine.Tree(this, false)) Engine.Send(g, m, arg); }
 		public static GameObject Find(string n)
 		{
 			foreach (GameObject g in Engine.objects.ToArray())
@@ -156,9 +148,7 @@ namespace UnityEngine
 		public void GetComponentsInChildren<T>(bool inactive, List<T> r) => go.GetComponentsInChildren(inactive, r);
 		public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
 		public Component GetComponentInParent(Type t) => go.GetComponentInParent(t);
-		public T[] GetComponentsInParent<T>(bool inactive = false) => go.GetComponentsInParent<T>(inactive);
 		public void SendMessage(string m, object arg = null, SendMessageOptions o = SendMessageOptions.RequireReceiver) => go.SendMessage(m, arg);
-		public void BroadcastMessage(string m, object arg = null, SendMessageOptions o = SendMessageOptions.RequireReceiver) => go.BroadcastMessage(m, arg);
 	}
 
 	public class Behaviour : Component
@@ -181,7 +171,6 @@ namespace UnityEngine
 		public void StopCoroutine(IEnumerator e) { foreach (Coroutine c in routines) if (c.stack.Count > 0 && c.stack.First() == e) c.dead = true; }
 		public void StopCoroutine(string m) { foreach (Coroutine c in routines) if (c.method == m) c.dead = true; }
 		public void StopAllCoroutines() { foreach (Coroutine c in routines) c.dead = true; }
-		public static void print(object o) => Debug.Log(o);
 	}
 
 	public class ScriptableObject : Object

@@ -39,11 +39,14 @@ namespace UnityEngine
 		public static float timeScale { get; set; } = 1;
 		public static int frameCount { get; internal set; }
 		public static int captureFramerate { get; set; }
-		public static float realtimeSinceStartup => unscaledTime;
+		// Frame time plus 0.1 ms per read: loops that wait for real time to pass end, and runs repeat exactly.
+		public static float realtimeSinceStartup => unscaledTime + ++reads * 1e-4f;
+		static int reads;
 		internal static void Reset() { time = unscaledTime = deltaTime = unscaledDeltaTime = 0; frameCount = 0; timeScale = 1; captureFramerate = 0; }
 		internal static void Advance()
 		{
 			frameCount++;
+			reads = 0;
 			unscaledDeltaTime = 1f / (captureFramerate > 0 ? captureFramerate : 60);
 			deltaTime = unscaledDeltaTime * timeScale;
 			time += deltaTime; unscaledTime += unscaledDeltaTime;

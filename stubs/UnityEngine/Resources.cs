@@ -42,6 +42,7 @@ namespace UnityEngine
 			string pf = Path.Combine(Root, path + ".prefab.json");
 			if (f != null && t.IsAssignableFrom(typeof(TextAsset))) o = new TextAsset { data = File.ReadAllBytes(f), name = Path.GetFileName(path) };
 			else if (File.Exists(pf) && (t == typeof(Object) || t == typeof(GameObject))) o = Prefab(JsonNode.Parse(File.ReadAllText(pf)), null);
+			else if ((t == typeof(Object) || t == typeof(GameObject)) && PrefabLayout.Load(Path.Combine(Root, path + ".prefab.txt"), Path.GetFileName(path)) is GameObject pl) o = pl;
 			else if (t == typeof(TextAsset)) o = null;
 			else o = Placeholder(t == typeof(Object) ? kinds.FirstOrDefault(k => path.EndsWith(k.end)).t ?? typeof(GameObject) : t, Path.GetFileName(path));
 			return cache[(path, t)] = o;
@@ -87,7 +88,6 @@ namespace UnityEngine
 		public static T GetBuiltinResource<T>(string path) where T : Object => (T)Placeholder(typeof(T), path);
 		public static Object GetBuiltinResource(Type t, string path) => Placeholder(t, path);
 		public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation();
-		public static void UnloadAsset(Object o) { }
 	}
 
 	public class AssetBundleRequest : AsyncOperation

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -16,7 +17,30 @@ public class BootTests
 		Assert.Equal(2, QualitySettings.GetQualityLevel());
 		var bytes = File.ReadAllBytes(file);
 
-		new GameRun(run.DataDir).Boot("Title", frames: 30);
+		new GameRun(keepData: true).Boot("Title", frames: 30);
 		Assert.Equal(bytes, File.ReadAllBytes(file));
+	}
+}
+
+public class BootSaveVersionTests
+{
+	static string SaveFile(GameRun run) { return Path.Combine(run.DataDir, "Saves", "SystemData.save"); }
+
+	[Fact]
+	public void SettingsOfACurrentSaveAreAppliedAndAnOldSaveIsReset()
+	{
+		var run = new GameRun().Boot("Title", frames: 10);
+		string json = Regex.Replace(File.ReadAllText(SaveFile(run)), @"\s", "");
+		File.WriteAllText(SaveFile(run), json.Replace("\"screenMode\":0", "\"screenMode\":1").Replace("\"screenSize\":4", "\"screenSize\":0").Replace("\"graphicQuality\":0", "\"graphicQuality\":2"));
+		new GameRun(keepData: true).Boot("Title", frames: 10);
+		Assert.Equal(1280, Screen.width);
+		Assert.False(Screen.fullScreen);
+		Assert.Equal(0, QualitySettings.GetQualityLevel());
+
+		File.WriteAllText(SaveFile(run), json.Replace("\"version\":1235", "\"version\":1000").Replace("\"screenSize\":4", "\"screenSize\":0"));
+		var old = new GameRun(keepData: true).Boot("Title", frames: 10);
+		Assert.Contains("System saveData version is old :1000", old.Log);
+		Assert.Equal(1920, Screen.width);
+		Assert.Contains("\"version\":1235", Regex.Replace(File.ReadAllText(SaveFile(run)), @"\s", ""));
 	}
 }

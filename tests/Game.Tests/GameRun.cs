@@ -10,14 +10,16 @@ using Xunit;
 /// </summary>
 public class GameRun
 {
-	public string DataDir { get; private set; }
+	// One data folder for the test process (the game keeps its paths in statics), emptied for each new run.
+	static readonly string root = Directory.CreateTempSubdirectory("game").FullName;
+	public string DataDir { get { return root; } }
 	readonly StringWriter log = new StringWriter();
 
-	public GameRun(string dataDir = null)
+	public GameRun(bool keepData = false)
 	{
-		DataDir = dataDir ?? Directory.CreateTempSubdirectory("game").FullName;
-		Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
-		Environment.SetEnvironmentVariable("STEAM_WORKSHOP_DIR", Path.Combine(DataDir, "Workshop"));
+		if (!keepData) { Directory.Delete(root, true); Directory.CreateDirectory(root); }
+		Environment.SetEnvironmentVariable("GAME_DATA_DIR", root);
+		Environment.SetEnvironmentVariable("STEAM_WORKSHOP_DIR", Path.Combine(root, "Workshop"));
 	}
 
 	public string Log { get { return log.ToString(); } }

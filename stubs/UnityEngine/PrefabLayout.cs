@@ -1,0 +1,64 @@
+// Stand-in for Unity prefabs: Resources/<path>.prefab.txt describes a prefab's objects only as far as the game's code needs
+// their layout (nothing renders). One line per object: "PATH [Type [member=value ...] ...]", PATH under the root ("." = the root),
+// members of the type before them (a value "@PATH" names an object of the prefab, "quoted" may hold spaces), members before any
+// type set the GameObject's own (active=false). Objects and components not described stay lazy placeholders.
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text.RegularExpressions;
+
+namespace UnityEngine
+{
+	static class PrefabLayout
+	{
+		const BindingFlags All = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+
+		internal static GameObject Load(string file, string name)
+		{
+			if (!File.Exists(file)) return null;
+			GameObject root = new GameObject(name, true, true) { placeholder = true };
+			foreach (string raw in File.ReadAllLines(file))
+			{
+				string[] w = Regex.Matches(raw.Split('#')[0], "\"[^\"]*\"|\\S+").Select(m => m.Value.Trim('"')).ToArray();
+				if (w.Length == 0) continue;
+				object target = At(root, w[0]).gameObject;
+				foreach (string s in w.Skip(1))
+				{
+					int eq = s.IndexOf('=');
+					if (eq < 0) { target = Engine.Get(target as GameObject ?? ((Component)target).gameObject, Find(s)); continue; }
+					Set(target, s.Substring(0, eq), s.Substring(eq + 1), root);
+				}
+			}
+			return root;
+		}
+
+		static Transform At(GameObject root, string path) => path == "." ? root.transform : root.transform.Find(path);
+
+		static Type Find(string n) => AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(n) ?? a.GetType("UnityEngine." + n) ?? a.GetType("UnityEngine.UI." + n))
+			.FirstOrDefault(t => t != null) ?? throw new TypeLoadException("prefab layout: no type " + n);
+
+		// "a.b=v" sets b inside the value of a (a struct such as navigation) and writes it back.
+		static object Set(object o, string member, string v, GameObject root)
+		{
+			int dot = member.IndexOf('.');
+			string n = dot < 0 ? member : member.Substring(0, dot);
+			for (Type t = o.GetType(); t != null; t = t.BaseType)
+			{
+				FieldInfo f = t.GetField(n, All | BindingFlags.DeclaredOnly);
+				PropertyInfo p = f == null ? t.GetProperty(n, All | BindingFlags.DeclaredOnly) : null;
+				Type vt = f?.FieldType ?? p?.PropertyType;
+				if (vt == null) continue;
+				object x = dot >= 0 ? Set(f != null ? f.GetValue(o) : p.GetValue(o), member.Substring(dot + 1), v, root) : v.StartsWith("@") ? Ref(At(root, v.Substring(1)), vt)
+					: vt.IsEnum ? Enum.Parse(vt, v) : vt == typeof(Vector3) ? (object)new Vector3(F(v, 0), F(v, 1), F(v, 2)) : Convert.ChangeType(v, vt, CultureInfo.InvariantCulture);
+				if (f != null) f.SetValue(o, x); else p.SetValue(o, x);
+				return o;
+			}
+			throw new MissingMemberException(o.GetType().Name, member);
+		}
+
+		static float F(string v, int i) => v.Split(',') is string[] a && i < a.Length ? float.Parse(a[i], CultureInfo.InvariantCulture) : 0;
+		static object Ref(Transform t, Type vt) => vt == typeof(GameObject) ? t.gameObject : typeof(Transform).IsAssignableFrom(vt) ? t : (object)t.GetComponent(vt);
+	}
+}
