@@ -1,4 +1,4 @@
-// Stand-in for Unity's Standard Assets image effects (camera post effects: values kept, nothing drawn).
+// Stand-in for the Unity engine (Standard Assets image effects on cameras: values kept, nothing drawn).
 namespace UnityStandardAssets.ImageEffects
 {
 	using UnityEngine;

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Text.Json.Nodes;
 
 namespace UnityEngine
 {
@@ -39,28 +38,11 @@ namespace UnityEngine
 		{
 			if (cache.TryGetValue((path, t), out Object o)) return o;
 			string f = TextFile(path);
-			string pf = Path.Combine(Root, path + ".prefab.json");
 			if (f != null && t.IsAssignableFrom(typeof(TextAsset))) o = new TextAsset { data = File.ReadAllBytes(f), name = Path.GetFileName(path) };
-			else if (File.Exists(pf) && (t == typeof(Object) || t == typeof(GameObject))) o = Prefab(JsonNode.Parse(File.ReadAllText(pf)), null);
 			else if ((t == typeof(Object) || t == typeof(GameObject)) && PrefabLayout.Load(Path.Combine(Root, path + ".prefab.txt"), Path.GetFileName(path)) is GameObject pl) o = pl;
 			else if (t == typeof(TextAsset)) o = null;
 			else o = Placeholder(t == typeof(Object) ? kinds.FirstOrDefault(k => path.EndsWith(k.end)).t ?? typeof(GameObject) : t, Path.GetFileName(path));
 			return cache[(path, t)] = o;
-		}
-		// A shipped prefab: {"name", "active", "tag", "components": ["Type" | {"type", "fields": {...}}], "children": [...]}
-		static GameObject Prefab(JsonNode n, GameObject parent)
-		{
-			GameObject g = new GameObject((string)n["name"] ?? "", true, true) { placeholder = true, activeSelfFlag = (bool?)n["active"] ?? true, tag = (string)n["tag"] ?? "Untagged" };
-			if (parent != null) g.transform.SetParent(parent.transform, false);
-			foreach (JsonNode c in n["components"]?.AsArray() ?? new JsonArray())
-			{
-				string tn = c is JsonObject ? (string)c["type"] : (string)c;
-				Type t = AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => a.GetTypes()).First(x => x.FullName == tn || x.Name == tn);
-				Component k = Engine.Get(g, t);
-				if (c is JsonObject && c["fields"] != null) JsonUtility.FromJsonOverwrite(c["fields"].ToJsonString(), k);
-			}
-			foreach (JsonNode c in n["children"]?.AsArray() ?? new JsonArray()) Prefab(c, g);
-			return g;
 		}
 		internal static Object Placeholder(Type t, string name)
 		{
