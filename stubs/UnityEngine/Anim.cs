@@ -66,7 +66,7 @@ namespace UnityEngine
 		public T GetBehaviour<T>() where T : StateMachineBehaviour
 		{
 			T b = behaviours.OfType<T>().FirstOrDefault();
-			if (b == null && go.placeholder) behaviours.Add(b = ScriptableObject.CreateInstance<T>());
+			if (b == null) behaviours.Add(b = ScriptableObject.CreateInstance<T>()); // the controller (art) isn't shipped
 			return b;
 		}
 		public T[] GetBehaviours<T>() where T : StateMachineBehaviour => behaviours.OfType<T>().ToArray();

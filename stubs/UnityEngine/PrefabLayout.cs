@@ -1,7 +1,8 @@
 // Stand-in for Unity prefabs: Resources/<path>.prefab.txt describes a prefab's objects only as far as the game's code needs
 // their layout (nothing renders). One line per object: "PATH [Type [member=value ...] ...]", PATH under the root ("." = the root),
 // members of the type before them (a value "@PATH" names an object of the prefab, "quoted" may hold spaces), members before any
-// type set the GameObject's own (active=false). Objects and components not described stay lazy placeholders.
+// type set the GameObject's own (active=false); "PATH!" holds only the listed components and children. Objects and components
+// not described stay lazy placeholders.
 using System;
 using System.Globalization;
 using System.IO;
@@ -21,15 +22,17 @@ namespace UnityEngine
 			GameObject root = new GameObject(name, true, true) { placeholder = true };
 			foreach (string raw in File.ReadAllLines(file))
 			{
-				string[] w = Regex.Matches(raw.Split('#')[0], "\"[^\"]*\"|\\S+").Select(m => m.Value.Trim('"')).ToArray();
+				string[] w = Regex.Matches(raw.Split('#')[0], "(?:[^\\s\"]|\"[^\"]*\")+").Select(m => m.Value.Replace("\"", "")).ToArray();
 				if (w.Length == 0) continue;
-				object target = At(root, w[0]).gameObject;
+				GameObject g = At(root, w[0].TrimEnd('!')).gameObject;
+				object target = g;
 				foreach (string s in w.Skip(1))
 				{
 					int eq = s.IndexOf('=');
-					if (eq < 0) { target = Engine.Get(target as GameObject ?? ((Component)target).gameObject, Find(s)); continue; }
-					Set(target, s.Substring(0, eq), s.Substring(eq + 1), root);
+					if (eq < 0) target = Engine.Get(g, Find(s));
+					else Set(target, s.Substring(0, eq), s.Substring(eq + 1), root);
 				}
+				if (w[0].EndsWith("!")) g.placeholder = false;
 			}
 			return root;
 		}
@@ -51,14 +54,13 @@ namespace UnityEngine
 				Type vt = f?.FieldType ?? p?.PropertyType;
 				if (vt == null) continue;
 				object x = dot >= 0 ? Set(f != null ? f.GetValue(o) : p.GetValue(o), member.Substring(dot + 1), v, root) : v.StartsWith("@") ? Ref(At(root, v.Substring(1)), vt)
-					: vt.IsEnum ? Enum.Parse(vt, v) : vt == typeof(Vector3) ? (object)new Vector3(F(v, 0), F(v, 1), F(v, 2)) : Convert.ChangeType(v, vt, CultureInfo.InvariantCulture);
+					: vt.IsEnum ? Enum.Parse(vt, v) : Convert.ChangeType(v, vt, CultureInfo.InvariantCulture);
 				if (f != null) f.SetValue(o, x); else p.SetValue(o, x);
 				return o;
 			}
 			throw new MissingMemberException(o.GetType().Name, member);
 		}
 
-		static float F(string v, int i) => v.Split(',') is string[] a && i < a.Length ? float.Parse(a[i], CultureInfo.InvariantCulture) : 0;
 		static object Ref(Transform t, Type vt) => vt == typeof(GameObject) ? t.gameObject : typeof(Transform).IsAssignableFrom(vt) ? t : (object)t.GetComponent(vt);
 	}
 }

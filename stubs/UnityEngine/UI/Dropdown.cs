@@ -1,4 +1,4 @@
-// Stand-in for Unity's UI/event system (UnityEngine.UI.Dropdown): options and value kept; Show builds the "Dropdown List" from the template, one item per option.
+// Stand-in for Unity's UI/event system (UnityEngine.UI.Dropdown): options and value kept; Show builds the "Dropdown List" from the template, one item per option, each a template's height below the last.
 using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
@@ -100,6 +100,7 @@ namespace UnityEngine.UI
 			for (int i = 0; i < options.Count; i++)
 			{
 				var item = CreateItem(itemTemplate);
+				item.transform.localPosition = itemTemplate.transform.localPosition - new Vector3(0, (i + 1) * ((RectTransform)itemTemplate.transform).rect.height);
 				item.gameObject.SetActive(true);
 				item.gameObject.name = "Item " + i + (options[i].text != null ? ": " + options[i].text : "");
 				if (item.text) item.text.text = options[i].text;

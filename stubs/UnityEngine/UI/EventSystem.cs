@@ -1,6 +1,7 @@
 // Stand-in for Unity's UI/event system (UnityEngine.EventSystems: EventSystem, input modules, event data, ExecuteEvents, handler interfaces).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine.EventSystems
 {
@@ -133,4 +134,61 @@ namespace UnityEngine.EventSystems
 	}
 
 	public abstract class PointerInputModule : BaseInputModule { }
+
+	// The event system prefab's pointer module. Raycast targets are active Graphics under a root canvas (which spans the screen,
+	// centre at its origin), topmost by canvas sorting order then drawing order. Enter/exit follow the pointer; a left press
+	// selects the pressed selectable (or nothing), a left release over the pressed click handler clicks it.
+	public class StandaloneInputModule : PointerInputModule
+	{
+		readonly List<GameObject> over = new List<GameObject>();
+		GameObject pressed;
+
+		public override void Process()
+		{
+			GameObject hit = Raycast(Input.mousePosition);
+			var data = new PointerEventData(eventSystem) { pointerEnter = hit };
+			var now = new List<GameObject>();
+			for (var t = hit ? hit.transform : null; t != null; t = t.parent) now.Add(t.gameObject);
+			foreach (var g in over) if (!now.Contains(g)) ExecuteEvents.Execute(g, data, ExecuteEvents.pointerExitHandler);
+			foreach (var g in now) if (!over.Contains(g)) ExecuteEvents.Execute(g, data, ExecuteEvents.pointerEnterHandler);
+			over.Clear(); over.AddRange(now);
+			if (Input.GetMouseButtonDown(0))
+			{
+				pressed = Handler<IPointerClickHandler>(hit);
+				var sel = Handler<ISelectHandler>(hit);
+				eventSystem.SetSelectedGameObject(sel && sel.GetComponents<UI.Selectable>().All(s => s.IsInteractable()) ? sel : null, data);
+			}
+			if (Input.GetMouseButtonUp(0))
+			{
+				if (pressed && pressed == Handler<IPointerClickHandler>(hit)) ExecuteEvents.Execute(pressed, data, ExecuteEvents.pointerClickHandler);
+				pressed = null;
+			}
+		}
+
+		static GameObject Handler<T>(GameObject g)
+		{
+			for (var t = g ? g.transform : null; t != null; t = t.parent)
+				if (t.GetComponents<Component>().Any(c => c is T && (!(c is Behaviour b) || b.isActiveAndEnabled))) return t.gameObject;
+			return null;
+		}
+
+		static GameObject Raycast(Vector3 m)
+		{
+			GameObject best = null;
+			int bestOrder = int.MinValue;
+			var p = new Vector3(m.x - Screen.width / 2f, m.y - Screen.height / 2f);
+			foreach (var root in Engine.objects.ToArray())
+			{
+				if (!Object.Alive(root) || root.transform.parent != null || !(root.transform is RectTransform)) continue;
+				foreach (var g in Engine.Tree(root, false))
+				{
+					if (!g.GetComponents<UI.Graphic>().Any(x => x.enabled) || !(g.transform is RectTransform r)) continue;
+					var canvas = g.GetComponentInParent<Canvas>() as Canvas;
+					int order = canvas ? canvas.sortingOrder : 0;
+					if (order >= bestOrder && r.rect.Contains(r.InverseTransformPoint(root.transform.TransformPoint(p)))) { best = g; bestOrder = order; }
+				}
+			}
+			return best;
+		}
+	}
 }

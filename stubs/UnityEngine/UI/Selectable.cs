@@ -143,7 +143,8 @@ namespace UnityEngine.UI
 			if (eventData == null || eventData.button == PointerEventData.InputButton.Left) Press();
 		}
 
-		public virtual void OnSubmit(BaseEventData eventData) { Press(); }
+		// An animated button goes to its Pressed state (the exit of which its state behaviours see next frame).
+		public virtual void OnSubmit(BaseEventData eventData) { Press(); if (IsActive() && IsInteractable()) foreach (var a in GetComponents<Animator>()) a.Play("Pressed"); }
 	}
 
 	public class Toggle : Selectable, IPointerClickHandler, ISubmitHandler
