@@ -20,6 +20,15 @@ public class BootTests
 		new GameRun(keepData: true).Boot("Title", frames: 30);
 		Assert.Equal(bytes, File.ReadAllBytes(file));
 	}
+
+	[Fact]
+	public void CompanyLogoPlaysTheLogoDemoThenTheTitle()
+	{
+		var run = new GameRun().Boot("CompanyLogo");
+		run.StepUntil(() => GameRun.Running<DemoApplication>(), 120);
+		Assert.False(GameRun.Running<TitleApplication>());
+		run.StepUntil(() => GameRun.Running<TitleApplication>() && !GameRun.Running<DemoApplication>(), 1800);
+	}
 }
 
 public class BootSaveVersionTests

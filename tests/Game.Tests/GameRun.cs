@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -63,4 +65,13 @@ public class GameRun
 		var s = Log;
 		return s.Length > chars ? s.Substring(s.Length - chars) : s;
 	}
+
+	static IEnumerable<ProcessBase> Processes(ProcessBase p)
+	{
+		var list = (List<ProcessBase>)typeof(ProcessManager).GetField("processList", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(p.ChildProcessManager);
+		return list.SelectMany(c => Processes(c).Prepend(c));
+	}
+
+	/// <summary>Whether a process of type T runs in the game's process tree.</summary>
+	public static bool Running<T>() { return GameSystem.MainProces != null && Processes(GameSystem.MainProces).Any(p => p is T); }
 }

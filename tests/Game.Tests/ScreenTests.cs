@@ -47,13 +47,7 @@ public class ScreenTests
 
 	static T Text<T>(string path) where T : Component => GameObject.Find(path).GetComponent<T>();
 
-	static IEnumerable<ProcessBase> Processes(ProcessBase p)
-	{
-		var list = (List<ProcessBase>)typeof(ProcessManager).GetField("processList", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(p.ChildProcessManager);
-		return list.SelectMany(c => Processes(c).Prepend(c));
-	}
-
-	static bool Running<T>() => Processes(GameSystem.MainProces).Any(p => p is T);
+	static bool Running<T>() => GameRun.Running<T>();
 
 	static SystemSaveData SystemSave => JsonUtility.FromJson<SystemSaveData>(File.ReadAllText(Saves + "SystemData.save"));
 
