@@ -84,6 +84,7 @@ public class ProcessBase : IProcessBase {
 				updater = UpdateProcess();
 				OnEndInitializeProcess();
 			}
+			EventManager.Update( isPause, true );
 		}
 		else if( isFinalizing == false ) {
 			if( isPause != lastPause ) {

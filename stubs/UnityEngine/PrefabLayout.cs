@@ -54,13 +54,15 @@ namespace UnityEngine
 				Type vt = f?.FieldType ?? p?.PropertyType;
 				if (vt == null) continue;
 				object x = dot >= 0 ? Set(f != null ? f.GetValue(o) : p.GetValue(o), member.Substring(dot + 1), v, root) : v.StartsWith("@") ? Ref(At(root, v.Substring(1)), vt)
-					: vt.IsEnum ? Enum.Parse(vt, v) : Convert.ChangeType(v, vt, CultureInfo.InvariantCulture);
+					: vt.IsEnum ? Enum.Parse(vt, v) : vt == typeof(Vector2) ? (object)new Vector2(F(v, 0), F(v, 1)) : vt == typeof(Vector3) ? new Vector3(F(v, 0), F(v, 1), F(v, 2))
+					: Convert.ChangeType(v, vt, CultureInfo.InvariantCulture);
 				if (f != null) f.SetValue(o, x); else p.SetValue(o, x);
 				return o;
 			}
 			throw new MissingMemberException(o.GetType().Name, member);
 		}
 
+		static float F(string v, int i) => float.Parse(v.Split(',')[i], CultureInfo.InvariantCulture);
 		static object Ref(Transform t, Type vt) => vt == typeof(GameObject) ? t.gameObject : typeof(Transform).IsAssignableFrom(vt) ? t : (object)t.GetComponent(vt);
 	}
 }

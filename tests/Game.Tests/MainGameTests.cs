@@ -1,0 +1,40 @@
+using UnityEngine;
+using Xunit;
+
+// Issue 8: the debug main game (any other scene name) loads the story stage "EditorSave" and builds area 0.
+public class MainGameTests
+{
+	static Player Standing()
+	{
+		var p = Object.FindObjectOfType<Player>();
+		try { return p && p.CurrentCharacterState is PlayerStateWait ? p : null; } catch (System.NullReferenceException) { return null; }
+	}
+
+	[Fact]
+	public void PlayerFallsOntoTheGroundAndStands()
+	{
+		var run = new GameRun().Boot("Stage");
+		run.StepUntil(() => Standing() != null && Standing().transform.position.y > 0.5f, 900);
+		run.Step(30);
+		Assert.InRange(Standing().transform.position.y, 0.7f, 0.9f);
+	}
+
+	[Fact]
+	public void WalkJumpAndTheDoorToArea1()
+	{
+		var run = new GameRun().Boot("Stage", "250 down D\n288 up D\n300 down W\n330 up W\n");
+		run.StepUntil(() => MainGamePersistData.IsExist && MainGamePersistData.MainGameProcess.AreaId == 1
+			&& Standing() != null && Standing().transform.position.x < 2, 900);
+		run.Step(30);
+		Assert.InRange(Standing().transform.position.y, 0.7f, 0.9f);
+	}
+
+	[Fact]
+	public void SaveAtTheSavePointWritesTheSlot()
+	{
+		var run = new GameRun().Boot("Stage", "250 down D\n265 up D\n290 tap W\n340 tap Return\n400 tap Return\n");
+		string dir = System.IO.Path.Combine(run.DataDir, "Saves");
+		run.StepUntil(() => System.IO.File.Exists(System.IO.Path.Combine(dir, "StageData_01", "EditorSaveArea0.level"))
+			&& System.IO.File.Exists(System.IO.Path.Combine(dir, "GameData_01.save")), 900);
+	}
+}
