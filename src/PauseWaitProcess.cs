@@ -26,6 +26,8 @@ public class PauseWaitProcess : EnumlateProcessBase {
 		if( CallApplication() ) {
 			var application = appManager.CurrentApplication;
 			yield return new WaitCondition( () => application.IsFinish );
+			// The menu comes back once the screen has faded in again (MainGamePauseProcess checks the fade).
+			yield return new WaitCondition( () => FadeManager.IsEnd );
 		}
 		if( resumeApplication != null ) resumeApplication();
 	}

@@ -116,7 +116,7 @@ namespace UnityEngine
 		}
 		internal static GameObject Child(GameObject p, string n)
 		{
-			GameObject g = new GameObject(n, p.isAsset, true) { placeholder = true };
+			GameObject g = new GameObject(n, p.isAsset, true) { placeholder = true, tag = p.tag }; // a prefab's objects share its tag
 			g.transform.SetParent(p.transform, false);
 			return g;
 		}

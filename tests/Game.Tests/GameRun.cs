@@ -17,6 +17,44 @@ public class GameRun
 	public string DataDir { get { return root; } }
 	readonly StringWriter log = new StringWriter();
 
+	// Each run stands for a new start of the program: the game's mutable statics go back to their first values.
+	static readonly List<(System.Reflection.FieldInfo field, object value, object[] items)> statics = TakeStatics();
+
+	static List<(System.Reflection.FieldInfo, object, object[])> TakeStatics()
+	{
+		var list = new List<(System.Reflection.FieldInfo, object, object[])>();
+		Environment.SetEnvironmentVariable("GAME_DATA_DIR", root);
+		foreach (var asm in new[] { typeof(GameStartup).Assembly, typeof(Steamworks.SteamAPI).Assembly, typeof(AkSoundEngine).Assembly })
+			foreach (var type in asm.GetTypes().Where(t => !t.ContainsGenericParameters))
+			{
+				try { System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(type.TypeHandle); } catch (Exception) { continue; }
+				foreach (var f in type.GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+				{
+					if (f.IsLiteral || f.IsInitOnly) continue;
+					object v = f.GetValue(null);
+					object[] items = v is System.Collections.IList l && !(v is Array) ? l.Cast<object>().ToArray() : null;
+					if (v is System.Collections.IDictionary d)
+					{
+						var entries = new List<object>();
+						for (var e = d.GetEnumerator(); e.MoveNext();) entries.Add(e.Entry);
+						items = entries.ToArray();
+					}
+					list.Add((f, v, items));
+				}
+			}
+		return list;
+	}
+
+	static void ResetStatics()
+	{
+		foreach (var (f, v, items) in statics)
+		{
+			f.SetValue(null, v);
+			if (v is System.Collections.IDictionary d) { d.Clear(); foreach (System.Collections.DictionaryEntry e in items) d[e.Key] = e.Value; }
+			else if (v is System.Collections.IList l && items != null) { l.Clear(); foreach (var o in items) l.Add(o); }
+		}
+	}
+
 	public GameRun(bool keepData = false)
 	{
 		if (!keepData) { Directory.Delete(root, true); Directory.CreateDirectory(root); }
@@ -32,6 +70,7 @@ public class GameRun
 		Console.SetOut(log);
 		try
 		{
+			ResetStatics();
 			UnityEngine.Input.LoadKeyScript(keys);
 			PlayerLoopHost.Boot(scene, typeof(GameStartup).Assembly);
 			Step(frames);
