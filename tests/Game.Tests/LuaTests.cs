@@ -1,0 +1,197 @@
+// Draft (helper "lua") for tests/Game.Tests: the Lua jobs of issue 6 (scripts in Resources/, run by the game's own classes).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+public class LuaTests
+{
+	static readonly ScriptStatus Story = new ScriptStatus { folderPath = "StageData/EditorSave", isUseAsserts = true };
+
+	// What is logged while the action runs, in the run's frames and between them.
+	static string Logged(GameRun run, Action action)
+	{
+		int at = run.Log.Length;
+		var between = new StringWriter();
+		var old = Console.Out;
+		Console.SetOut(between);
+		try { action(); }
+		finally { Console.SetOut(old); }
+		return run.Log.Substring(at) + between;
+	}
+
+	// Steps the event one frame at a time, as the event manager does.
+	static void Run(GameRun run, IEvent ev)
+	{
+		IEnumerator e = ev.EventUpdate();
+		for (int i = 0; i < 600 && e.MoveNext(); i++) run.Step(1);
+	}
+
+	static string Taps(int from, int count)
+	{
+		var keys = new System.Text.StringBuilder();
+		for (int i = 0; i < count; i++) keys.Append(from + i * 10 + " tap Return\n");
+		return keys.ToString();
+	}
+
+	static bool Shows(MessageWindow window, string text)
+	{
+		foreach (var t in window.GetComponentsInChildren<UnityEngine.UI.Text>(true)) if (t.text == text) return true;
+		return false;
+	}
+
+	// Runs a field script event as a field object does and steps until it ends; OK is pressed every 10 frames.
+	static string RunField(GameRun run, string funcName, Func<bool> shown = null)
+	{
+		var ev = new FieldScriptEvent(MainGamePersistData.Field).LoadAreaScript(funcName);
+		UnityEngine.Input.LoadKeyScript(Taps(Time.frameCount + 5, 120));
+		return Logged(run, () =>
+		{
+			MainGamePersistData.Field.EventManager.EventRequest(ev);
+			bool seen = shown == null;
+			for (int i = 0; i < 1200 && !ev.IsFinish; i++) { run.Step(1); seen |= shown != null && shown(); }
+			Assert.True(ev.IsFinish, funcName + " did not end");
+			Assert.True(seen, funcName + ": text not shown");
+		});
+	}
+
+	[Fact]
+	public void AreaChangeScriptRunsForEachAreaOfTheStage()
+	{
+		new GameRun().Boot("Title", "", 30);
+		LuaScriptManager.CallFunc(Story, "/InitScript", "scr_area_change_Area1");
+		Assert.Equal(1, GameData.saveGameData.factorySoundLevel);
+		AkSoundEngine.GetState(AK.STATES.GMAELEVEL.GROUP, out uint state);
+		Assert.Equal(AK.STATES.GMAELEVEL.STATE.LV2, state);
+		LuaScriptManager.CallFunc(Story, "/InitScript", "scr_area_change_Area0");
+		Assert.Equal(0, GameData.saveGameData.factorySoundLevel);
+	}
+
+	[Fact]
+	public void FlagSetInLuaIsReadBackAndBgmIsPostedByName()
+	{
+		var run = new GameRun().Boot("Title", "", 30);
+		MainGamePersistData.Initialize(null, null);
+		typeof(SerializeFlags).GetMethod("SetCurrentSaveData", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+			.Invoke(MainGamePersistData.ScriptFlags, new object[] { new List<SerializeFlags.FlagData>() });
+		MainGamePersistData.ScriptFlags.RegistFlagsForFile(Story, "/ScriptFlags");
+
+		Run(run, new MainGameScriptEvent().LoadScriptFromAssets("StageData/EditorSave/AreaScriptArea0", "eventMain_FactoryBossWin", true));
+		Assert.Equal(1, MainGamePersistData.ScriptFlags.GetValue("BOSS01_WIN"));
+
+		MainGamePersistData.ScriptFlags.SetValue("EVENT_00", 1);
+		string log = Logged(run, () => Run(run, new MainGameScriptEvent().LoadScriptFromAssets("StageData/EditorSave/AreaScriptArea1", "event_01", true)));
+		Assert.Contains("PostEvent " + AK.EVENTS.PLAY_BGM_BOSS01, log);
+		MainGamePersistData.ExitMainGame();
+	}
+
+	[Fact]
+	public void EditorStageScriptIsReadFromDiskAndAnErrorIsReported()
+	{
+		var run = new GameRun().Boot("Title", "", 30);
+		File.WriteAllText(Path.Combine(run.DataDir, "InitScript.txt"), "function scr_area_change_A() SetFactoryBGMLevel(3) end\nfunction scr_area_change_B() NoSuchCommand() end\n");
+		var status = new ScriptStatus { folderPath = run.DataDir, isUseAsserts = false };
+		LuaScriptManager.CallFunc(status, "/InitScript", "scr_area_change_A");
+		Assert.Equal(2, GameData.saveGameData.factorySoundLevel);
+		Assert.ThrowsAny<MoonSharp.Interpreter.ScriptRuntimeException>(() => LuaScriptManager.CallFunc(status, "/InitScript", "scr_area_change_B"));
+	}
+
+	[Fact]
+	public void LogoDemoRunsItsLuaThenTheTitleComes()
+	{
+		var run = new GameRun().Boot("CompanyLogo");
+		DemoApplication logo = null;
+		run.StepUntil(() => (logo = GameSystem.ApplicationManager?.FindApplication<DemoApplication>()) != null, 300);
+		run.StepUntil(() => logo.IsFinish, 900);
+		Assert.True(logo.IsEndDemo);
+		run.StepUntil(() => GameSystem.ApplicationManager.FindApplication<TitleApplication>() != null, 60);
+	}
+
+	[Fact]
+	public void IntroAndCreditDemosRunTheirLuaAndEnd()
+	{
+		var run = new GameRun().Boot("Title", "", 30);
+		var demo = new DemoApplication("demo", "demo00");
+		string log = Logged(run, () =>
+		{
+			GameSystem.ApplicationManager.CallApplication<DemoInputModule>(demo);
+			run.StepUntil(() => demo.IsFinish, 900);
+		});
+		Assert.True(demo.IsEndDemo);
+		Assert.Contains("PostEvent " + AK.EVENTS.PLAY_BGM_DEMO00, log);
+
+		var credit = new CreditApplication("Credit");
+		GameSystem.ApplicationManager.CallApplication<CreditInputModule>(credit);
+		run.StepUntil(() => credit.IsFinish, 900);
+		Assert.True(credit.IsEndDemo);
+		Assert.NotNull(GameSystem.ApplicationManager.FindApplication<TitleApplication>());
+	}
+
+	[Fact]
+	public void SignboardTextReachesTheMessageWindowAndEndsOnOk()
+	{
+		var run = new GameRun().Boot("Title", Taps(60, 50), 30);
+		var msgWin = new MessageWindowProcess("MessageWindow");
+		GameSystem.MainProces.AddChildProcess(msgWin);
+		run.StepUntil(() => msgWin.IsInitialized, 60);
+
+		var ev = new MainGameScriptEvent().LoadScriptFromAssets("StageData/EditorSave/AreaScriptArea0", "sign_00", true);
+		ev.SetMessageWindow(msgWin);
+		var window = msgWin.GetMessageWindow(MessageWindowProcess.WinType.System);
+		bool shown = false;
+		IEnumerator e = ev.EventUpdate();
+		int frames = 0;
+		for (; frames < 600 && e.MoveNext(); frames++)
+		{
+			run.Step(1);
+			shown |= Shows(window, "This way.");
+		}
+		Assert.True(shown);
+		Assert.True(frames < 600);
+		Assert.Null(msgWin.GetMessageWindow());
+	}
+
+	// New game: the intro demo runs, the story stage loads with its flags, entering an area runs its
+	// scr_area_change_<area>, and field events run the area scripts in the main game's windows.
+	[Fact]
+	public void StoryGameRunsAreaAndFieldScripts()
+	{
+		var run = new GameRun().Boot("Title", "", 30);
+		var setup = (ProcessBase)Activator.CreateInstance(typeof(NewGameSetup), System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance, null,
+			new object[] { GameSystem.MainProces.ChildProcessManager }, null);
+		string log = Logged(run, () =>
+		{
+			GameSystem.MainProces.ChildProcessManager.AddProcess(setup, 65535);
+			run.StepUntil(() => MainGamePersistData.MainGameProcess != null && MainGamePersistData.MainGameProcess.IsInitialized, 3000);
+		});
+		Assert.Contains("PostEvent " + AK.EVENTS.PLAY_BGM_DEMO00, log);
+		Assert.DoesNotContain("missing script", log);
+		var game = MainGamePersistData.MainGameProcess;
+
+		// talk, yes/no (OK = yes), flag set, Wwise event by name
+		var talk = game.MessageWindow.GetMessageWindow(MessageWindowProcess.WinType.Talk);
+		log = RunField(run, "event_00", () => Shows(talk, "Press the switch?"));
+		Assert.Equal(1, MainGamePersistData.ScriptFlags.GetValue("EVENT_00"));
+		Assert.Contains("PostEvent " + AK.EVENTS.PLAY_SE_SWITCH_PUSH, log);
+		var sys = game.MessageWindow.GetMessageWindow(MessageWindowProcess.WinType.System);
+		RunField(run, "sign_00", () => Shows(sys, "This way."));
+
+		// area change runs scr_area_change_Area1
+		var change = new AreaChangeEvent(game, 1, new Vector2(2, 1));
+		game.EventManager.EventRequest(change);
+		run.StepUntil(() => change.IsFinish);
+		Assert.Equal(1, MainGamePersistData.Field.AreaID);
+		Assert.Equal(1, GameData.saveGameData.factorySoundLevel);
+
+		// the flag is read back in Lua: BGM by name
+		log = RunField(run, "event_01");
+		Assert.Contains("PostEvent " + AK.EVENTS.PLAY_BGM_BOSS01, log);
+
+		// yes/no then ReturnTitle
+		RunField(run, "event_title", () => Shows(sys, "Return to the title screen?"));
+		run.StepUntil(() => GameSystem.ApplicationManager.FindApplication<TitleApplication>() != null, 1500);
+		Assert.False(MainGamePersistData.IsExist);
+	}
+}
