@@ -47,6 +47,12 @@ namespace UnityEngine
 		{
 			int dot = member.IndexOf('.');
 			string n = dot < 0 ? member : member.Substring(0, dot);
+			if (o is System.Collections.IList l && int.TryParse(n, out int i)) // "list.N.b=v": entry N of a list (grown as needed)
+			{
+				while (l.Count <= i) l.Add(Activator.CreateInstance(l.GetType().GetGenericArguments()[0]));
+				l[i] = Set(l[i], member.Substring(dot + 1), v, root);
+				return o;
+			}
 			for (Type t = o.GetType(); t != null; t = t.BaseType)
 			{
 				FieldInfo f = t.GetField(n, All | BindingFlags.DeclaredOnly);

@@ -1,0 +1,181 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+
+/// <summary>
+/// Pause (START = Tab), skill tree, area map and HUD in the running game (OK = Return, CANCEL = Escape, UP/DOWN = W/S).
+/// </summary>
+public class PauseTests
+{
+	static void Tap(GameRun run, string key, int wait = 10)
+	{
+		UnityEngine.Input.LoadKeyScript((Time.frameCount + 1) + " tap " + key);
+		run.Step(wait);
+	}
+
+	static string Selected => EventSystem.current?.currentSelectedGameObject?.name;
+	static ApplicationBase Current => GameSystem.ApplicationManager.CurrentApplication;
+	static string Label(string path) => GameObject.Find(path).GetComponent<UnityEngine.UI.Text>().text;
+
+	static GameRun Save() => new GameRun().Boot("Save", frames: 60);
+
+	[Fact]
+	public void PauseOnTheSaveScreenOpensTheLimitMenuAndResumes()
+	{
+		var run = Save();
+		Assert.Equal("Save1", Selected);
+		Tap(run, "Tab");
+		run.StepUntil(() => Current is PauseApplication && Selected == "Title", 60);
+		Tap(run, "S");
+		Assert.Equal("Resume", Selected);
+		Tap(run, "Return");
+		run.StepUntil(() => Current is SaveApplication, 60);
+		Assert.Equal("Save1", Selected);
+		Assert.False(GameSystem.pauseRootProcess.IsPause);
+	}
+
+	[Fact]
+	public void PauseBackToTitleAfterYes()
+	{
+		var run = Save();
+		Tap(run, "Tab");
+		run.StepUntil(() => Current is PauseApplication && Selected == "Title", 60);
+		Tap(run, "Return");
+		Assert.Equal("No(Clone)", Selected);
+		Tap(run, "W");
+		Assert.Equal("Yes(Clone)", Selected);
+		Tap(run, "Return");
+		run.StepUntil(() => Current is TitleApplication && GameSystem.ApplicationManager.FindApplication<SaveApplication>() == null);
+		Assert.False(GameSystem.pauseRootProcess.IsPause);
+	}
+
+	/// <summary>New game on the first slot, then the field of the story stage.</summary>
+	static GameRun Field()
+	{
+		var run = new GameRun().Boot("Save", "60 tap Return", 10);
+		run.StepUntil(() => MainGamePersistData.MainGameProcess?.IsInitialized == true && FadeManager.IsEnd);
+		return run;
+	}
+
+	static GameRun FieldPause()
+	{
+		var run = Field();
+		Tap(run, "Tab");
+		run.StepUntil(() => Current is PauseApplication && Selected == "Map", 60);
+		return run;
+	}
+
+	[Fact]
+	public void PauseInTheFieldOpensTheGameMenuAndResumes()
+	{
+		var run = FieldPause();
+		Assert.True(MainGamePersistData.MainGameProcess.IsPause);
+		for (int i = 0; i < 5; i++) Tap(run, "S");
+		Assert.Equal("Resume", Selected);
+		Tap(run, "Return");
+		run.StepUntil(() => !MainGamePersistData.MainGameProcess.IsPause, 60);
+		Assert.Null(Current);
+	}
+
+	[Fact]
+	public void PauseSkillTreeSpendsAPointAndSetsTheSkillFlag()
+	{
+		var run = FieldPause();
+		GameData.saveGameData.AddSkillPoint(2);
+		Tap(run, "S");
+		Tap(run, "Return");
+		run.StepUntil(() => Current is SkillTreeApplication && Current.IsInitialized);
+		Assert.False(MainGamePersistData.MainGameProcess.HudManager.GetVisible());
+		Tap(run, "D", 20);
+		Assert.Equal("Stock Range I", Label("SkillTreeCanvas(Clone)/SkillPanel/Label/Text"));
+		Tap(run, "Return");
+		Assert.Equal("No(Clone)", Selected);
+		Tap(run, "W");
+		Tap(run, "Return", 20);
+		Assert.True(MainGamePersistData.SkillFlags.IsAcquired("S03"));
+		Assert.Equal(1, GameData.saveGameData.GetSkillPoint());
+		Assert.Equal("1", Label("SkillTreeCanvas(Clone)/SkillPointPanel/Text/Text"));
+		Tap(run, "Escape");
+		run.StepUntil(() => Current is PauseApplication && Selected == "Map", 120);
+	}
+
+	[Fact]
+	public void PauseAreaMapShowsTheAreaAndProgress()
+	{
+		var run = FieldPause();
+		Tap(run, "Return");
+		run.StepUntil(() => Current is NavigationSystemApplication && Current.IsInitialized);
+		Assert.StartsWith("Area:", Label("NavigationSystemCanvas(Clone)/Title/Text"));
+		Assert.Equal("0%", Label("NavigationSystemCanvas(Clone)/Information/Stage"));
+		Tap(run, "X");
+		Assert.Equal(0.5f, GameObject.Find("blockRoot").transform.localScale.x);
+		Tap(run, "Escape");
+		run.StepUntil(() => Current is PauseApplication && Selected == "Map");
+		Assert.Null(GameObject.Find("blockRoot"));
+	}
+
+	/// <summary>Moves down to a pause entry and confirms it in the yes/no window.</summary>
+	static void Confirm(GameRun run, int down)
+	{
+		for (int i = 0; i < down; i++) Tap(run, "S");
+		Tap(run, "Return");
+		Assert.Equal("No(Clone)", Selected);
+		Tap(run, "W");
+		Tap(run, "Return");
+	}
+
+	[Fact]
+	public void PauseRetryGoesBackToTheLastCheckpoint()
+	{
+		var run = Field();
+		var player = Object.FindObjectOfType<Player>();
+		GameData.saveGameData.AddSkillPoint(3);
+		Tap(run, "Tab");
+		run.StepUntil(() => Current is PauseApplication && Selected == "Map", 60);
+		Confirm(run, 2);
+		run.StepUntil(() => player == null && Object.FindObjectOfType<Player>() != null && !MainGamePersistData.MainGameProcess.IsPause);
+		Assert.Equal(0, GameData.saveGameData.GetSkillPoint());
+		Assert.Null(Current);
+	}
+
+	[Fact]
+	public void PauseBackToTitleFromTheField()
+	{
+		var run = FieldPause();
+		Confirm(run, 4);
+		run.StepUntil(() => Current is TitleApplication && MainGamePersistData.MainGameProcess == null);
+		Assert.False(GameSystem.pauseRootProcess.IsPause);
+	}
+
+	[Fact]
+	public void PauseOptionsOpenAndCloseBackToTheMenu()
+	{
+		var run = FieldPause();
+		for (int i = 0; i < 3; i++) Tap(run, "S");
+		Tap(run, "Return");
+		run.StepUntil(() => Current is OptionApplication && Current.IsInitialized);
+		Tap(run, "Escape");
+		run.StepUntil(() => Current is PauseApplication && Selected == "Map");
+	}
+
+	[Fact]
+	public void HudShowsHpSkillPointsAndBossHp()
+	{
+		var run = Field();
+		var hp = MainGamePersistData.PlayerData.hpManager;
+		hp.SetDamage(2);
+		GameData.saveGameData.AddSkillPoint(4);
+		var boss = MainGamePersistData.MainGameProcess.HudManager.BossHpBar;
+		boss.SetHp(4);
+		boss.SubHp();
+		run.Step(2);
+		var dots = GameObject.Find("HudCanvas(Clone)/Root/HpBarRoot").GetComponentsInChildren<HpBarDot>();
+		System.Func<string, int> on = n => dots.Count(d => d.transform.Find(n).gameObject.activeSelf);
+		Assert.Equal(21, dots.Length);
+		Assert.Equal(hp.MaxHp - 2, on("full"));
+		Assert.Equal(2, on("empty") + on("heal1") + on("heal2"));
+		Assert.Equal("4", Label("HudCanvas(Clone)/Root/SkillNumBase/Text"));
+		Assert.Equal(0.25f, GameObject.Find("HudCanvas(Clone)/Root/BossHpBar/GageRoot/Mask").transform.localScale.x);
+	}
+}
