@@ -27,13 +27,14 @@ namespace UnityEngine
 		readonly List<StateMachineBehaviour> behaviours = new List<StateMachineBehaviour>();
 		string state = "";
 		int playedFrame = -1;
+		int startFrame; // a played state runs on past its end (normalizedTime above 1), as a finished clip does
 		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 		public float speed { get; set; } = 1;
 		public bool applyRootMotion { get; set; }
 		public AnimatorCullingMode cullingMode { get; set; }
 		public AnimatorUpdateMode updateMode { get; set; }
 		public Vector3 deltaPosition => Vector3.zero;
-		public void Play(string s, int layer = -1, float t = float.NegativeInfinity) { state = s; playedFrame = Time.frameCount; }
+		public void Play(string s, int layer = -1, float t = float.NegativeInfinity) { state = s; playedFrame = startFrame = Time.frameCount; }
 		public void Play(int hash, int layer = -1, float t = float.NegativeInfinity) => Play(hash.ToString(), layer, t);
 		public void PlayInFixedTime(string s, int layer = -1, float t = 0) => Play(s, layer);
 		public void CrossFade(string s, float d, int layer = -1, float t = 0) => Play(s, layer);
@@ -57,7 +58,7 @@ namespace UnityEngine
 		public string GetLayerName(int i) => "Base Layer";
 		public float GetLayerWeight(int i) => 1;
 		public void SetLayerWeight(int i, float w) { }
-		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) => new AnimatorStateInfo { state = state, normalizedTime = 1 };
+		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) => new AnimatorStateInfo { state = state, normalizedTime = 1 + (Time.frameCount - startFrame) / 60f };
 		public AnimatorStateInfo GetNextAnimatorStateInfo(int layer) => new AnimatorStateInfo { state = "", normalizedTime = 0 };
 		public bool IsInTransition(int layer) => false;
 		public void Update(float dt) { }

@@ -133,9 +133,11 @@ namespace UnityEngine.UI
 			if (IsActive()) Select();
 		}
 
+		// As Unity's: the list goes without selecting the dropdown.
 		protected override void OnDisable()
 		{
-			Hide();
+			if (m_Dropdown != null) Destroy(m_Dropdown);
+			m_Dropdown = null;
 			base.OnDisable();
 		}
 	}
