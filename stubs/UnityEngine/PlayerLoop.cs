@@ -112,7 +112,15 @@ namespace UnityEngine
 		{
 			foreach (Component c in g.comps) if (Object.Alive(c) && t.IsInstanceOfType(c)) return c;
 			if (!g.placeholder || !typeof(Component).IsAssignableFrom(t) || t.IsAbstract || t == typeof(Component) || t == typeof(Behaviour) || t == typeof(MonoBehaviour)) return null;
-			return Add(g, t);
+			return NeverOnPlaceholders().Contains(t.Name) ? null : Add(g, t);
+		}
+		// Components that a placeholder never grows (markers the game looks for on every object): Resources/Prefabs/NeverOnPlaceholders.txt, one type name a line.
+		static HashSet<string> never;
+		static HashSet<string> NeverOnPlaceholders()
+		{
+			string f = never == null ? Resources.TextFile("Prefabs/NeverOnPlaceholders") : null;
+			if (never == null) never = new HashSet<string>(f == null ? new string[0] : System.IO.File.ReadAllLines(f).Select(l => l.Trim()).Where(l => l.Length > 0));
+			return never;
 		}
 		internal static GameObject Child(GameObject p, string n)
 		{

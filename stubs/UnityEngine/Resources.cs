@@ -30,7 +30,7 @@ namespace UnityEngine
 				return root = "Resources";
 			}
 		}
-		static string TextFile(string path) => exts.Select(x => Path.Combine(Root, path + x)).FirstOrDefault(File.Exists);
+		internal static string TextFile(string path) => exts.Select(x => Path.Combine(Root, path + x)).FirstOrDefault(File.Exists);
 
 		public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
 		public static Object Load(string path) => Load(path, typeof(Object));

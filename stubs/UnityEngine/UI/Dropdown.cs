@@ -86,6 +86,7 @@ namespace UnityEngine.UI
 			m_Dropdown.name = "Dropdown List";
 			m_Dropdown.transform.SetParent(m_Template.parent, false);
 			m_Dropdown.SetActive(true);
+			(m_Dropdown.GetComponent<Canvas>() ?? m_Dropdown.AddComponent<Canvas>()).sortingOrder = 30000; // as Unity: the open list is drawn (and hit) above all
 			DropdownItem itemTemplate;
 			if (!m_Dropdown.placeholder) itemTemplate = m_Dropdown.GetComponentInChildren<DropdownItem>(true);
 			else
