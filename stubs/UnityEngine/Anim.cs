@@ -34,7 +34,12 @@ namespace UnityEngine
 		public AnimatorCullingMode cullingMode { get; set; }
 		public AnimatorUpdateMode updateMode { get; set; }
 		public Vector3 deltaPosition => Vector3.zero;
-		public void Play(string s, int layer = -1, float t = float.NegativeInfinity) { state = s; playedFrame = startFrame = Time.frameCount; }
+		public string onStates = "", onType = ""; public GameObject onTarget; // prefab layout: the behaviour a clip's curve enables while one of these states plays
+		public void Play(string s, int layer = -1, float t = float.NegativeInfinity)
+		{
+			state = s; playedFrame = startFrame = Time.frameCount;
+			if (onTarget) foreach (Behaviour b in onTarget.GetComponents<Behaviour>()) if (b.GetType().Name == onType) b.enabled = onStates.Split(',').Contains(s);
+		}
 		public void Play(int hash, int layer = -1, float t = float.NegativeInfinity) => Play(hash.ToString(), layer, t);
 		public void PlayInFixedTime(string s, int layer = -1, float t = 0) => Play(s, layer);
 		public void CrossFade(string s, float d, int layer = -1, float t = 0) => Play(s, layer);

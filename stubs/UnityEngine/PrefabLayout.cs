@@ -59,7 +59,7 @@ namespace UnityEngine
 				PropertyInfo p = f == null ? t.GetProperty(n, All | BindingFlags.DeclaredOnly) : null;
 				Type vt = f?.FieldType ?? p?.PropertyType;
 				if (vt == null) continue;
-				object x = dot >= 0 ? Set(f != null ? f.GetValue(o) : p.GetValue(o), member.Substring(dot + 1), v, root) : v.StartsWith("@") ? Ref(At(root, v.Substring(1)), vt)
+				object x = dot >= 0 ? Set((f != null ? f.GetValue(o) : p.GetValue(o)) ?? Activator.CreateInstance(vt), member.Substring(dot + 1), v, root) : v.StartsWith("@") ? Ref(At(root, v.Substring(1)), vt)
 					: vt.IsEnum ? Enum.Parse(vt, v) : vt == typeof(Vector2) ? (object)new Vector2(F(v, 0), F(v, 1)) : vt == typeof(Vector3) ? new Vector3(F(v, 0), F(v, 1), F(v, 2))
 					: Convert.ChangeType(v, vt, CultureInfo.InvariantCulture);
 				if (f != null) f.SetValue(o, x); else p.SetValue(o, x);
