@@ -1,0 +1,88 @@
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+// Issue 9 (more): the player's plain attack on enemies and the boss, and the gimmicks left. Stages are written and
+// started by EnemiesTests' helpers.
+public class EnemiesMoreTests
+{
+	static object C(string n, params object[] a) => typeof(EnemiesTests).GetMethod(n, BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, a);
+	static GameRun Play(string name, params string[] lists) => (GameRun)C("Keys", (GameRun)C("Play", name, "", lists), "");
+	static string Enemy(string item, float x) => (string)C("Enemy", item, x);
+	static T Find<T>() where T : Object => Object.FindObjectOfType<T>();
+	static Player P => Find<Player>();
+	static GameRun Keys(GameRun run, string keys) => (GameRun)C("Rel", run, keys);
+
+	[Fact]
+	public void PlainAttackKillsEnemy00AndItDrops()
+	{
+		var run = Play("A0", Enemy("ENEMY_00", 4f));
+		var en = Find<Enemy00>();
+		var body = P.AttackerPhysicsObject.body.Body;
+		run.StepUntil(() => en.transform.position.x < 2.6f, 120);
+		Assert.False(en.IsDead);
+		Assert.False(body.IsActive());
+		Keys(run, "1 tap J\n");
+		run.StepUntil(() => body.IsActive(), 5);
+		run.StepUntil(() => en.IsDead, 5);
+		run.StepUntil(() => !body.IsActive(), 30).Step(30);
+		var core = GameObject.Find("Core(Clone)");
+		Assert.True(core.GetComponent<PhysicsObject>().IsPhysicsInitialized);
+	}
+
+	[Fact]
+	public void Boss01LosesHpOnPlainHits()
+	{
+		var run = Play("B2", Enemy("BOSS_01", 4f));
+		var hp = typeof(Boss01).GetField("hp", BindingFlags.NonPublic | BindingFlags.Instance);
+		var boss = Find<Boss01>();
+		Assert.Equal(8, hp.GetValue(boss));
+		Keys(run, string.Concat(Enumerable.Range(0, 60).Select(i => (1 + i * 12) + " tap J\n")));
+		run.StepUntil(() => (int)hp.GetValue(boss) < 8, 720);
+		Assert.DoesNotContain("Exception", run.Log);
+	}
+
+	static string Obj(string list, int id, int type, float x, string item, string more = "") => (string)C("Obj", list, id, type, x, item, more);
+	static string Piece(int id, float x) => Obj("BreakPieceObject", id, 7, x, "", ",\"size\":{\"x\":0.25,\"y\":0.25},\"isNanomachine\":true,\"spriteName\":\"ExtraPiece_00\"");
+
+	[Fact]
+	public void RubberFallTurnsTheStockIntoARubberBall()
+	{
+		var run = Play("Rf", Piece(200, -0.5f), Piece(201, -0.2f), Piece(202, 0.1f), "StaticObject:{" + C("H", 100, 5, 4f, 4f, 0) + ",\"ItemID\":\"RUBBERFALL\",\"prefabName\":\"RubberFall\"}");
+		Keys(run, "1 tap I\n");
+		run.StepUntil(() => P.stockManager.CurrentMold.StockCount == 3, 60);
+		Keys(run, "10 down D\n28 tap Space\n50 up D\n");
+		run.StepUntil(() => P.stockManager.CurrentMold is StockRubberBall, 60);
+		Assert.Equal(3, P.stockManager.CurrentMold.StockCount);
+		run.StepUntil(() => P.CurrentCharacterState is PlayerStateWait, 120);
+		Keys(run, "1 tap J\n");
+		run.StepUntil(() => P.CurrentCharacterState is PlayerStateAttackStockLandFront && ((AttackableStock)P.stockManager.CurrentMold).IsAttackEnable, 10);
+		Assert.DoesNotContain("Exception", run.Log);
+	}
+
+	[Fact]
+	public void MaterialBankOpensForALargeLock()
+	{
+		var run = Play("Mb", Enumerable.Range(0, 20).Select(i => Piece(200 + i, -2.4f + i * 0.12f)).Append(Obj("StaticObject", 100, 5, 6f, "MBANK_OBJ", ",\"prefabName\":\"MaterialBank\"")).ToArray());
+		var bank = Find<MaterialBankEvent>();
+		Keys(run, "1 tap I\n");
+		run.StepUntil(() => P.stockManager.CurrentMold.StockSize == Stock.Size.L, 90);
+		C("Walk", run, 4.5f, "5 tap U\n");
+		run.StepUntil(() => !bank.IsWakeUp && bank.transform.Find("Base").gameObject.activeSelf, 400);
+		Assert.False(bank.transform.Find("Bank").gameObject.activeSelf);
+		Assert.Null(GameObject.Find("StockBox"));
+	}
+
+	[Fact]
+	public void ChipContainerBreaksOnAPlainHit()
+	{
+		var run = Play("Cc", Obj("StaticObject", 100, 5, 2.4f, "CHIPCONTAINER_00", ",\"prefabName\":\"ChipContainer_00\""));
+		var box = Find<GimmickChipContainer>();
+		run.Step(10);
+		Assert.True(box.gameObject.activeSelf);
+		Keys(run, "1 tap J\n");
+		run.StepUntil(() => !box.gameObject.activeSelf && box.IsBroken, 20);
+		Assert.DoesNotContain("Exception", run.Log);
+	}
+}
