@@ -1,0 +1,51 @@
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+// Issue 9 (gimmicks): the lift raised by recall and the wire cut by an attack. Stages are written and started by EnemiesTests' helpers.
+public class EnemiesGimmickTests
+{
+	static object C(string n, params object[] a) => typeof(EnemiesTests).GetMethod(n, BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, a);
+	static GameRun Play(string name, params string[] lists) => (GameRun)C("Keys", (GameRun)C("Play", name, "", lists), "");
+	static GameRun Keys(GameRun run, string keys) => (GameRun)C("Rel", run, keys);
+	static string Joint(int id, float x, float y, string item, string prefab, int b) => "JointObject:{" + C("H", id, 6, x, y, 0) + ",\"ItemID\":\"" + item + "\",\"prefabName\":\"" + prefab + "\",\"uniqIdB\":" + b + ",\"localAnchorA\":{\"x\":0,\"y\":0},\"localAnchorB\":{\"x\":0,\"y\":0}}";
+
+	[Fact]
+	public void LiftRisesOnRecall()
+	{
+		var run = Play("Li", Joint(100, 4f, 1f, "LIFT", "Lift", 22));
+		var up = Object.FindObjectOfType<GimmickLift>().transform.Find("Up");
+		float y = up.position.y;
+		run.Step(30);
+		Assert.InRange(up.position.y, y - 0.1f, y + 0.1f);
+		Keys(run, "1 tap I\n");
+		run.StepUntil(() => up.position.y > y + 3f, 180);
+		run.StepUntil(() => up.position.y < y + 0.2f, 400); // down again after UpTime
+		Assert.DoesNotContain("Exception", run.Log);
+	}
+
+	[Fact]
+	public void WireIsCutByAPlainAttack()
+	{
+		var run = Play("Wi", "StaticObject:{" + C("H", 200, 5, 6f, 3f, 0) + ",\"ItemID\":\"CHIPCONTAINER_00\",\"prefabName\":\"ChipContainer_00\"}", Joint(100, 2.2f, 1.2f, "WIRE", "Wire", 200));
+		var wire = Object.FindObjectOfType<GimmickWire>();
+		Assert.False(wire.GetComponent<PhysicsObject>().DestroyReq);
+		Keys(run, "1 tap J\n");
+		run.StepUntil(() => !wire || wire.GetComponent<PhysicsObject>().DestroyReq, 30);
+		Assert.DoesNotContain("Exception", run.Log);
+	}
+
+	// Nothing in the game requests a MapChangeEvent (the area change replaced it: the start-up names its AreaChangeEvent
+	// "mapChangeEvent"); this drives it directly, with the scene's objects kept.
+	[Fact]
+	public void MapChangeEventMakesANewFieldAndPlacesThePlayer()
+	{
+		var run = Play("Mc");
+		var mg = MainGamePersistData.MainGameProcess;
+		var field = mg.FieldProcess;
+		mg.EventManager.EventRequest(new MapChangeEvent(mg, "", true, new Vector3(5, 2, 0)));
+		run.StepUntil(() => mg.FieldProcess != field && mg.FieldProcess.mapChangeData.PlayerPosition.x == 5, 300);
+		Assert.InRange(Object.FindObjectOfType<Player>().transform.position.x, 4.9f, 5.1f);
+		Assert.DoesNotContain("Exception", run.Log);
+	}
+}
