@@ -75,6 +75,7 @@ public class Input : ProcessBase, IInput
     bool[] lastHold = new bool[buttonTable.Length];
     int[] holdFrame = new int[buttonTable.Length];
     bool[] lastPadRaw = new bool[TableSize];
+    InputInfo[] defaultPadTable;
     bool skipTrigger;
     bool isPadMode;
 
@@ -168,7 +169,7 @@ public class Input : ProcessBase, IInput
     /// </summary>
     public BUTTON_IDX GetPadTrigger()
     {
-        var table = GetDefaultInputInfoTable(true);
+        var table = defaultPadTable ?? (defaultPadTable = GetDefaultInputInfoTable(true));
         BUTTON_IDX result = BUTTON_IDX.COUNT;
         for (int i = 0; i < (int)BUTTON_IDX.COUNT; i++)
         {
