@@ -118,8 +118,11 @@ namespace UnityEngine
 		static HashSet<string> never;
 		static HashSet<string> NeverOnPlaceholders()
 		{
-			string f = never == null ? Resources.TextFile("Prefabs/NeverOnPlaceholders") : null;
-			if (never == null) never = new HashSet<string>(f == null ? new string[0] : System.IO.File.ReadAllLines(f).Select(l => l.Trim()).Where(l => l.Length > 0));
+			if (never == null)
+			{
+				string f = Resources.TextFile("Prefabs/NeverOnPlaceholders");
+				never = new HashSet<string>(f == null ? new string[0] : System.IO.File.ReadAllLines(f).Select(l => l.Trim()).Where(l => l.Length > 0));
+			}
 			return never;
 		}
 		internal static GameObject Child(GameObject p, string n)
