@@ -36,6 +36,8 @@ class WorldB2D
     public void DestroyBody(BodyB2D body)
     {
         world.DestroyBody(body.Body);
+        // BodyB2D.OnDisable sets its Body active when the component goes; a destroyed body must not be reached then.
+        body.Body = null;
     }
 
     public void DestroyJoint(JointB2D joint)

@@ -62,6 +62,19 @@ public class EnemiesMoreTests
 	}
 
 	[Fact]
+	public void MaterialBankOpensForALargeLock()
+	{
+		var run = Play("Mb", Enumerable.Range(0, 20).Select(i => Piece(200 + i, -2.4f + i * 0.12f)).Append(Obj("StaticObject", 100, 5, 6f, "MBANK_OBJ", ",\"prefabName\":\"MaterialBank\"")).ToArray());
+		var bank = Find<MaterialBankEvent>();
+		Keys(run, "1 tap I\n");
+		run.StepUntil(() => P.stockManager.CurrentMold.StockSize == Stock.Size.L, 90);
+		C("Walk", run, 4.5f, "5 tap U\n");
+		run.StepUntil(() => !bank.IsWakeUp && bank.transform.Find("Base").gameObject.activeSelf, 400);
+		Assert.False(bank.transform.Find("Bank").gameObject.activeSelf);
+		Assert.Null(GameObject.Find("StockBox"));
+	}
+
+	[Fact]
 	public void ChipContainerBreaksOnAPlainHit()
 	{
 		var run = Play("Cc", Obj("StaticObject", 100, 5, 2.4f, "CHIPCONTAINER_00", ",\"prefabName\":\"ChipContainer_00\""));
