@@ -3,7 +3,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// Issue 9 (more): the player's plain attack on enemies and the boss, and the gimmicks left. Stages are written and
+// Issue 9 (more): the player's plain attack on enemies, a stock attack on the boss, and the gimmicks left. Stages are written and
 // started by EnemiesTests' helpers.
 public class EnemiesMoreTests
 {
@@ -32,14 +32,23 @@ public class EnemiesMoreTests
 	}
 
 	[Fact]
-	public void Boss01LosesHpOnPlainHits()
+	public void Boss01TakesDamageFromALargeStockAndDies()
 	{
-		var run = Play("B2", Enemy("BOSS_01", 4f));
+		// Hits below GuardPowerSize are only guarded; an L stock attack puts the boss in Damage, which costs one hp (here the
+		// last; the power-up thresholds are lowered so that it keeps its first moves).
+		var run = Play("B2", Enumerable.Range(0, 20).Select(i => Piece(200 + i, -2.4f + i * 0.12f)).Append(Enemy("BOSS_01", 4f)).ToArray());
 		var hp = typeof(Boss01).GetField("hp", BindingFlags.NonPublic | BindingFlags.Instance);
 		var boss = Find<Boss01>();
 		Assert.Equal(8, hp.GetValue(boss));
-		Keys(run, string.Concat(Enumerable.Range(0, 60).Select(i => (1 + i * 12) + " tap J\n")));
-		run.StepUntil(() => (int)hp.GetValue(boss) < 8, 720);
+		Keys(run, "1 tap I\n");
+		run.StepUntil(() => P.stockManager.CurrentMold.StockSize == Stock.Size.L, 90);
+		boss.powerUpHp = boss.lastPowerUpHp = 0;
+		hp.SetValue(boss, 1);
+		run.StepUntil(() => Mathf.Abs(boss.transform.position.x - P.transform.position.x) < 1.6f, 300);
+		Keys(run, "1 tap J\n");
+		run.StepUntil(() => boss.CurrentCharacterState is Boss01StateDamage, 20);
+		run.StepUntil(() => boss.CurrentCharacterState is Boss01StateDead, 300);
+		Assert.True(boss.IsDead);
 		Assert.DoesNotContain("Exception", run.Log);
 	}
 

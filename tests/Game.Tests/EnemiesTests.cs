@@ -165,11 +165,13 @@ public class EnemiesTests
 	[InlineData("ENEMY_06", "EnemyStateMove,EnemyStateAttack")]
 	[InlineData("ENEMY_09", "EnemyStateSpin,EnemyStateDash,EnemyStateImpact")]
 	[InlineData("ENEMY_10", "EnemyStateFlying,EnemyStateAttackStart,EnemyStateAttackLoop,EnemyStateAttackSticks,EnemyStateAttackEnd")]
-	[InlineData("ENEMY_02", "EnemyStateMove")]
-	[InlineData("ENEMY_05", "EnemyStateMove")]
-	public void EnemyAiRunsItsStatesTowardThePlayer(string item, string expected)
+	// 02 and 05 walk only between their clips' Move_Start and Move_Stop events, which no clip sends here: the player walks up to them.
+	[InlineData("ENEMY_02", "EnemyStateWait,EnemyStateAttack", 3f)]
+	[InlineData("ENEMY_05", "EnemyStateWait,EnemyStateAttack2", 3f)]
+	public void EnemyAiRunsItsStatesTowardThePlayer(string item, string expected, float walkTo = 0)
 	{
 		var run = Keys(Play("En", "", Enemy(item, 5)), "");
+		if (walkTo > 0) Walk(run, walkTo);
 		var states = States(run, 300);
 		foreach (var st in expected.Split(',')) Assert.Contains(st, states);
 		Assert.DoesNotContain("Exception", run.Log);
