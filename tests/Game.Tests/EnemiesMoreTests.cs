@@ -36,12 +36,10 @@ public class EnemiesMoreTests
 	{
 		// Hits below GuardPowerSize are only guarded; an L stock attack puts the boss in Damage, which costs one hp (here the
 		// last; the power-up thresholds are lowered so that it keeps its first moves).
-		var run = Play("B2", Enumerable.Range(0, 20).Select(i => Piece(200 + i, -2.4f + i * 0.12f)).Append(Enemy("BOSS_01", 4f)).ToArray());
+		var run = PlayWithALargeStock("B2", Enemy("BOSS_01", 4f));
 		var hp = typeof(Boss01).GetField("hp", BindingFlags.NonPublic | BindingFlags.Instance);
 		var boss = Find<Boss01>();
 		Assert.Equal(8, hp.GetValue(boss));
-		Keys(run, "1 tap I\n");
-		run.StepUntil(() => P.stockManager.CurrentMold.StockSize == Stock.Size.L, 90);
 		boss.powerUpHp = boss.lastPowerUpHp = 0;
 		hp.SetValue(boss, 1);
 		run.StepUntil(() => Mathf.Abs(boss.transform.position.x - P.transform.position.x) < 1.6f, 300);
@@ -53,6 +51,13 @@ public class EnemiesMoreTests
 	}
 
 	static string Obj(string list, int id, int type, float x, string item, string more = "") => (string)C("Obj", list, id, type, x, item, more);
+	/// <summary>The stage with twenty nanomachine pieces around the player, recalled into an L stock.</summary>
+	static GameRun PlayWithALargeStock(string name, string obj)
+	{
+		var run = Play(name, Enumerable.Range(0, 20).Select(i => Piece(200 + i, -2.4f + i * 0.12f)).Append(obj).ToArray());
+		Keys(run, "1 tap I\n");
+		return run.StepUntil(() => P.stockManager.CurrentMold.StockSize == Stock.Size.L, 90);
+	}
 	static string Piece(int id, float x) => Obj("BreakPieceObject", id, 7, x, "", ",\"size\":{\"x\":0.25,\"y\":0.25},\"isNanomachine\":true,\"spriteName\":\"ExtraPiece_00\"");
 
 	[Fact]
@@ -73,10 +78,8 @@ public class EnemiesMoreTests
 	[Fact]
 	public void MaterialBankOpensForALargeLock()
 	{
-		var run = Play("Mb", Enumerable.Range(0, 20).Select(i => Piece(200 + i, -2.4f + i * 0.12f)).Append(Obj("StaticObject", 100, 5, 6f, "MBANK_OBJ", ",\"prefabName\":\"MaterialBank\"")).ToArray());
+		var run = PlayWithALargeStock("Mb", Obj("StaticObject", 100, 5, 6f, "MBANK_OBJ", ",\"prefabName\":\"MaterialBank\""));
 		var bank = Find<MaterialBankEvent>();
-		Keys(run, "1 tap I\n");
-		run.StepUntil(() => P.stockManager.CurrentMold.StockSize == Stock.Size.L, 90);
 		C("Walk", run, 4.5f, "5 tap U\n");
 		run.StepUntil(() => !bank.IsWakeUp && bank.transform.Find("Base").gameObject.activeSelf, 400);
 		Assert.False(bank.transform.Find("Bank").gameObject.activeSelf);
