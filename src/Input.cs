@@ -97,6 +97,13 @@ public class Input : ProcessBase, IInput
     public static bool GetKey(KeyCode key) { return UnityEngine.Input.GetKey(key); }
     public static bool GetKeyDown(KeyCode key) { return UnityEngine.Input.GetKeyDown(key); }
 
+    // 作られてから動き出すまでに保存された割り当ても読む（オプションを閉じて作られた画面）
+    protected override IEnumerator InitializeProcess()
+    {
+        SetSaveData();
+        yield break;
+    }
+
     protected override IEnumerator UpdateProcess()
     {
         while (true)
@@ -231,6 +238,7 @@ public class Input : ProcessBase, IInput
         if (save == null) { SetDefaultKey(); return; }
         save.GetInputInfo(padTable, true);
         save.GetInputInfo(keyboardTable, false);
+        IsUseVibration = save.controllerMode != 0;
     }
 
     public void SetDefaultKey()

@@ -133,6 +133,8 @@ public class ScreenTests
 		return run;
 	}
 
+	const string KeyRow = "OptionCanvas(Clone)/KeyConfig/Body/Mask/View/Content/Root/Key";
+
 	static void Down(GameRun run, string to)
 	{
 		while (Selected != to) { var was = Selected; Tap(run, "S"); Assert.NotEqual(was, Selected); }
@@ -175,23 +177,39 @@ public class ScreenTests
 		Tap(run, "Return");
 		Tap(run, "S");
 		Tap(run, "Return");
-		// Key config: keyboard RIGHT (first row) to L, then down to the panel's close and OK.
+		// Key config: keyboard Decide (row 14, shown on the last of 8 rows) from Enter to E, then OK is E.
 		Down(run, "Keyboard");
 		Tap(run, "Return");
+		for (int i = 0; i < 13; i++) Tap(run, "S");
+		Assert.Equal("Enter", Text<Text>(KeyRow + "7/Value/Text").text);
 		Tap(run, "Return");
-		Tap(run, "L");
-		for (int i = 0; i < 15; i++) Tap(run, "S");
-		Tap(run, "Return");
+		Tap(run, "E");
+		Assert.Equal("E", Text<Text>(KeyRow + "7/Value/Text").text);
+		Tap(run, "S");
+		Tap(run, "S");
+		Tap(run, "E");
 		Down(run, "Close");
-		Tap(run, "Return");
+		Tap(run, "E");
 		run.StepUntil(() => Selected == "Save");
+		// The title that Close shows takes E as OK at once.
+		Tap(run, "E");
+		run.StepUntil(() => Selected == "Save1", 60);
+		Assert.DoesNotContain("Exception", run.Log);
 		var save = SystemSave;
 		Assert.Equal(53, save.bgmVolume);
 		Assert.Equal(1, save.screenMode);
 		Assert.Equal(3, save.screenSize);
 		Assert.Equal(2, save.graphicQuality);
 		Assert.Equal(0, save.controllerMode);
-		Assert.Equal((int)KeyCode.L, save.keyboardConfig[(int)BUTTON_IDX.RIGHT].keyCode);
+		Assert.Equal((int)KeyCode.E, save.keyboardConfig[(int)BUTTON_IDX.OK].keyCode);
+		// After the next boot E is still OK, and the new game's field does not vibrate.
+		run = new GameRun(true).Boot("Title", frames: 60);
+		TapUntil(run, "Space", () => Selected == "Save");
+		Tap(run, "E");
+		run.StepUntil(() => Selected == "Save1");
+		Tap(run, "E");
+		run.StepUntil(() => MainGamePersistData.Field?.InputManager != null);
+		Assert.False(MainGamePersistData.Field.InputManager.IsUseVibration);
 	}
 
 	[Fact]
@@ -207,12 +225,21 @@ public class ScreenTests
 		Tap(run, "S");
 		Tap(run, "Return");
 		Assert.Equal(1, QualitySettings.GetQualityLevel());
+		// Keyboard RIGHT (first row) from D to L; Escape out of the list gives D back.
+		Down(run, "Keyboard");
+		Tap(run, "Return");
+		Tap(run, "Return");
+		Tap(run, "L");
+		Assert.Equal("L", Text<Text>(KeyRow + "0/Value/Text").text);
+		Tap(run, "Escape");
+		Assert.Equal(KeyCode.D, GameSystem.ApplicationManager.CurrentApplication.input.GetInputInfoTable(false)[(int)BUTTON_IDX.RIGHT].keyCode);
 		Tap(run, "Escape");
 		run.StepUntil(() => Selected == "Save");
 		AkSoundEngine.GetRTPCValue(AK.GAME_PARAMETERS.BGM_VOLUME, null, out float bgm);
 		Assert.Equal(50, bgm);
 		Assert.Equal(2, QualitySettings.GetQualityLevel());
 		Assert.Equal(before, File.ReadAllText(Saves + "SystemData.save"));
+		Assert.DoesNotContain("Exception", run.Log);
 	}
 
 	[Fact]
