@@ -210,6 +210,7 @@ public class ScreenTests
 		Tap(run, "E");
 		run.StepUntil(() => MainGamePersistData.Field?.InputManager != null);
 		Assert.False(MainGamePersistData.Field.InputManager.IsUseVibration);
+		Assert.DoesNotContain("Exception", run.Log);
 	}
 
 	[Fact]
