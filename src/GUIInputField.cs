@@ -27,9 +27,10 @@ public class GUIInputField : GUIElementEntity<GUIInputField>, IGUIEventListener<
 		set { selfItem.transform.Find("Placeholder").GetComponent<Text>().text = value; }
 	}
 
+	/// <summary>Null for an empty field, as the input window's check expects.</summary>
 	public string inputText
 	{
-		get { return inputField.text; }
+		get { return inputField.text == string.Empty ? null : inputField.text; }
 		set { inputField.text = value; }
 	}
 

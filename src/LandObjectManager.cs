@@ -66,7 +66,7 @@ public class LandObjectManager
 	}
 
 	/// <summary>
-	/// Pools BlockGlass tiles first, then destroys every other object not tagged ProcessRootObject.
+	/// Pools land tiles first, then destroys every other object not tagged ProcessRootObject.
 	/// The order matters: pooling retags the tiles before the destroy pass checks tags.
 	/// </summary>
 	public void RemoveAllObject()
@@ -75,7 +75,7 @@ public class LandObjectManager
 		foreach( GameObject item in list )
 		{
 			var header = item.GetComponent<GameObjectHeader> ();
-			if (header != null && header.type == SaveType.Block)
+			if (header != null && header.type == SaveType.Land)
 			{
 				AddInstanceList (item);
 			}

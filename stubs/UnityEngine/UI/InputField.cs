@@ -14,7 +14,7 @@ namespace UnityEngine.UI
 
 		[SerializeField] protected string m_Text = string.Empty;
 		string m_OriginalText;
-		bool m_AllowInput;
+		bool m_AllowInput, m_AllSelected;
 
 		public SubmitEvent onEndEdit = new SubmitEvent();
 		public OnChangeEvent onValueChanged = new OnChangeEvent();
@@ -69,6 +69,7 @@ namespace UnityEngine.UI
 		{
 			if (!IsActive() || !IsInteractable() || m_AllowInput) return;
 			m_AllowInput = true;
+			m_AllSelected = true;
 			m_OriginalText = m_Text;
 		}
 
@@ -81,6 +82,7 @@ namespace UnityEngine.UI
 		}
 
 		// While focused: typed characters go in, backspace takes one out, Return ends editing, Escape restores and ends.
+		// Focus selects all the text (as Unity's onFocusSelectAll), so the first character typed or a backspace replaces it.
 		protected virtual void LateUpdate()
 		{
 			if (!m_AllowInput) return;
@@ -88,9 +90,13 @@ namespace UnityEngine.UI
 			string t = m_Text;
 			foreach (char c in Input.inputString ?? string.Empty)
 			{
-				if (c == '\b') { if (t.Length > 0) t = t.Substring(0, t.Length - 1); }
-				else if (c == '\n' || c == '\r') { SetText(t); DeactivateInputField(); return; }
-				else t = Append(t, c);
+				if (c == '\n' || c == '\r') { SetText(t); DeactivateInputField(); return; }
+				string s = m_AllSelected ? string.Empty : t;
+				if (c == '\b') { if (s.Length > 0) s = s.Substring(0, s.Length - 1); }
+				// A rejected character leaves the selection as it was.
+				else if ((s = Append(s, c)) == string.Empty && m_AllSelected) continue;
+				t = s;
+				m_AllSelected = false;
 			}
 			SetText(t);
 		}
