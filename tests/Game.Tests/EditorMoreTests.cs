@@ -122,10 +122,11 @@ public class EditorMoreTests
 	public void EditorTestPlaysWithStartAndGoal()
 	{
 		// Start and goal on the ground, saved; Test Play: the checks pass, the player walks to the goal, which ends
-		// the play; the editor comes back with the same area (saved again to compare).
-		var run = new GameRun().Boot("MapEditor", NewStage(60, "Stage1") + StartAndGoal(110) + Save(185) + Click(210, "210 945"), 210);
+		// the play; the editor comes back with the same area (saved again to compare). A second start point is refused.
+		var run = new GameRun().Boot("MapEditor", NewStage(60, "Stage1") + StartAndGoal(110) + Click(166, "1680 135") + Click(171, "1030 650")
+			+ Save(185) + Click(210, "210 945"), 210);
 		string before = System.IO.File.ReadAllText(Path.Combine(run.DataDir, "Levels", "Stage1", "Stage1_0.level"));
-		Assert.Contains("\"StartPoint\"", before);
+		Assert.Single(System.Text.RegularExpressions.Regex.Matches(before, "\"StartPoint\""));
 		Assert.Contains("\"GoalPoint\"", before);
 		WalkToGoal(run);
 		Assert.False(Shown("There is no"), run.Tail());
@@ -145,6 +146,11 @@ public class EditorMoreTests
 		var run = new GameRun().Boot("MapEditor", NewStage(60, "Stage1") + StartAndGoal(110) + Save(185) + Click(210, "915 1035") + Click(225, Ok) + Click(260, "795 390"), 265);
 		WalkToGoal(run);
 		run.StepUntil(() => Shown("Description"), 900).Step(10);
+		// Its drop-downs and field name what it sets: the mode, the category and the size.
+		var texts = Object.FindObjectsOfType<UnityEngine.UI.Text>().Where(t => t.gameObject.activeInHierarchy).Select(t => t.text).ToList();
+		Assert.True(texts.Contains("Mode") && texts.Contains("Category") && texts.Contains("Size"), string.Join("|", texts));
+		var options = Object.FindObjectsOfType<GUICustumDropdown>().Select(d => string.Join(",", d.options.Select(o => o.text))).ToList();
+		Assert.True(options.Contains("Easy,Normal,Hard") && options.Contains("Puzzle,Adventure,Battle"), string.Join("|", options));
 		int f = Time.frameCount + 1;
 		UnityEngine.Input.LoadKeyScript(Click(f, "960 740") + Click(f + 6, "960 540") + Type(f + 12, "960 200", "A short stage") + Click(f + 20, "795 90"));
 		run.StepUntil(() => run.Log.Contains("update success"), 120).Step(5);

@@ -41,6 +41,8 @@ public class EditorParamsTests
 	}
 	// Types into a field and leaves it.
 	static void Enter(InputField f, string s) { f.ActivateInputField(); f.text = s; f.DeactivateInputField(); }
+	// Clicks into a field, types and leaves it: the text typed replaces the field's old one.
+	static void Typed(GameRun run, InputField f, string s) { Press(f); Keys(run, fr => $"{fr} text {s}\n", 2); f.DeactivateInputField(); }
 	// The control of the panel row whose label reads label.
 	static T Control<T>(string label) where T : Component => Label(label).parent.GetComponentsInChildren<T>().First();
 
@@ -169,7 +171,8 @@ public class EditorParamsTests
 	{
 		var run = Put("Events", "CameraArea", "800 500");
 		Select(run, "800 500");
-		Enter(Control<InputField>("Width"), "12");
+		Assert.NotEmpty(Text("Width"));
+		Typed(run, Control<InputField>("Width"), "12");
 		Enter(Control<InputField>("Height"), "8");
 		Enter(Control<InputField>("Camera X"), "1.5");
 		Enter(Control<InputField>("Camera Y"), "-2");

@@ -39,12 +39,18 @@ public class EditorTests
 	[Fact]
 	public void EditorCreatesAndSavesStage()
 	{
-		var run = new GameRun().Boot("MapEditor", NewStage(60, "Stage1") + Save(110), 150);
+		// First New Stage with no stage name: refused, nothing written; the error's OK closes it.
+		var empty = Menu(60, File, 0) + Type(70, Field2, "Area1") + Type(78, Field3, "Me") + Click(86, Ok);
+		var run = new GameRun().Boot("MapEditor", empty + Click(100, "960 390") + NewStage(110, "Stage1") + Save(160), 98);
+		Assert.True(Shown("The name is empty."), run.Tail());
+		Assert.Empty(Directory.GetFiles(Path.Combine(run.DataDir, "Levels"), "*", SearchOption.AllDirectories));
+		run.Step(102);
 		Assert.Contains("save stage end.", run.Log);
 		Assert.Contains("\"stageName\": \"Stage1\"", Level(run, "Stage1.level"));
 		Assert.Contains("\"author\": \"Me\"", Level(run, "Stage1.level"));
 		Assert.True(System.IO.File.Exists(Path.Combine(run.DataDir, "Levels", "Stage1", "Stage1_0.level")));
 		Assert.True(Shown("Stage1") && Shown("Area1"));
+		Assert.DoesNotContain("Exception", run.Log);
 	}
 
 	[Fact]
