@@ -58,12 +58,14 @@ public class PhysicsObject : MonoBehaviour, IPhysicsObject, IBox2D
 	BodyB2D bodyB2D;
 	public BodyB2D body
 	{
-		get { if (bodyB2D == null) bodyB2D = GetComponent<BodyB2D>(); return bodyB2D; }
+		get { if ((object)bodyB2D == null) bodyB2D = GetComponent<BodyB2D>(); return bodyB2D; }
 	}
 
-	public bool IsPhysicsInitialized { get; private set; }
+	bool isPhysicsInitialized;
+	/// <summary>False again once the body is destroyed: nothing may reach a freed body.</summary>
+	public bool IsPhysicsInitialized { get { return isPhysicsInitialized && HasBody; } }
 	public bool DestroyReq { get; private set; }
-	public bool IsCanDestroy { get { return IsPhysicsInitialized; } }
+	public bool IsCanDestroy { get { return isPhysicsInitialized; } }
 
 	bool HasBody { get { return body != null && body.Body != null; } }
 
@@ -167,7 +169,7 @@ public class PhysicsObject : MonoBehaviour, IPhysicsObject, IBox2D
 
 	public void SetInitialized()
 	{
-		IsPhysicsInitialized = true;
+		isPhysicsInitialized = true;
 	}
 
 	public void CallOnInitialized()

@@ -30,8 +30,8 @@ public class ProcessBase : IProcessBase {
 	public bool disablePause;
 
 	/// <summary>
-	/// Children are asked to finalize first and the own Finalize runs once all have finished.
-	/// Otherwise children that have not finished are dropped with the parent.
+	/// Children are asked to finalize with their parent; with this set, the own Finalize runs once
+	/// all have finished, otherwise children that have not finished are dropped with the parent.
 	/// </summary>
 	protected bool IsSyncFinalizeChiled { get; set; }
 
@@ -86,7 +86,7 @@ public class ProcessBase : IProcessBase {
 			}
 			EventManager.Update( isPause, true );
 		}
-		else if( isFinalizing == false ) {
+		else if( isFinalizing == false && isFinalizeRequest == false ) {
 			if( isPause != lastPause ) {
 				lastPause = isPause;
 				if( isPause ) {
@@ -115,7 +115,7 @@ public class ProcessBase : IProcessBase {
 			CurrentSequenceName = "Finalize";
 			OnStartFinalizeProcess();
 			updater = FinalizeProcess();
-			if( IsSyncFinalizeChiled ) ChildProcessManager.SetFinalizeRequest();
+			ChildProcessManager.SetFinalizeRequest();
 		}
 
 		ChildProcessManager.Update( isPause );

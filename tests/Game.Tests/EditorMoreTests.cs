@@ -28,12 +28,12 @@ public class EditorMoreTests
 	// A new stage with the ground groups A and B, then select mode. 130 frames.
 	static string TwoGroups() => NewStage(60, "Stage1") + Click(110, Land00) + Click(115, A) + Click(120, B) + Click(125, SelectTab);
 
-	// No exception logged, except (known, not the editor's) the field's last step over the destroyed play objects when a play ends.
+	// No exception logged.
 	static void NoException(GameRun run)
 	{
 		var lines = run.Log.Split('\n');
-		var bad = Enumerable.Range(0, lines.Length - 1).Where(i => lines[i].StartsWith("Exception") && !lines[i + 1].Contains("BodyB2D.get_DestroyReq") && !lines[i + 1].Contains("FootingManager.UpdateModule"));
-		Assert.True(!bad.Any(), bad.Any() ? string.Join("\n", lines.Skip(bad.First()).Take(20)) : "");
+		int i = System.Array.FindIndex(lines, l => l.StartsWith("Exception"));
+		Assert.True(i < 0, i < 0 ? "" : string.Join("\n", lines.Skip(i).Take(20)));
 	}
 	static JsonElement Area(GameRun run) => JsonDocument.Parse(System.IO.File.ReadAllText(Path.Combine(run.DataDir, "Levels", "Stage1", "Stage1_0.level"))).RootElement;
 
@@ -134,6 +134,7 @@ public class EditorMoreTests
 		UnityEngine.Input.LoadKeyScript(Save(Time.frameCount + 1));
 		run.Step(25);
 		Assert.Equal(before, System.IO.File.ReadAllText(Path.Combine(run.DataDir, "Levels", "Stage1", "Stage1_0.level")));
+		Assert.Null(GameObject.Find("HudCanvas(Clone)"));
 		NoException(run);
 	}
 

@@ -141,6 +141,8 @@ public class EditorTests
 		Assert.False(Shown("Area1"));
 		run.Step(120);
 		Assert.True(Shown("Area1"), run.Tail());
+		Assert.Null(GameObject.Find("HudCanvas(Clone)"));
+		Assert.DoesNotContain("Exception", run.Log);
 	}
 
 	[Fact]

@@ -84,6 +84,7 @@ public class EnemiesMoreTests
 		run.StepUntil(() => !bank.IsWakeUp && bank.transform.Find("Base").gameObject.activeSelf, 400);
 		Assert.False(bank.transform.Find("Bank").gameObject.activeSelf);
 		Assert.Null(GameObject.Find("StockBox"));
+		Assert.DoesNotContain("Exception", run.Log);
 	}
 
 	[Fact]

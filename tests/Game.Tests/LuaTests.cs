@@ -42,7 +42,7 @@ public class LuaTests
 		return false;
 	}
 
-	// Runs a field script event as a field object does and steps until it ends; OK is pressed every 10 frames.
+	// Runs a field script event as a field object does and steps until it ends (or the game it runs in has); OK is pressed every 10 frames.
 	static string RunField(GameRun run, string funcName, Func<bool> shown = null)
 	{
 		var ev = new FieldScriptEvent(MainGamePersistData.Field).LoadAreaScript(funcName);
@@ -51,8 +51,8 @@ public class LuaTests
 		{
 			MainGamePersistData.Field.EventManager.EventRequest(ev);
 			bool seen = shown == null;
-			for (int i = 0; i < 1200 && !ev.IsFinish; i++) { run.Step(1); seen |= shown != null && shown(); }
-			Assert.True(ev.IsFinish, funcName + " did not end");
+			for (int i = 0; i < 1200 && !ev.IsFinish && MainGamePersistData.IsExist; i++) { run.Step(1); seen |= shown != null && shown(); }
+			Assert.True(ev.IsFinish || !MainGamePersistData.IsExist, funcName + " did not end");
 			Assert.True(seen, funcName + ": text not shown");
 		});
 	}

@@ -93,6 +93,12 @@ public class PlayerTests
 		Assert.Contains("LockLand", s);
 		Assert.True(Mold is StockBall && Mold.IsEmpty);
 		Assert.NotNull(GameObject.Find("StockBox"));
+		// The field goes on: the player walks and jumps.
+		float x = P.transform.position.x;
+		Keys(run, "1 down D\n30 up D\n40 tap Space\n");
+		s = States(run, 60);
+		Assert.True(P.transform.position.x > x + 1f && s.Contains("JumpUp"), x + " " + P.transform.position.x + " " + string.Join(",", s));
+		Assert.DoesNotContain("Exception", run.Log);
 	}
 
 	[Fact]

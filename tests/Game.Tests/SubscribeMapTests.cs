@@ -97,8 +97,12 @@ public class SubscribeMapTests
 		run.StepUntil(Playing);
 	}
 
-	// Exceptions are logged (as Unity does), not thrown: none may come from the browser's classes.
-	void NoErrorInBrowser() => Assert.DoesNotMatch("at (SubscribeMap|GUIWorkShopItemPanel|GUISubscribeItemPanel|WorkShopItem)", run.Log);
+	// Exceptions are logged (as Unity does), not thrown: none may be logged, and no play leaves its HUD over the browser.
+	void NoErrorInBrowser()
+	{
+		Assert.DoesNotContain("Exception", run.Log);
+		Assert.Null(GameObject.Find("HudCanvas(Clone)"));
+	}
 
 	static bool Playing() => MainGamePersistData.MainGameProcess != null && MainGamePersistData.MainGameProcess.IsInitialized;
 	static GameObject Result => GameObject.Find("SubscribeMapCanvas(Clone)").transform.Find("Result").gameObject;
