@@ -81,8 +81,36 @@ public class PauseTests
 	[Fact]
 	public void PauseSkillTreeSpendsAPointAndSetsTheSkillFlag()
 	{
-		var run = FieldPause();
-		GameData.saveGameData.AddSkillPoint(2);
+		// New game: the data device by the start gives the weapon skills (UP, then OK); after a recall, the ten chip
+		// containers further left give 20 chips each (one point) to stock attacks made on reaching each; the wall at the
+		// left end stops the player.
+		var run = Field();
+		var p = Object.FindObjectOfType<Player>();
+		var skill = p.skillManager;
+		run.StepUntil(() => p.CurrentCharacterState is PlayerStateWait && p.transform.position.y > 0.7f, 300);
+		Assert.False(skill.IsEnableAttack || skill.IsEnableRecall);
+		Tap(run, "W", 30);
+		for (int i = 0; i < 10 && !skill.IsEnableTimeWarp; i++) Tap(run, "Return", 30);
+		Assert.True(skill.IsEnableAttack && skill.IsEnableRecall && skill.IsEnableLock && skill.IsEnableSword && skill.IsEnableJavelin && skill.IsEnableDrill && skill.IsEnableTimeWarp);
+		Tap(run, "I", 40);
+		Assert.Equal(8, p.stockManager.CurrentMold.StockCount);
+		foreach (var box in Object.FindObjectsOfType<GimmickChipContainer>().OrderBy(c => -c.transform.position.x))
+		{
+			UnityEngine.Input.LoadKeyScript((Time.frameCount + 1) + " down A");
+			for (int i = 0; i < 60 && p.transform.position.x > box.transform.position.x + 1.2f; i++) run.Step(1);
+			UnityEngine.Input.LoadKeyScript((Time.frameCount + 1) + " up A\n" + (Time.frameCount + 6) + " tap J");
+			run.Step(86);
+		}
+		run.StepUntil(() => GameData.saveGameData.GetSkillPoint() == 1, 120);
+		UnityEngine.Input.LoadKeyScript((Time.frameCount + 1) + " down A");
+		run.StepUntil(() => p.transform.position.x < -12, 300);
+		run.Step(60);
+		Assert.InRange(p.transform.position.x, -12.75f, -12);
+		Assert.True(p.transform.position.y > 0.7f);
+		UnityEngine.Input.LoadKeyScript((Time.frameCount + 1) + " up A");
+		run.Step(2);
+		Tap(run, "Tab");
+		run.StepUntil(() => Current is PauseApplication && Selected == "Map", 60);
 		Tap(run, "S");
 		Tap(run, "Return");
 		run.StepUntil(() => Current is SkillTreeApplication && Current.IsInitialized);
@@ -94,10 +122,11 @@ public class PauseTests
 		Tap(run, "W");
 		Tap(run, "Return", 20);
 		Assert.True(MainGamePersistData.SkillFlags.IsAcquired("S03"));
-		Assert.Equal(1, GameData.saveGameData.GetSkillPoint());
-		Assert.Equal("1", Label("SkillTreeCanvas(Clone)/SkillPointPanel/Text/Text"));
+		Assert.Equal(0, GameData.saveGameData.GetSkillPoint());
+		Assert.Equal("0", Label("SkillTreeCanvas(Clone)/SkillPointPanel/Text/Text"));
 		Tap(run, "Escape");
 		run.StepUntil(() => Current is PauseApplication && Selected == "Map", 120);
+		Assert.DoesNotContain("Exception", run.Log);
 	}
 
 	[Fact]

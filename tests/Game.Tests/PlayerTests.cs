@@ -112,9 +112,8 @@ public class PlayerTests
 		var run = Play("1 tap I\n20 down W\n22 tap K\n26 up W\n");
 		Assert.Contains("JavelinAttackLand", States(run, 40));
 		Assert.Equal(3, Mold.StockCount);
-		float x = GameObject.Find("Javelin").transform.position.x;
-		run.Step(5);
-		Assert.True(GameObject.Find("Javelin").transform.position.x > x + 1);
+		// Thrown right, it flies until it sticks in the wall at the right end of the area (x 7.5).
+		Assert.InRange(GameObject.Find("Javelin").transform.position.x, P.transform.position.x + 3, 7.5f);
 
 		run = Play("1 tap I\n20 down S\n22 tap K\n26 up S\n");
 		Assert.Contains("ShootDrillLand", States(run, 40));

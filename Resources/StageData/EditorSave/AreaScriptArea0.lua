@@ -15,6 +15,14 @@ end
 function data_00()
 	SysMsg("EV_DATA_00")
 	CloseMsg()
+	GetSkill("SKILL_ATTACK_00")
+	GetSkill("SKILL_RECALL_00")
+	GetSkill("SKILL_LOCK_00")
+	GetSkill("SKILL_BLADE_00")
+	GetSkill("SKILL_JAVELIN_00")
+	GetSkill("SKILL_DRILL_00")
+	GetSkill("SKILL_TIMEWARP_00")
+	SetFlag("DATA_00", 1)
 end
 
 function eventMain_FactoryBossWin()
