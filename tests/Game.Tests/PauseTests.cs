@@ -100,6 +100,13 @@ public class PauseTests
 			for (int i = 0; i < 60 && p.transform.position.x > box.transform.position.x + 1.2f; i++) run.Step(1);
 			UnityEngine.Input.LoadKeyScript((Time.frameCount + 1) + " up A\n" + (Time.frameCount + 6) + " tap J");
 			run.Step(86);
+			// A hit that misses is tried again from a few steps further right, facing left.
+			for (int t = 4; t < 48 && !box.IsBroken; t += 4)
+			{
+				int f = Time.frameCount;
+				UnityEngine.Input.LoadKeyScript((f + 1) + " down D\n" + (f + 1 + t) + " up D\n" + (f + 11 + t) + " tap A\n" + (f + 26 + t) + " tap J");
+				run.Step(106 + t);
+			}
 		}
 		run.StepUntil(() => GameData.saveGameData.GetSkillPoint() == 1, 120);
 		UnityEngine.Input.LoadKeyScript((Time.frameCount + 1) + " down A");

@@ -165,8 +165,12 @@ public class PlayerTests
 	[Fact]
 	public void TheGoalOfArea1RepairsTheGate()
 	{
+		// The wall at the right end of the area stops the player, just past the goal.
 		var run = ToArea1();
-		Keys(run, "1 down D\n28 up D\n50 tap W\n");
+		Keys(run, "1 down D\n90 up D\n");
+		run.Step(100);
+		Assert.True(Stands() && P.transform.position.x > 6.5f && P.transform.position.x < 7.25f, P.transform.position.ToString());
+		Keys(run, "1 tap W\n");
 		var goal = Object.FindObjectOfType<GoalEvent>();
 		run.StepUntil(() => goal.transform.Find("Fixed").gameObject.activeSelf, 900);
 		Assert.False(goal.transform.Find("Broken").gameObject.activeSelf);
