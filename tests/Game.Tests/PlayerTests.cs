@@ -118,9 +118,8 @@ public class PlayerTests
 		var run = Play("1 tap I\n20 down W\n22 tap K\n26 up W\n");
 		Assert.Contains("JavelinAttackLand", States(run, 40));
 		Assert.Equal(3, Mold.StockCount);
-		float x = GameObject.Find("Javelin").transform.position.x;
-		run.Step(5);
-		Assert.True(GameObject.Find("Javelin").transform.position.x > x + 1);
+		// Thrown right, it flies until it sticks in the wall at the right end of the area (x 7.5).
+		Assert.InRange(GameObject.Find("Javelin").transform.position.x, P.transform.position.x + 3, 7.5f);
 
 		run = Play("1 tap I\n20 down S\n22 tap K\n26 up S\n");
 		Assert.Contains("ShootDrillLand", States(run, 40));
@@ -172,8 +171,12 @@ public class PlayerTests
 	[Fact]
 	public void TheGoalOfArea1RepairsTheGate()
 	{
+		// The wall at the right end of the area stops the player, just past the goal.
 		var run = ToArea1();
-		Keys(run, "1 down D\n28 up D\n50 tap W\n");
+		Keys(run, "1 down D\n90 up D\n");
+		run.Step(100);
+		Assert.True(Stands() && P.transform.position.x > 6.5f && P.transform.position.x < 7.25f, P.transform.position.ToString());
+		Keys(run, "1 tap W\n");
 		var goal = Object.FindObjectOfType<GoalEvent>();
 		run.StepUntil(() => goal.transform.Find("Fixed").gameObject.activeSelf, 900);
 		Assert.False(goal.transform.Find("Broken").gameObject.activeSelf);
