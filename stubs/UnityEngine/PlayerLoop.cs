@@ -94,7 +94,7 @@ namespace UnityEngine
 			Component c = (Component)Activator.CreateInstance(t, true);
 			c.go = g;
 			g.comps.Add(c);
-			if (g.placeholder) { fillDepth++; try { Fill(c, fillDepth); } finally { fillDepth--; } }
+			if (g.placeholder) { if (unfilled != null) unfilled.Add(c); else Filled(c); }
 			if (c is Behaviour b && !g.isAsset && g.activeInHierarchy) Wake(b);
 			return c;
 		}
@@ -114,7 +114,7 @@ namespace UnityEngine
 			if (!g.placeholder || !typeof(Component).IsAssignableFrom(t) || t.IsAbstract || t == typeof(Component) || t == typeof(Behaviour) || t == typeof(MonoBehaviour)) return null;
 			return NeverOnPlaceholders().Contains(t.Name) ? null : Add(g, t);
 		}
-		// Components that a placeholder never grows (markers the game looks for on every object): Resources/Prefabs/NeverOnPlaceholders.txt, one type name a line.
+		// Components that a placeholder never grows (types whose presence the game's code tests): Resources/Prefabs/NeverOnPlaceholders.txt, one type name a line.
 		static HashSet<string> never;
 		static HashSet<string> NeverOnPlaceholders()
 		{
@@ -132,6 +132,8 @@ namespace UnityEngine
 			return g;
 		}
 		static int fillDepth;
+		internal static List<Component> unfilled; // while a layout line is read: its components, filled after its values are set
+		internal static void Filled(Component c) { fillDepth++; try { Fill(c, fillDepth); } finally { fillDepth--; } }
 		static void Fill(Component c, int depth)
 		{
 			foreach (FieldInfo f in Serialized(c.GetType()))
@@ -142,7 +144,7 @@ namespace UnityEngine
 				else if (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract && depth < 3)
 				{
 					GameObject ch = Child(c.go, f.Name);
-					Component x = ft == typeof(Transform) || ft == typeof(RectTransform) ? ch.transform : Get(ch, ft);
+					Component x = ft == typeof(Transform) || ft == typeof(RectTransform) ? ch.transform : Get(ch, ft) ?? Add(ch, ft);
 					f.SetValue(c, x);
 				}
 				else if (ft.IsArray) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));

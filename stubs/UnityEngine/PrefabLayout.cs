@@ -4,6 +4,7 @@
 // type set the GameObject's own (active=false); "PATH!" holds only the listed components and children. Objects and components
 // not described stay lazy placeholders.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -26,12 +27,15 @@ namespace UnityEngine
 				if (w.Length == 0) continue;
 				GameObject g = At(root, w[0].TrimEnd('!')).gameObject;
 				object target = g;
+				List<Component> added = Engine.unfilled = new List<Component>();
 				foreach (string s in w.Skip(1))
 				{
 					int eq = s.IndexOf('=');
-					if (eq < 0) target = Engine.Get(g, Find(s));
+					if (eq < 0) target = Engine.Get(g, Find(s)) ?? Engine.Add(g, Find(s)); // a layout may declare a type never grown
 					else Set(target, s.Substring(0, eq), s.Substring(eq + 1), root);
 				}
+				Engine.unfilled = null;
+				foreach (Component c in added) Engine.Filled(c);
 				if (w[0].EndsWith("!")) g.placeholder = false;
 			}
 			return root;
@@ -49,7 +53,7 @@ namespace UnityEngine
 			string n = dot < 0 ? member : member.Substring(0, dot);
 			if (o is System.Collections.IList l && int.TryParse(n, out int i)) // "list.N.b=v": entry N of a list (grown as needed)
 			{
-				while (l.Count <= i) l.Add(Activator.CreateInstance(l.GetType().GetGenericArguments()[0]));
+				while (l.Count <= i) l.Add(New(l.GetType().GetGenericArguments()[0]));
 				l[i] = Set(l[i], member.Substring(dot + 1), v, root);
 				return o;
 			}
@@ -59,13 +63,22 @@ namespace UnityEngine
 				PropertyInfo p = f == null ? t.GetProperty(n, All | BindingFlags.DeclaredOnly) : null;
 				Type vt = f?.FieldType ?? p?.PropertyType;
 				if (vt == null) continue;
-				object x = dot >= 0 ? Set((f != null ? f.GetValue(o) : p.GetValue(o)) ?? Activator.CreateInstance(vt), member.Substring(dot + 1), v, root) : v.StartsWith("@") ? Ref(At(root, v.Substring(1)), vt)
+				object x = dot >= 0 ? Set((f != null ? f.GetValue(o) : p.GetValue(o)) ?? New(vt), member.Substring(dot + 1), v, root) : v.StartsWith("@") ? Ref(At(root, v.Substring(1)), vt)
 					: vt.IsEnum ? Enum.Parse(vt, v) : vt == typeof(Vector2) ? (object)new Vector2(F(v, 0), F(v, 1)) : vt == typeof(Vector3) ? new Vector3(F(v, 0), F(v, 1), F(v, 2))
 					: Convert.ChangeType(v, vt, CultureInfo.InvariantCulture);
 				if (f != null) f.SetValue(o, x); else p.SetValue(o, x);
 				return o;
 			}
 			throw new MissingMemberException(o.GetType().Name, member);
+		}
+
+		// A new entry or member gets empty lists, as Unity's serializer leaves them.
+		static object New(Type t)
+		{
+			object o = Activator.CreateInstance(t);
+			foreach (FieldInfo f in t.GetFields(All))
+				if (f.GetValue(o) == null && f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(o, Activator.CreateInstance(f.FieldType));
+			return o;
 		}
 
 		static float F(string v, int i) => float.Parse(v.Split(',')[i], CultureInfo.InvariantCulture);
