@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -225,5 +226,24 @@ public class EditorParamsTests
 		Assert.Equal("Rotate left", Shown("Rotate"));
 		Reload(run, "900 500");
 		Assert.Equal("135", Text("Type"));
+	}
+
+	[Fact]
+	public void EditorSavesLoadsAndErasesEnemiesWhereTheyWerePut()
+	{
+		// Boss at (-2.4, 0), enemy 00 at (2.2, 0), rubber fall at (2, 3) (108 pixels a unit from the centre); saved
+		// unturned, loaded back in place (the enemy is selected there), then the enemy is erased with Delete.
+		var run = Put("Enemies", "Boss01", "700 540");
+		Put(run, "Enemies", "Enemy00", "1200 540");
+		Put(run, "Gimmicks", "RubberFall", "1176 864");
+		var level = Save(run);
+		Assert.Equal(3, Regex.Matches(level, "\"rot\": {\\s*\"x\": 0,\\s*\"y\": 0,\\s*\"z\": 0").Count);
+		Assert.Matches("\"x\": 2,\\s*\"y\": 3,", level);
+		Reload(run, "1200 540");
+		Assert.Equal(level, Save(run));
+		Keys(run, f => $"{f} tap Delete\n", 5);
+		level = Save(run);
+		Assert.DoesNotContain("ENEMY_00", level);
+		Assert.Contains("BOSS_01", level);
 	}
 }

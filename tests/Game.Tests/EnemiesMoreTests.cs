@@ -27,8 +27,13 @@ public class EnemiesMoreTests
 		run.StepUntil(() => body.IsActive(), 5);
 		run.StepUntil(() => en.IsDead, 5);
 		run.StepUntil(() => !body.IsActive(), 30).Step(30);
-		var core = GameObject.Find("Core(Clone)");
-		Assert.True(core.GetComponent<PhysicsObject>().IsPhysicsInitialized);
+		var core = GameObject.Find("Core(Clone)").GetComponent<PhysicsObject>();
+		Assert.True(core.IsPhysicsInitialized);
+		// The core lands on the ground and is recalled into the stock.
+		run.StepUntil(() => core.transform.position.y < 1f && core.body.Body.GetLinearVelocity().Length() < 0.01f, 180);
+		C("Walk", run, 4f, "5 tap I\n");
+		run.StepUntil(() => core.stockParam.IsInStock, 60);
+		Assert.DoesNotContain("Exception", run.Log);
 	}
 
 	[Fact]
