@@ -55,6 +55,24 @@ public class EnemiesMoreTests
 		Assert.DoesNotContain("Exception", run.Log);
 	}
 
+	[Theory]
+	[InlineData("ENEMY_01")]
+	[InlineData("ENEMY_02", true)]
+	[InlineData("ENEMY_03")]
+	[InlineData("ENEMY_05", true)]
+	[InlineData("ENEMY_06")]
+	public void LargeStockHitBreaksTheGuard(string item, bool walk = false)
+	{
+		var run = PlayWithALargeStock("G" + item.Substring(7), Enemy(item, 4.7f));
+		var en = Find<EnemyBase>();
+		// The enemy comes up to the player, on the ground (03 jumps); the player walks up to 02 and 05 (see EnemiesTests).
+		if (walk) Keys(run, "1 down D\n");
+		run.StepUntil(() => en.transform.position.x - P.transform.position.x < 1.8f && en.transform.position.y < 1f, 300);
+		Keys(run, "1 up D\n2 tap J\n");
+		run.StepUntil(() => en.GuardPartsBroken.Count > 0, 30);
+		Assert.DoesNotContain("Exception", run.Log);
+	}
+
 	static string Obj(string list, int id, int type, float x, string item, string more = "") => (string)C("Obj", list, id, type, x, item, more);
 	/// <summary>The stage with twenty nanomachine pieces around the player, recalled into an L stock.</summary>
 	static GameRun PlayWithALargeStock(string name, string obj)
