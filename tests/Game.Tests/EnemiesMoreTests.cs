@@ -19,6 +19,8 @@ public class EnemiesMoreTests
 	{
 		var run = Play("A0", Enemy("ENEMY_00", 4f));
 		var en = Find<Enemy00>();
+		// Its layout names its main body: no stray child holds one.
+		Assert.DoesNotContain(en.transform.Cast<Transform>(), t => t.name == "mainBody");
 		var body = P.AttackerPhysicsObject.body.Body;
 		run.StepUntil(() => en.transform.position.x < 2.6f, 120);
 		Assert.False(en.IsDead);

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
@@ -108,11 +109,16 @@ public class PauseTests
 		run.StepUntil(() => Current is NavigationSystemApplication && Current.IsInitialized);
 		Assert.StartsWith("Area:", Label("NavigationSystemCanvas(Clone)/Title/Text"));
 		Assert.Equal("0%", Label("NavigationSystemCanvas(Clone)/Information/Stage"));
+		// The map is centred on the player.
+		var cam = (Camera)typeof(NavigationSystemApplication).GetProperty("camera", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Current);
+		Vector3 player = Object.FindObjectsOfType<Player>().Single().transform.position;
+		Assert.Equal((player.x, player.y), (cam.transform.position.x, cam.transform.position.y));
 		Tap(run, "X");
 		Assert.Equal(0.5f, GameObject.Find("blockRoot").transform.localScale.x);
 		Tap(run, "Escape");
 		run.StepUntil(() => Current is PauseApplication && Selected == "Map");
 		Assert.Null(GameObject.Find("blockRoot"));
+		Assert.DoesNotContain("Exception", run.Log);
 	}
 
 	/// <summary>Moves down to a pause entry and confirms it in the yes/no window.</summary>
