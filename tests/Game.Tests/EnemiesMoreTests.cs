@@ -97,6 +97,9 @@ public class EnemiesMoreTests
 		run.StepUntil(() => P.CurrentCharacterState is PlayerStateWait, 120);
 		Keys(run, "1 tap J\n");
 		run.StepUntil(() => P.CurrentCharacterState is PlayerStateAttackStockLandFront && ((AttackableStock)P.stockManager.CurrentMold).IsAttackEnable, 10);
+		// The player has become no javelin or enemy part.
+		Assert.Empty(P.GetComponents<JavelinRespons>());
+		Assert.Empty(P.GetComponents<EnemyDamageObject>());
 		Assert.DoesNotContain("Exception", run.Log);
 	}
 
