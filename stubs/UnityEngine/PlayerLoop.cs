@@ -111,7 +111,7 @@ namespace UnityEngine
 		internal static Component Get(GameObject g, Type t)
 		{
 			foreach (Component c in g.comps) if (Object.Alive(c) && t.IsInstanceOfType(c)) return c;
-			if (!g.placeholder || !typeof(Component).IsAssignableFrom(t) || t.IsAbstract || t == typeof(Component) || t == typeof(Behaviour) || t == typeof(MonoBehaviour)) return null;
+			if (g.destroyed || !g.placeholder || !typeof(Component).IsAssignableFrom(t) || t.IsAbstract || t == typeof(Component) || t == typeof(Behaviour) || t == typeof(MonoBehaviour)) return null;
 			return NeverOnPlaceholders().Contains(t.Name) ? null : Add(g, t);
 		}
 		// Components that a placeholder never grows (types whose presence the game's code tests): Resources/Prefabs/NeverOnPlaceholders.txt, one type name a line.
