@@ -245,5 +245,12 @@ public class EditorParamsTests
 		level = Save(run);
 		Assert.DoesNotContain("ENEMY_00", level);
 		Assert.Contains("BOSS_01", level);
+		// Execute plays the area with them where they were put (the boss falls: the area has no ground).
+		Keys(run, f => Click(f, "405 1035"), 5);
+		run.StepUntil(() => run.Log.Contains("Levels/Stage1/InitScript.txt"), 200);
+		run.Step(60);
+		Assert.Equal(new Vector3(2, 3, 0), Object.FindObjectsOfType<GimmickRubberFall>().Single().transform.position);
+		Assert.Equal(-2.41f, Object.FindObjectsOfType<Boss01>().Single().transform.position.x, 0.01f);
+		Assert.DoesNotContain("Exception", run.Log);
 	}
 }
