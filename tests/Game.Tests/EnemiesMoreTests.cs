@@ -19,6 +19,8 @@ public class EnemiesMoreTests
 	{
 		var run = Play("A0", Enemy("ENEMY_00", 4f));
 		var en = Find<Enemy00>();
+		// Its layout names its main body: no stray child holds one.
+		Assert.DoesNotContain(en.transform.Cast<Transform>(), t => t.name == "mainBody");
 		var body = P.AttackerPhysicsObject.body.Body;
 		run.StepUntil(() => en.transform.position.x < 2.6f, 120);
 		Assert.False(en.IsDead);
@@ -27,8 +29,13 @@ public class EnemiesMoreTests
 		run.StepUntil(() => body.IsActive(), 5);
 		run.StepUntil(() => en.IsDead, 5);
 		run.StepUntil(() => !body.IsActive(), 30).Step(30);
-		var core = GameObject.Find("Core(Clone)");
-		Assert.True(core.GetComponent<PhysicsObject>().IsPhysicsInitialized);
+		var core = GameObject.Find("Core(Clone)").GetComponent<PhysicsObject>();
+		Assert.True(core.IsPhysicsInitialized);
+		// The core lands on the ground and is recalled into the stock.
+		run.StepUntil(() => core.transform.position.y < 1f && core.body.Body.GetLinearVelocity().Length() < 0.01f, 180);
+		C("Walk", run, 4f, "5 tap I\n");
+		run.StepUntil(() => core.stockParam.IsInStock, 60);
+		Assert.DoesNotContain("Exception", run.Log);
 	}
 
 	[Fact]
@@ -47,6 +54,24 @@ public class EnemiesMoreTests
 		run.StepUntil(() => boss.CurrentCharacterState is Boss01StateDamage, 20);
 		run.StepUntil(() => boss.CurrentCharacterState is Boss01StateDead, 300);
 		Assert.True(boss.IsDead);
+		Assert.DoesNotContain("Exception", run.Log);
+	}
+
+	[Theory]
+	[InlineData("ENEMY_01")]
+	[InlineData("ENEMY_02", true)]
+	[InlineData("ENEMY_03")]
+	[InlineData("ENEMY_05", true)]
+	[InlineData("ENEMY_06")]
+	public void LargeStockHitBreaksTheGuard(string item, bool walk = false)
+	{
+		var run = PlayWithALargeStock("G" + item.Substring(7), Enemy(item, 4.7f));
+		var en = Find<EnemyBase>();
+		// The enemy comes up to the player, on the ground (03 jumps); the player walks up to 02 and 05 (see EnemiesTests).
+		if (walk) Keys(run, "1 down D\n");
+		run.StepUntil(() => en.transform.position.x - P.transform.position.x < 1.8f && en.transform.position.y < 1f, 300);
+		Keys(run, "1 up D\n2 tap J\n");
+		run.StepUntil(() => en.GuardPartsBroken.Count > 0, 30);
 		Assert.DoesNotContain("Exception", run.Log);
 	}
 
@@ -72,6 +97,9 @@ public class EnemiesMoreTests
 		run.StepUntil(() => P.CurrentCharacterState is PlayerStateWait, 120);
 		Keys(run, "1 tap J\n");
 		run.StepUntil(() => P.CurrentCharacterState is PlayerStateAttackStockLandFront && ((AttackableStock)P.stockManager.CurrentMold).IsAttackEnable, 10);
+		// The player has become no javelin or enemy part.
+		Assert.Empty(P.GetComponents<JavelinRespons>());
+		Assert.Empty(P.GetComponents<EnemyDamageObject>());
 		Assert.DoesNotContain("Exception", run.Log);
 	}
 
