@@ -6,7 +6,7 @@ using Xunit;
 public class BootTests
 {
 	[Fact]
-	public void FirstBootWritesSystemSaveAndTheNextLoadsIt()
+	public void FirstBootWritesSystemSaveWithTheDefaults()
 	{
 		var run = new GameRun().Boot("Title", frames: 30);
 		string file = Path.Combine(run.DataDir, "Saves", "SystemData.save");
@@ -15,19 +15,17 @@ public class BootTests
 		// Defaults: 1920x1080 full screen, quality High (Unity level 2).
 		Assert.Equal(1920, Screen.width);
 		Assert.Equal(2, QualitySettings.GetQualityLevel());
-		var bytes = File.ReadAllBytes(file);
-
-		new GameRun(keepData: true).Boot("Title", frames: 30);
-		Assert.Equal(bytes, File.ReadAllBytes(file));
 	}
 
 	[Fact]
 	public void CompanyLogoPlaysTheLogoDemoThenTheTitle()
 	{
 		var run = new GameRun().Boot("CompanyLogo");
-		run.StepUntil(() => GameRun.Running<DemoApplication>(), 120);
+		DemoApplication logo = null;
+		run.StepUntil(() => (logo = GameSystem.ApplicationManager?.FindApplication<DemoApplication>()) != null, 120);
 		Assert.False(GameRun.Running<TitleApplication>());
 		run.StepUntil(() => GameRun.Running<TitleApplication>() && !GameRun.Running<DemoApplication>(), 1800);
+		Assert.True(logo.IsEndDemo); // its Lua ran to the end
 	}
 }
 

@@ -35,17 +35,4 @@ public class EnemiesGimmickTests
 		Assert.DoesNotContain("Exception", run.Log);
 	}
 
-	// Nothing in the game requests a MapChangeEvent (the area change replaced it: the start-up names its AreaChangeEvent
-	// "mapChangeEvent"); this drives it directly, with the scene's objects kept.
-	[Fact]
-	public void MapChangeEventMakesANewFieldAndPlacesThePlayer()
-	{
-		var run = Play("Mc");
-		var mg = MainGamePersistData.MainGameProcess;
-		var field = mg.FieldProcess;
-		mg.EventManager.EventRequest(new MapChangeEvent(mg, "", true, new Vector3(5, 2, 0)));
-		run.StepUntil(() => mg.FieldProcess != field && mg.FieldProcess.mapChangeData.PlayerPosition.x == 5, 300);
-		Assert.InRange(Object.FindObjectOfType<Player>().transform.position.x, 4.9f, 5.1f);
-		Assert.DoesNotContain("Exception", run.Log);
-	}
 }

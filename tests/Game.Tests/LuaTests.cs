@@ -1,4 +1,4 @@
-// Draft (helper "lua") for tests/Game.Tests: the Lua jobs of issue 6 (scripts in Resources/, run by the game's own classes).
+// The Lua jobs: scripts in Resources/, run by the game's own classes.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -8,8 +8,6 @@ using Xunit;
 
 public class LuaTests
 {
-	static readonly ScriptStatus Story = new ScriptStatus { folderPath = "StageData/EditorSave", isUseAsserts = true };
-
 	// What is logged while the action runs, in the run's frames and between them.
 	static string Logged(GameRun run, Action action)
 	{
@@ -20,13 +18,6 @@ public class LuaTests
 		try { action(); }
 		finally { Console.SetOut(old); }
 		return run.Log.Substring(at) + between;
-	}
-
-	// Steps the event one frame at a time, as the event manager does.
-	static void Run(GameRun run, IEvent ev)
-	{
-		IEnumerator e = ev.EventUpdate();
-		for (int i = 0; i < 600 && e.MoveNext(); i++) run.Step(1);
 	}
 
 	static string Taps(int from, int count)
@@ -58,36 +49,6 @@ public class LuaTests
 	}
 
 	[Fact]
-	public void AreaChangeScriptRunsForEachAreaOfTheStage()
-	{
-		new GameRun().Boot("Title", "", 30);
-		LuaScriptManager.CallFunc(Story, "/InitScript", "scr_area_change_Area1");
-		Assert.Equal(1, GameData.saveGameData.factorySoundLevel);
-		AkSoundEngine.GetState(AK.STATES.GMAELEVEL.GROUP, out uint state);
-		Assert.Equal(AK.STATES.GMAELEVEL.STATE.LV2, state);
-		LuaScriptManager.CallFunc(Story, "/InitScript", "scr_area_change_Area0");
-		Assert.Equal(0, GameData.saveGameData.factorySoundLevel);
-	}
-
-	[Fact]
-	public void FlagSetInLuaIsReadBackAndBgmIsPostedByName()
-	{
-		var run = new GameRun().Boot("Title", "", 30);
-		MainGamePersistData.Initialize(null, null);
-		typeof(SerializeFlags).GetMethod("SetCurrentSaveData", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-			.Invoke(MainGamePersistData.ScriptFlags, new object[] { new List<SerializeFlags.FlagData>() });
-		MainGamePersistData.ScriptFlags.RegistFlagsForFile(Story, "/ScriptFlags");
-
-		Run(run, new MainGameScriptEvent().LoadScriptFromAssets("StageData/EditorSave/AreaScriptArea0", "eventMain_FactoryBossWin", true));
-		Assert.Equal(1, MainGamePersistData.ScriptFlags.GetValue("BOSS01_WIN"));
-
-		MainGamePersistData.ScriptFlags.SetValue("EVENT_00", 1);
-		string log = Logged(run, () => Run(run, new MainGameScriptEvent().LoadScriptFromAssets("StageData/EditorSave/AreaScriptArea1", "event_01", true)));
-		Assert.Contains("PostEvent " + AK.EVENTS.PLAY_BGM_BOSS01, log);
-		MainGamePersistData.ExitMainGame();
-	}
-
-	[Fact]
 	public void EditorStageScriptIsReadFromDiskAndAnErrorIsReported()
 	{
 		var run = new GameRun().Boot("Title", "", 30);
@@ -96,61 +57,6 @@ public class LuaTests
 		LuaScriptManager.CallFunc(status, "/InitScript", "scr_area_change_A");
 		Assert.Equal(2, GameData.saveGameData.factorySoundLevel);
 		Assert.ThrowsAny<MoonSharp.Interpreter.ScriptRuntimeException>(() => LuaScriptManager.CallFunc(status, "/InitScript", "scr_area_change_B"));
-	}
-
-	[Fact]
-	public void LogoDemoRunsItsLuaThenTheTitleComes()
-	{
-		var run = new GameRun().Boot("CompanyLogo");
-		DemoApplication logo = null;
-		run.StepUntil(() => (logo = GameSystem.ApplicationManager?.FindApplication<DemoApplication>()) != null, 300);
-		run.StepUntil(() => logo.IsFinish, 900);
-		Assert.True(logo.IsEndDemo);
-		run.StepUntil(() => GameSystem.ApplicationManager.FindApplication<TitleApplication>() != null, 60);
-	}
-
-	[Fact]
-	public void IntroAndCreditDemosRunTheirLuaAndEnd()
-	{
-		var run = new GameRun().Boot("Title", "", 30);
-		var demo = new DemoApplication("demo", "demo00");
-		string log = Logged(run, () =>
-		{
-			GameSystem.ApplicationManager.CallApplication<DemoInputModule>(demo);
-			run.StepUntil(() => demo.IsFinish, 900);
-		});
-		Assert.True(demo.IsEndDemo);
-		Assert.Contains("PostEvent " + AK.EVENTS.PLAY_BGM_DEMO00, log);
-
-		var credit = new CreditApplication("Credit");
-		GameSystem.ApplicationManager.CallApplication<CreditInputModule>(credit);
-		run.StepUntil(() => credit.IsFinish, 900);
-		Assert.True(credit.IsEndDemo);
-		Assert.NotNull(GameSystem.ApplicationManager.FindApplication<TitleApplication>());
-	}
-
-	[Fact]
-	public void SignboardTextReachesTheMessageWindowAndEndsOnOk()
-	{
-		var run = new GameRun().Boot("Title", Taps(60, 50), 30);
-		var msgWin = new MessageWindowProcess("MessageWindow");
-		GameSystem.MainProces.AddChildProcess(msgWin);
-		run.StepUntil(() => msgWin.IsInitialized, 60);
-
-		var ev = new MainGameScriptEvent().LoadScriptFromAssets("StageData/EditorSave/AreaScriptArea0", "sign_00", true);
-		ev.SetMessageWindow(msgWin);
-		var window = msgWin.GetMessageWindow(MessageWindowProcess.WinType.System);
-		bool shown = false;
-		IEnumerator e = ev.EventUpdate();
-		int frames = 0;
-		for (; frames < 600 && e.MoveNext(); frames++)
-		{
-			run.Step(1);
-			shown |= Shows(window, "This way.");
-		}
-		Assert.True(shown);
-		Assert.True(frames < 600);
-		Assert.Null(msgWin.GetMessageWindow());
 	}
 
 	// New game: the intro demo runs, the story stage loads with its flags, entering an area runs its

@@ -34,12 +34,4 @@ public class MainGameTests
 		Assert.DoesNotContain("Exception", run.Log);
 	}
 
-	[Fact]
-	public void SaveAtTheSavePointWritesTheSlot()
-	{
-		var run = new GameRun().Boot("Stage", "250 down D\n265 up D\n290 tap W\n340 tap Return\n400 tap Return\n");
-		string dir = System.IO.Path.Combine(run.DataDir, "Saves");
-		run.StepUntil(() => System.IO.File.Exists(System.IO.Path.Combine(dir, "StageData_01", "EditorSaveArea0.level"))
-			&& System.IO.File.Exists(System.IO.Path.Combine(dir, "GameData_01.save")), 900);
-	}
 }

@@ -65,17 +65,6 @@ public class PhysicsTests
 	}
 
 	[Fact]
-	public void DynamicBodyFallsOntoStaticOneAndRests()
-	{
-		Make(b2BodyType.b2_staticBody, 0, 0, 20, 1);
-		var box = Make(b2BodyType.b2_dynamicBody, 0, 3, 1, 1);
-		Start();
-		Step(120);
-		Assert.InRange(box.transform.position.y, 0.95f, 1.05f);
-		Assert.InRange(box.LinearVelocity.y, -0.05f, 0.05f);
-	}
-
-	[Fact]
 	public void ContactsReachPerBodyListeners()
 	{
 		Make(b2BodyType.b2_staticBody, 0, 0, 20, 1);

@@ -15,7 +15,7 @@ public class SubscribeMapTests
 {
 	GameRun run;
 
-	// Stages published as the stage editor does (see WorkshopTests), then a fresh boot of the title.
+	// Stages published as the stage editor does (its upload folder, then an upload), then a fresh boot of the title.
 	void Start(int stages)
 	{
 		run = new GameRun().Boot("Title", "", 60);
