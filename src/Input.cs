@@ -83,8 +83,6 @@ public class Input : ProcessBase, IInput
     public event Action<bool> InputModeChange;
 
     public bool IsUseVibration { get; set; }
-    public float VibrationTime { get; private set; }
-    public float VibrationPower { get; private set; }
 
     public Input(string name) : base(name)
     {
@@ -140,7 +138,6 @@ public class Input : ProcessBase, IInput
             isPadMode = pad;
             if (InputModeChange != null) InputModeChange(isPadMode);
         }
-        if (VibrationTime > 0) { VibrationTime -= Time.deltaTime; if (VibrationTime <= 0) ResetVibration(); }
     }
 
     static bool IsOn(InputInfo info)
@@ -205,18 +202,10 @@ public class Input : ProcessBase, IInput
         Array.Clear(holdFrame, 0, holdFrame.Length);
     }
 
-    public void SetVibration(float time, float power)
-    {
-        if (!IsUseVibration) return;
-        VibrationTime = time;
-        VibrationPower = power;
-    }
+    // パッドの振動: このマシンには振動させる機器がない（オン/オフは IsUseVibration）
+    public void SetVibration(float time, float power) { }
 
-    public void ResetVibration()
-    {
-        VibrationTime = 0;
-        VibrationPower = 0;
-    }
+    public void ResetVibration() { }
 
     public InputInfo[] GetInputInfoTable(bool isPad) { return isPad ? padTable : keyboardTable; }
 

@@ -10,11 +10,6 @@ namespace Spine
 	{
 		public T[] Items = new T[0];
 		public int Count;
-		public void Add(T item)
-		{
-			if (Count == Items.Length) System.Array.Resize(ref Items, Count * 2 + 4);
-			Items[Count++] = item;
-		}
 		public IEnumerator<T> GetEnumerator() { for (int i = 0; i < Count; i++) yield return Items[i]; }
 		IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
 	}

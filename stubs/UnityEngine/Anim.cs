@@ -11,15 +11,9 @@ namespace UnityEngine
 	{
 		internal string state;
 		public float normalizedTime { get; internal set; }
-		public float length => 1;
-		public float speed => 1;
 		public bool loop => false;
 		public bool IsName(string n) => n == state || n == "Base Layer." + state;
-		public bool IsTag(string t) => false;
 	}
-
-	public enum AnimatorCullingMode { AlwaysAnimate, CullUpdateTransforms, CullCompletely }
-	public enum AnimatorUpdateMode { Normal, AnimatePhysics, UnscaledTime }
 
 	public class Animator : Behaviour
 	{
@@ -30,9 +24,6 @@ namespace UnityEngine
 		int startFrame; // a played state runs on past its end (normalizedTime above 1), as a finished clip does
 		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 		public float speed { get; set; } = 1;
-		public bool applyRootMotion { get; set; }
-		public AnimatorCullingMode cullingMode { get; set; }
-		public AnimatorUpdateMode updateMode { get; set; }
 		public Vector3 deltaPosition => Vector3.zero;
 		public string onStates = "", onType = ""; public GameObject onTarget; // prefab layout: the behaviour a clip's curve enables while one of these states plays
 		public void Play(string s, int layer = -1, float t = float.NegativeInfinity)
@@ -41,11 +32,7 @@ namespace UnityEngine
 			if (onTarget) foreach (Behaviour b in onTarget.GetComponents<Behaviour>()) if (b.GetType().Name == onType) b.enabled = onStates.Split(',').Contains(s);
 		}
 		public void Play(int hash, int layer = -1, float t = float.NegativeInfinity) => Play(hash.ToString(), layer, t);
-		public void PlayInFixedTime(string s, int layer = -1, float t = 0) => Play(s, layer);
-		public void CrossFade(string s, float d, int layer = -1, float t = 0) => Play(s, layer);
-		public void CrossFadeInFixedTime(string s, float d, int layer = -1, float t = 0) => Play(s, layer);
 		public void SetTrigger(string n) { prm[n] = true; playedFrame = Time.frameCount; }
-		public void ResetTrigger(string n) => prm.Remove(n);
 		public void SetBool(string n, bool v) => prm[n] = v;
 		public void SetInteger(string n, int v) => prm[n] = v;
 		public void SetFloat(string n, float v) => prm[n] = v;
@@ -55,27 +42,15 @@ namespace UnityEngine
 		public void SetInteger(int h, int v) => SetInteger(h.ToString(), v);
 		public void SetFloat(int h, float v) => SetFloat(h.ToString(), v);
 		public void SetFloat(int h, float v, float damp, float dt) => SetFloat(h.ToString(), v);
-		T P<T>(string n) => prm.TryGetValue(n, out object v) && v is T t ? t : default;
-		public bool GetBool(string n) => P<bool>(n);
-		public int GetInteger(string n) => P<int>(n);
-		public float GetFloat(string n) => P<float>(n);
-		public bool HasState(int layer, int hash) => true;
-		public string GetLayerName(int i) => "Base Layer";
-		public float GetLayerWeight(int i) => 1;
-		public void SetLayerWeight(int i, float w) { }
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) => new AnimatorStateInfo { state = state, normalizedTime = 1 + (Time.frameCount - startFrame) / 60f };
-		public AnimatorStateInfo GetNextAnimatorStateInfo(int layer) => new AnimatorStateInfo { state = "", normalizedTime = 0 };
-		public bool IsInTransition(int layer) => false;
 		public void Update(float dt) { }
 		public void Rebind() { }
-		public void StopPlayback() { }
 		public T GetBehaviour<T>() where T : StateMachineBehaviour
 		{
 			T b = behaviours.OfType<T>().FirstOrDefault();
 			if (b == null) behaviours.Add(b = ScriptableObject.CreateInstance<T>()); // the controller (art) isn't shipped
 			return b;
 		}
-		public T[] GetBehaviours<T>() where T : StateMachineBehaviour => behaviours.OfType<T>().ToArray();
 		internal void Tick()
 		{
 			if (playedFrame < 0 || playedFrame >= Time.frameCount) return;
@@ -86,32 +61,18 @@ namespace UnityEngine
 
 	public abstract class StateMachineBehaviour : ScriptableObject
 	{
-		public virtual void OnStateEnter(Animator a, AnimatorStateInfo s, int layer) { }
-		public virtual void OnStateUpdate(Animator a, AnimatorStateInfo s, int layer) { }
 		public virtual void OnStateExit(Animator a, AnimatorStateInfo s, int layer) { }
 	}
 
 	public class ParticleSystem : Component
 	{
 		public bool isPlaying { get; private set; }
-		public bool isPaused { get; private set; }
 		public bool loop { get; set; }
 		public bool enableEmission { get; set; } = true;
 		public float playbackSpeed { get; set; } = 1;
-		public float duration { get; set; } = 1;
 		public float time { get; set; }
-		public float startSize { get; set; } = 1;
-		public float startSpeed { get; set; } = 1;
-		public float startLifetime { get; set; } = 1;
-		public float startRotation { get; set; }
-		public Color startColor { get; set; } = Color.white;
-		public int maxParticles { get; set; } = 1000;
-		public void Play(bool withChildren = true) { isPlaying = true; isPaused = false; }
-		public void Stop(bool withChildren = true) => isPlaying = false;
-		public void Pause(bool withChildren = true) => isPaused = true;
-		public void Clear(bool withChildren = true) { }
+		public void Play(bool withChildren = true) => isPlaying = true;
 		public void Simulate(float t, bool withChildren = true, bool restart = true, bool fixedTimeStep = true) => time = t;
-		public void Emit(int n) { }
 		public bool IsAlive(bool withChildren = true) => isPlaying && loop;
 	}
 }

@@ -11,8 +11,6 @@ namespace UnityEngine
 		static readonly List<(int f, string cmd, string[] a)> script = new List<(int, string, string[])>();
 		static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), last = new HashSet<KeyCode>();
 		static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
-		static readonly string[][] buttons = { new[] { "Submit", "Return", "JoystickButton0" }, new[] { "Cancel", "Escape", "JoystickButton1" }, new[] { "Jump", "Space", "JoystickButton3" },
-			new[] { "Fire1", "LeftControl", "Mouse0", "JoystickButton0" }, new[] { "Fire2", "LeftAlt", "Mouse1", "JoystickButton1" }, new[] { "Fire3", "LeftShift", "Mouse2", "JoystickButton2" } };
 		public static Vector3 mousePosition { get; private set; }
 		public static Vector2 mouseScrollDelta { get; private set; }
 		public static string inputString { get; private set; } = "";
@@ -69,25 +67,9 @@ namespace UnityEngine
 		public static bool GetKeyDown(KeyCode k) => GetKey(k) && !Was(k);
 		public static bool GetKeyUp(KeyCode k) => !GetKey(k) && Was(k);
 		static bool Was(KeyCode k) => last.Contains(k) || k >= KeyCode.JoystickButton0 && k <= KeyCode.JoystickButton19 && last.Contains(k + 20);
-		public static bool GetKey(string n) => GetKey(Key(n));
-		public static bool GetKeyDown(string n) => GetKeyDown(Key(n));
-		public static bool GetMouseButton(int b) => GetKey(KeyCode.Mouse0 + b);
 		public static bool GetMouseButtonDown(int b) => GetKeyDown(KeyCode.Mouse0 + b);
 		public static bool GetMouseButtonUp(int b) => GetKeyUp(KeyCode.Mouse0 + b);
-		static IEnumerable<KeyCode> ButtonKeys(string n) => buttons.Where(b => b[0] == n).SelectMany(b => b.Skip(1)).Select(Key);
-		public static bool GetButton(string n) => GetAxisRaw(n) != 0 || ButtonKeys(n).Any(GetKey);
-		public static bool GetButtonDown(string n) => ButtonKeys(n).Any(GetKeyDown) && !ButtonKeys(n).Any(Was);
-		public static bool GetButtonUp(string n) => ButtonKeys(n).Any(GetKeyUp) && !ButtonKeys(n).Any(GetKey);
-		public static float GetAxis(string n) => GetAxisRaw(n);
-		public static float GetAxisRaw(string n)
-		{
-			if (axes.TryGetValue(n, out float v) && v != 0) return v;
-			if (n == "Horizontal") return (GetKey(KeyCode.RightArrow) || GetKey(KeyCode.D) ? 1 : 0) - (GetKey(KeyCode.LeftArrow) || GetKey(KeyCode.A) ? 1 : 0);
-			if (n == "Vertical") return (GetKey(KeyCode.UpArrow) || GetKey(KeyCode.W) ? 1 : 0) - (GetKey(KeyCode.DownArrow) || GetKey(KeyCode.S) ? 1 : 0);
-			if (n == "Mouse ScrollWheel") return mouseScrollDelta.y;
-			return 0;
-		}
-		public static string[] GetJoystickNames() => new string[0];
+		public static float GetAxisRaw(string n) => axes.TryGetValue(n, out float v) ? v : 0;
 	}
 
 

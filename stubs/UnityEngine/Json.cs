@@ -62,7 +62,6 @@ namespace UnityEngine
 			object o = New(t);
 			return Fill(o, JsonNode.Parse(json, null, read) as JsonObject);
 		}
-		public static void FromJsonOverwrite(string json, object o) { if (!string.IsNullOrEmpty(json)) Fill(o, JsonNode.Parse(json, null, read) as JsonObject); }
 		static object Fill(object o, JsonObject j)
 		{
 			if (j == null) return o;

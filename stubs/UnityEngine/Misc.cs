@@ -17,7 +17,6 @@ namespace UnityEngine
 		public static void LogException(Exception e) => Console.WriteLine("Exception: " + e);
 	}
 
-	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, LinuxPlayer = 13, LinuxEditor = 16 }
 	public enum SystemLanguage { Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese, Finnish, French, German, Greek, Hebrew, Hugarian, Icelandic, Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown, Hungarian = 18 }
 
 	public static class Application
@@ -29,8 +28,6 @@ namespace UnityEngine
 		public static string streamingAssetsPath => Root + "/Data/StreamingAssets";
 		public static string loadedLevelName => SceneManagement.SceneManager.GetActiveScene().name;
 		public static bool isEditor => false;
-		public static int targetFrameRate { get; set; } = -1;
-		public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
 		public static SystemLanguage systemLanguage => SystemLanguage.English;
 		public static void Quit() => PlayerLoopHost.QuitRequested = true;
 		public static void OpenURL(string u) => Debug.Log("OpenURL " + u);
@@ -40,15 +37,6 @@ namespace UnityEngine
 	public class AsyncOperation : YieldInstruction
 	{
 		public bool isDone => true;
-		public float progress => 1;
-		public int priority { get; set; }
-		public bool allowSceneActivation { get; set; } = true;
-	}
-
-	public struct Resolution
-	{
-		public int width, height, refreshRate;
-		public override string ToString() => width + " x " + height + " @ " + refreshRate + "Hz";
 	}
 
 	public static class Screen
@@ -56,7 +44,6 @@ namespace UnityEngine
 		public static int width { get; private set; } = 1920;
 		public static int height { get; private set; } = 1080;
 		public static bool fullScreen { get; set; }
-		public static Resolution[] resolutions => new[] { (1280, 720), (1366, 768), (1600, 900), (1920, 1080) }.Select(r => new Resolution { width = r.Item1, height = r.Item2, refreshRate = 60 }).ToArray();
 		public static void SetResolution(int w, int h, bool full, int rate = 0) { width = w; height = h; fullScreen = full; }
 	}
 
@@ -84,9 +71,6 @@ namespace UnityEngine
 	public struct LayerMask
 	{
 		static readonly List<string> names = new List<string> { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "" };
-		public int value;
-		public static implicit operator int(LayerMask m) => m.value;
-		public static implicit operator LayerMask(int v) => new LayerMask { value = v };
 		public static int NameToLayer(string n) { if (!names.Contains(n)) names.Add(n); return names.IndexOf(n); }
 	}
 
@@ -100,8 +84,6 @@ namespace UnityEngine.SceneManagement
 	public struct Scene
 	{
 		public string name { get; internal set; }
-		public bool IsValid() => true;
-		public GameObject[] GetRootGameObjects() => Engine.objects.Where(g => Object.Alive(g) && g.transform.parent == null).ToArray();
 	}
 	public static class SceneManager
 	{

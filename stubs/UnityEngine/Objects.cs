@@ -33,11 +33,6 @@ namespace UnityEngine
 		public static Object Instantiate(Object o, Vector3 pos, Quaternion rot) => Engine.Clone(o, null, false, (pos, rot));
 		public static void Destroy(Object o, float t = 0) { if (Alive(o)) Engine.ScheduleDestroy(o, t); }
 		public static void DestroyImmediate(Object o, bool allowAssets = false) { if (Alive(o)) Engine.DestroyNow(o); }
-		public static void DontDestroyOnLoad(Object o)
-		{
-			GameObject g = o as GameObject ?? (o as Component)?.gameObject;
-			if (g != null) g.transform.root.gameObject.keep = true;
-		}
 		public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
 		public static Object FindObjectOfType(Type t) => FindObjectsOfType(t).FirstOrDefault();
 		public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
@@ -75,8 +70,7 @@ namespace UnityEngine
 		public GameObject gameObject => this;
 		public bool activeSelf => activeSelfFlag;
 		public bool activeInHierarchy => activeSelfFlag && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
-		public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
-		public UnityEngine.SceneManagement.Scene scene => SceneManagement.SceneManager.GetActiveScene();
+		public bool active { set { SetActive(value); } } // prefab layouts: active=false
 		public void SetActive(bool v)
 		{
 			if (v == activeSelfFlag) return;
@@ -84,7 +78,6 @@ namespace UnityEngine
 			activeSelfFlag = v;
 			if (was != activeInHierarchy) Engine.ActiveChanged(this, !was);
 		}
-		public bool CompareTag(string t) => tag == t;
 		public Component AddComponent(Type t) => Engine.Add(this, t);
 		public T AddComponent<T>() where T : Component => (T)Engine.Add(this, typeof(T));
 		public Component GetComponent(Type t) => Engine.Get(this, t);
@@ -120,8 +113,6 @@ namespace UnityEngine
 			}
 			return null;
 		}
-		public static GameObject FindWithTag(string t) => FindGameObjectsWithTag(t).FirstOrDefault();
-		public static GameObject FindGameObjectWithTag(string t) => FindWithTag(t);
 		public static GameObject[] FindGameObjectsWithTag(string t) => Engine.objects.Where(g => Alive(g) && g.activeInHierarchy && g.tag == t).ToArray();
 	}
 
@@ -133,7 +124,7 @@ namespace UnityEngine
 		public GameObject gameObject => go;
 		public Transform transform => go?.transform;
 		public override string name { get { return go?.name; } set { go.name = value; } }
-		public string tag { get { return go.tag; } set { go.tag = value; } }
+		public string tag => go.tag;
 		public bool CompareTag(string t) => go.tag == t;
 		public T GetComponent<T>() => go.GetComponent<T>();
 		public Component GetComponent(Type t) => go.GetComponent(t);
@@ -147,8 +138,6 @@ namespace UnityEngine
 		public Component[] GetComponentsInChildren(Type t, bool inactive = false) => go.GetComponentsInChildren(t, inactive);
 		public void GetComponentsInChildren<T>(bool inactive, List<T> r) => go.GetComponentsInChildren(inactive, r);
 		public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
-		public Component GetComponentInParent(Type t) => go.GetComponentInParent(t);
-		public void SendMessage(string m, object arg = null, SendMessageOptions o = SendMessageOptions.RequireReceiver) => go.SendMessage(m, arg);
 	}
 
 	public class Behaviour : Component
@@ -167,10 +156,6 @@ namespace UnityEngine
 		internal readonly List<Coroutine> routines = new List<Coroutine>();
 		public Coroutine StartCoroutine(IEnumerator e) => Engine.StartRoutine(this, e, null);
 		public Coroutine StartCoroutine(string m, object arg = null) => Engine.StartRoutine(this, (IEnumerator)Engine.Call(this, m, arg), m);
-		public void StopCoroutine(Coroutine c) { if (c != null) c.dead = true; }
-		public void StopCoroutine(IEnumerator e) { foreach (Coroutine c in routines) if (c.stack.Count > 0 && c.stack.First() == e) c.dead = true; }
-		public void StopCoroutine(string m) { foreach (Coroutine c in routines) if (c.method == m) c.dead = true; }
-		public void StopAllCoroutines() { foreach (Coroutine c in routines) c.dead = true; }
 	}
 
 	public class ScriptableObject : Object

@@ -15,7 +15,7 @@ namespace UnityEngine
 		{
 			foreach (GameObject g in Engine.objects.ToArray()) Engine.DestroyNow(g);
 			Engine.objects.Clear(); Engine.pending.Clear(); Engine.timed.Clear();
-			Time.Reset(); Random.Reset(); Input.Reset(); Resources.Reset(); Camera.current = null;
+			Time.Reset(); Random.Reset(); Input.Reset(); Resources.Reset();
 			QuitRequested = false;
 			SceneManagement.SceneManager.SetName(sceneName);
 			foreach (Assembly a in gameAssemblies)

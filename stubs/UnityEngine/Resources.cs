@@ -81,6 +81,5 @@ namespace UnityEngine
 		public static AssetBundle LoadFromFile(string path) => new AssetBundle { name = Path.GetFileName(path) };
 		public T LoadAsset<T>(string n) where T : Object => (T)Resources.Placeholder(typeof(T), n);
 		public AssetBundleRequest LoadAssetAsync<T>(string n) where T : Object => new AssetBundleRequest { asset = LoadAsset<T>(n) };
-		public void Unload(bool all) { }
 	}
 }

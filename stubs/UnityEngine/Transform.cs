@@ -12,10 +12,9 @@ namespace UnityEngine
 		internal readonly List<Transform> children = new List<Transform>();
 		Vector3 lp, ls = Vector3.one;
 		Quaternion lr = Quaternion.identity;
-		public bool hasChanged { get; set; }
-		public Vector3 localPosition { get { return lp; } set { lp = value; hasChanged = true; } }
-		public Quaternion localRotation { get { return lr; } set { lr = value; hasChanged = true; } }
-		public Vector3 localScale { get { return ls; } set { ls = value; hasChanged = true; } }
+		public Vector3 localPosition { get { return lp; } set { lp = value; } }
+		public Quaternion localRotation { get { return lr; } set { lr = value; } }
+		public Vector3 localScale { get { return ls; } set { ls = value; } }
 		public Transform parent { get { return parentT; } set { SetParent(value); } }
 		public Transform root { get { Transform t = this; while (t.parentT != null) t = t.parentT; return t; } }
 		public int childCount => children.Count;
@@ -128,14 +127,6 @@ namespace UnityEngine
 			Vector2 s = sizeDelta, ps = ParentSize;
 			if (a == Axis.Horizontal) s.x = size - (anchorMax.x - anchorMin.x) * ps.x; else s.y = size - (anchorMax.y - anchorMin.y) * ps.y;
 			sizeDelta = s;
-		}
-		public void GetWorldCorners(Vector3[] c) => Corners(c, true);
-		public void GetLocalCorners(Vector3[] c) => Corners(c, false);
-		void Corners(Vector3[] c, bool world)
-		{
-			Rect r = rect;
-			c[0] = new Vector3(r.xMin, r.yMin); c[1] = new Vector3(r.xMin, r.yMax); c[2] = new Vector3(r.xMax, r.yMax); c[3] = new Vector3(r.xMax, r.yMin);
-			if (world) for (int i = 0; i < 4; i++) c[i] = TransformPoint(c[i]);
 		}
 	}
 }

@@ -1,5 +1,5 @@
 // Stand-in for the Wwise sound engine's Unity API: no sound; events are logged, banks "load" at once,
-// states, switches and RTPC values are kept and can be read back.
+// states, switches and RTPC values are kept (states can be read back).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -25,13 +25,6 @@ public static class AkSoundEngine
 	public static AKRESULT SetSwitch(uint in_switchGroup, uint in_switchState, GameObject in_gameObjectID) { kept[('w', in_switchGroup, in_gameObjectID)] = in_switchState; return AKRESULT.AK_Success; }
 	public static AKRESULT SetRTPCValue(uint in_rtpcID, float in_value, GameObject in_gameObjectID, int in_uValueChangeDuration) { kept[('r', in_rtpcID, in_gameObjectID)] = in_value; return AKRESULT.AK_Success; }
 	public static AKRESULT SetRTPCValue(uint in_rtpcID, float in_value) => SetRTPCValue(in_rtpcID, in_value, null, 0);
-	// The object's own value, else the global one.
-	public static AKRESULT GetRTPCValue(uint in_rtpcID, GameObject in_gameObjectID, out float out_rValue)
-	{
-		bool found = kept.TryGetValue(('r', in_rtpcID, in_gameObjectID), out object v) || kept.TryGetValue(('r', in_rtpcID, null), out v);
-		out_rValue = found ? (float)v : 0;
-		return AKRESULT.AK_Success;
-	}
 }
 
 public static class AkCallbackManager

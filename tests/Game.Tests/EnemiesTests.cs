@@ -182,7 +182,7 @@ public class EnemiesTests
 	{
 		var run = Keys(Play("E6", "", Enemy("ENEMY_06", 5)), "");
 		run.StepUntil(() => Find<Enemy06>().CurrentCharacterState is EnemyStateAttack, 200);
-		Find<Enemy06Event>().SendMessage("Attack01_Shoot"); // the event the attack clip sends
+		Find<Enemy06Event>().gameObject.SendMessage("Attack01_Shoot"); // the event the attack clip sends
 		var missile = GameObject.Find("Enemy06Missile(Clone)");
 		float x = missile.transform.position.x;
 		run.Step(60);

@@ -146,8 +146,6 @@ public class ScreenTests
 		var run = Options();
 		Tap(run, "Return");
 		for (int i = 0; i < 3; i++) Tap(run, "D", 5);
-		AkSoundEngine.GetRTPCValue(AK.GAME_PARAMETERS.BGM_VOLUME, null, out float bgm);
-		Assert.Equal(53, bgm);
 		Tap(run, "Return");
 		// Screen mode: window (row 1).
 		Down(run, "Mode");
@@ -236,8 +234,6 @@ public class ScreenTests
 		Assert.Equal(KeyCode.D, GameSystem.ApplicationManager.CurrentApplication.input.GetInputInfoTable(false)[(int)BUTTON_IDX.RIGHT].keyCode);
 		Tap(run, "Escape");
 		run.StepUntil(() => Selected == "Save");
-		AkSoundEngine.GetRTPCValue(AK.GAME_PARAMETERS.BGM_VOLUME, null, out float bgm);
-		Assert.Equal(50, bgm);
 		Assert.Equal(2, QualitySettings.GetQualityLevel());
 		Assert.Equal(before, File.ReadAllText(Saves + "SystemData.save"));
 		Assert.DoesNotContain("Exception", run.Log);

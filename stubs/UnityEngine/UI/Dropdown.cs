@@ -37,7 +37,6 @@ namespace UnityEngine.UI
 			public OptionData() { }
 			public OptionData(string text) { this.text = text; }
 			public string text { get; set; }
-			public Sprite image { get; set; }
 		}
 
 		[Serializable] public class DropdownEvent : UnityEvent<int> { }
@@ -49,7 +48,7 @@ namespace UnityEngine.UI
 		GameObject m_Dropdown;
 
 		public DropdownEvent onValueChanged = new DropdownEvent();
-		public Text captionText { get { return m_CaptionText; } set { m_CaptionText = value; } }
+		public Text captionText { get { return m_CaptionText; } }
 		public List<OptionData> options { get { return m_Options; } }
 
 		public int value

@@ -14,8 +14,6 @@ namespace UnityEngine.Events
 		static readonly ConditionalWeakTable<UnityEventBase, List<Delegate>> table = new ConditionalWeakTable<UnityEventBase, List<Delegate>>();
 		List<Delegate> calls { get { return table.GetOrCreateValue(this); } }
 		protected void Add(Delegate d) { calls.Add(d); }
-		protected void Remove(Delegate d) { calls.Remove(d); }
-		public void RemoveAllListeners() { calls.Clear(); }
 		protected Delegate[] Snapshot() { return calls.ToArray(); }
 	}
 
@@ -23,7 +21,6 @@ namespace UnityEngine.Events
 	public class UnityEvent : UnityEventBase
 	{
 		public void AddListener(UnityAction call) { Add(call); }
-		public void RemoveListener(UnityAction call) { Remove(call); }
 		public void Invoke() { foreach (UnityAction a in Snapshot()) a(); }
 	}
 
@@ -31,7 +28,6 @@ namespace UnityEngine.Events
 	public abstract class UnityEvent<T0> : UnityEventBase
 	{
 		public void AddListener(UnityAction<T0> call) { Add(call); }
-		public void RemoveListener(UnityAction<T0> call) { Remove(call); }
 		public void Invoke(T0 arg0) { foreach (UnityAction<T0> a in Snapshot()) a(arg0); }
 	}
 }

@@ -21,7 +21,6 @@ namespace UnityEngine.UI
 		public OnValidateInput onValidateInput { get; set; }
 		public ContentType contentType { get; set; }
 		public int characterLimit { get; set; }
-		public bool isFocused { get { return m_AllowInput; } }
 
 		public string text
 		{

@@ -131,7 +131,7 @@ namespace UnityEngine.UI
 	{
 		[Serializable] public class ButtonClickedEvent : UnityEvent { }
 		[SerializeField] ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
-		public ButtonClickedEvent onClick { get { return m_OnClick; } set { m_OnClick = value; } }
+		public ButtonClickedEvent onClick { get { return m_OnClick; } }
 
 		void Press()
 		{
@@ -210,7 +210,7 @@ namespace UnityEngine.UI
 	{
 		[SerializeField] bool m_AllowSwitchOff;
 		readonly List<Toggle> m_Toggles = new List<Toggle>();
-		public bool allowSwitchOff { get { return m_AllowSwitchOff; } set { m_AllowSwitchOff = value; } }
+		public bool allowSwitchOff { get { return m_AllowSwitchOff; } }
 
 		public void RegisterToggle(Toggle toggle) { if (!m_Toggles.Contains(toggle)) m_Toggles.Add(toggle); }
 		public void UnregisterToggle(Toggle toggle) { m_Toggles.Remove(toggle); }
