@@ -113,7 +113,6 @@ namespace UnityEngine
 			}
 			return null;
 		}
-		public static GameObject[] FindGameObjectsWithTag(string t) => Engine.objects.Where(g => Alive(g) && g.activeInHierarchy && g.tag == t).ToArray();
 	}
 
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
