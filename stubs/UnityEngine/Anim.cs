@@ -26,6 +26,7 @@ namespace UnityEngine
 		public float speed { get; set; } = 1;
 		public Vector3 deltaPosition => Vector3.zero;
 		public string onStates = "", onType = ""; public GameObject onTarget; // prefab layout: the behaviour a clip's curve enables while one of these states plays
+		public GameObject moved; Vector3? rest; // prefab layout: an object the clips move; with no clip each evaluation writes back its place when bound (Unity's write defaults)
 		public void Play(string s, int layer = -1, float t = float.NegativeInfinity)
 		{
 			state = s; playedFrame = startFrame = Time.frameCount;
@@ -53,6 +54,7 @@ namespace UnityEngine
 		}
 		internal void Tick()
 		{
+			if (moved) moved.transform.localPosition = rest ??= moved.transform.localPosition;
 			if (playedFrame < 0 || playedFrame >= Time.frameCount) return;
 			playedFrame = -1;
 			foreach (StateMachineBehaviour b in behaviours.ToArray()) b.OnStateExit(this, GetCurrentAnimatorStateInfo(0), 0);
