@@ -248,9 +248,9 @@ public abstract class PlayerEventCheckBase : IActionEventCheck
     /// </summary>
     public static bool HaveStock(Player player)
     {
-        // The ball type test is what decides holding. A non-None size alone is not enough.
+        // An empty ball (size SS) holds nothing: it attacks as the plain attacks do.
         return player.stockManager.CurrentMold.StockSize != Stock.Size.None
-            && player.stockManager.CurrentMold.StockSize != Stock.Size.None
+            && player.stockManager.CurrentMold.StockSize != Stock.Size.SS
             && IsHaveStockBall(player);
     }
 

@@ -65,14 +65,15 @@ public class PlayerTests
 	[Fact]
 	public void PlayerPlainAttacksOnLandAndInTheAir()
 	{
-		// With an empty stock the player punches with the small (SS) ball: front, up, down on land, then in three jumps.
+		// With an empty stock (the small SS ball) the plain attacks are used: front, up, down on land, then in three jumps.
 		var run = Play("1 tap J\n10 down W\n12 tap J\n16 up W\n25 down S\n27 tap J\n31 up S\n"
 			+ "45 tap Space\n52 tap J\n100 tap Space\n107 down W\n108 tap J\n110 up W\n160 tap Space\n167 down S\n168 tap J\n170 up S\n");
 		Assert.Equal(Stock.Size.SS, Mold.StockSize);
 		var s = States(run, 220);
 		foreach (var a in new[] { "LandFront", "LandUp", "LandDown", "AirFront", "AirUp", "AirDown" })
-			Assert.True(s.Contains("AttackStock" + a), a + " not in " + string.Join(",", s));
+			Assert.True(s.Contains("Attack" + a), a + " not in " + string.Join(",", s));
 		Assert.Equal("Wait", s.Last());
+		Assert.DoesNotContain("Exception", run.Log);
 	}
 
 	[Fact]
