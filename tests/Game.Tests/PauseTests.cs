@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -101,13 +102,7 @@ public class PauseTests
 			for (int i = 0; i < 60 && p.transform.position.x > box.transform.position.x + 1.2f; i++) run.Step(1);
 			UnityEngine.Input.LoadKeyScript((Time.frameCount + 1) + " up A\n" + (Time.frameCount + 6) + " tap J");
 			run.Step(86);
-			// A hit that misses is tried again from a few steps further right, facing left.
-			for (int t = 4; t < 48 && !box.IsBroken; t += 4)
-			{
-				int f = Time.frameCount;
-				UnityEngine.Input.LoadKeyScript((f + 1) + " down D\n" + (f + 1 + t) + " up D\n" + (f + 11 + t) + " tap A\n" + (f + 26 + t) + " tap J");
-				run.Step(106 + t);
-			}
+			Assert.True(box.IsBroken);
 		}
 		run.StepUntil(() => GameData.saveGameData.GetSkillPoint() == 1, 120);
 		UnityEngine.Input.LoadKeyScript((Time.frameCount + 1) + " down A");
@@ -115,8 +110,15 @@ public class PauseTests
 		run.Step(60);
 		Assert.InRange(p.transform.position.x, -12.75f, -12);
 		Assert.True(p.transform.position.y > 0.7f);
-		UnityEngine.Input.LoadKeyScript((Time.frameCount + 1) + " up A");
-		run.Step(2);
+		// At the wall: the sword, a javelin (UP), a drill (DOWN) that takes the rest of the stock, a lock with nothing to
+		// make (no lock), a recall of the pieces, then a lock.
+		int f0 = Time.frameCount;
+		UnityEngine.Input.LoadKeyScript((f0 + 1) + " up A\n" + (f0 + 10) + " tap K\n" + (f0 + 40) + " down W\n" + (f0 + 42) + " tap K\n" + (f0 + 46) + " up W\n"
+			+ (f0 + 80) + " down S\n" + (f0 + 82) + " tap K\n" + (f0 + 86) + " up S\n" + (f0 + 100) + " tap U\n" + (f0 + 120) + " tap I\n" + (f0 + 160) + " tap U");
+		var states = new HashSet<string>();
+		for (int i = 0; i < 200; i++, run.Step(1)) states.Add(p.CurrentCharacterState.GetType().Name.Replace("PlayerState", ""));
+		Assert.Superset(new HashSet<string> { "SwordAttackLand", "JavelinAttackLand", "ShootDrillLand", "RecallLand", "LockLand" }, states);
+		Assert.NotNull(GameObject.Find("StockBox"));
 		Tap(run, "Tab");
 		run.StepUntil(() => Current is PauseApplication && Selected == "Map", 60);
 		Tap(run, "S");
