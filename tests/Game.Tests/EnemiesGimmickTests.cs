@@ -1,14 +1,12 @@
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 // Issue 9 (gimmicks): the lift raised by recall and the wire cut by an attack. Stages are written and started by EnemiesTests' helpers.
 public class EnemiesGimmickTests
 {
-	static object C(string n, params object[] a) => typeof(EnemiesTests).GetMethod(n, BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, a);
-	static GameRun Play(string name, params string[] lists) => (GameRun)C("Keys", (GameRun)C("Play", name, "", lists), "");
-	static GameRun Keys(GameRun run, string keys) => (GameRun)C("Rel", run, keys);
-	static string Joint(int id, float x, float y, string item, string prefab, int b) => "JointObject:{" + C("H", id, 6, x, y, 0) + ",\"ItemID\":\"" + item + "\",\"prefabName\":\"" + prefab + "\",\"uniqIdB\":" + b + ",\"localAnchorA\":{\"x\":0,\"y\":0},\"localAnchorB\":{\"x\":0,\"y\":0}}";
+	static GameRun Play(string name, params string[] lists) => EnemiesTests.Keys(EnemiesTests.Play(name, "", lists), "");
+	static GameRun Keys(GameRun run, string keys) => EnemiesTests.Rel(run, keys);
+	static string Joint(int id, float x, float y, string item, string prefab, int b) => "JointObject:{" + EnemiesTests.H(id, 6, x, y) + ",\"ItemID\":\"" + item + "\",\"prefabName\":\"" + prefab + "\",\"uniqIdB\":" + b + ",\"localAnchorA\":{\"x\":0,\"y\":0},\"localAnchorB\":{\"x\":0,\"y\":0}}";
 
 	[Fact]
 	public void LiftRisesOnRecall()
@@ -27,7 +25,7 @@ public class EnemiesGimmickTests
 	[Fact]
 	public void WireIsCutByAPlainAttack()
 	{
-		var run = Play("Wi", "StaticObject:{" + C("H", 200, 5, 6f, 3f, 0) + ",\"ItemID\":\"CHIPCONTAINER_00\",\"prefabName\":\"ChipContainer_00\"}", Joint(100, 2.2f, 1.2f, "WIRE", "Wire", 200));
+		var run = Play("Wi", "StaticObject:{" + EnemiesTests.H(200, 5, 6f, 3f) + ",\"ItemID\":\"CHIPCONTAINER_00\",\"prefabName\":\"ChipContainer_00\"}", Joint(100, 2.2f, 1.2f, "WIRE", "Wire", 200));
 		var wire = Object.FindObjectOfType<GimmickWire>();
 		Assert.False(wire.GetComponent<PhysicsObject>().DestroyReq);
 		Keys(run, "1 tap J\n");

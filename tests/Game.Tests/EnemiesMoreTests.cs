@@ -7,12 +7,11 @@ using Xunit;
 // started by EnemiesTests' helpers.
 public class EnemiesMoreTests
 {
-	static object C(string n, params object[] a) => typeof(EnemiesTests).GetMethod(n, BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, a);
-	static GameRun Play(string name, params string[] lists) => (GameRun)C("Keys", (GameRun)C("Play", name, "", lists), "");
-	static string Enemy(string item, float x) => (string)C("Enemy", item, x);
+	static GameRun Play(string name, params string[] lists) => EnemiesTests.Keys(EnemiesTests.Play(name, "", lists), "");
+	static string Enemy(string item, float x) => EnemiesTests.Enemy(item, x);
 	static T Find<T>() where T : Object => Object.FindObjectOfType<T>();
 	static Player P => Find<Player>();
-	static GameRun Keys(GameRun run, string keys) => (GameRun)C("Rel", run, keys);
+	static GameRun Keys(GameRun run, string keys) => EnemiesTests.Rel(run, keys);
 
 	[Fact]
 	public void PlainAttackKillsEnemy00AndItDrops()
@@ -33,7 +32,7 @@ public class EnemiesMoreTests
 		Assert.True(core.IsPhysicsInitialized);
 		// The core lands on the ground and is recalled into the stock.
 		run.StepUntil(() => core.transform.position.y < 1f && core.body.Body.GetLinearVelocity().Length() < 0.01f, 180);
-		C("Walk", run, 4f, "5 tap I\n");
+		EnemiesTests.Walk(run, 4f, "5 tap I\n");
 		run.StepUntil(() => core.stockParam.IsInStock, 60);
 		Assert.DoesNotContain("Exception", run.Log);
 	}
@@ -75,7 +74,7 @@ public class EnemiesMoreTests
 		Assert.DoesNotContain("Exception", run.Log);
 	}
 
-	static string Obj(string list, int id, int type, float x, string item, string more = "") => (string)C("Obj", list, id, type, x, item, more);
+	static string Obj(string list, int id, int type, float x, string item, string more = "") => EnemiesTests.Obj(list, id, type, x, item, more);
 	/// <summary>The stage with twenty nanomachine pieces around the player, recalled into an L stock.</summary>
 	static GameRun PlayWithALargeStock(string name, string obj)
 	{
@@ -88,7 +87,7 @@ public class EnemiesMoreTests
 	[Fact]
 	public void RubberFallTurnsTheStockIntoARubberBall()
 	{
-		var run = Play("Rf", Piece(200, -0.5f), Piece(201, -0.2f), Piece(202, 0.1f), "StaticObject:{" + C("H", 100, 5, 4f, 4f, 0) + ",\"ItemID\":\"RUBBERFALL\",\"prefabName\":\"RubberFall\"}");
+		var run = Play("Rf", Piece(200, -0.5f), Piece(201, -0.2f), Piece(202, 0.1f), "StaticObject:{" + EnemiesTests.H(100, 5, 4f, 4f) + ",\"ItemID\":\"RUBBERFALL\",\"prefabName\":\"RubberFall\"}");
 		Keys(run, "1 tap I\n");
 		run.StepUntil(() => P.stockManager.CurrentMold.StockCount == 3, 60);
 		Keys(run, "10 down D\n28 tap Space\n50 up D\n");
@@ -108,7 +107,7 @@ public class EnemiesMoreTests
 	{
 		var run = PlayWithALargeStock("Mb", Obj("StaticObject", 100, 5, 6f, "MBANK_OBJ", ",\"prefabName\":\"MaterialBank\""));
 		var bank = Find<MaterialBankEvent>();
-		C("Walk", run, 4.5f, "5 tap U\n");
+		EnemiesTests.Walk(run, 4.5f, "5 tap U\n");
 		run.StepUntil(() => !bank.IsWakeUp && bank.transform.Find("Base").gameObject.activeSelf, 400);
 		Assert.False(bank.transform.Find("Bank").gameObject.activeSelf);
 		Assert.Null(GameObject.Find("StockBox"));

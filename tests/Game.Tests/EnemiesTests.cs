@@ -8,11 +8,11 @@ using Xunit;
 // and starts it the way the editor's TestPlay does (MainGameSetupProcess, Mode.Edit, with a StageBuilder).
 public class EnemiesTests
 {
-	static string H(int id, int type, float x, float y, int parent = 0) =>
+	internal static string H(int id, int type, float x, float y, int parent = 0) =>
 		"\"header\":{\"areaID\":0,\"uniqueID\":" + id + ",\"parentID\":" + parent + ",\"type\":" + type + ",\"pos\":{\"x\":" + x + ",\"y\":" + y + ",\"z\":0},\"rot\":{\"x\":0,\"y\":0,\"z\":0},\"scl\":{\"x\":1,\"y\":1,\"z\":1}}";
 
 	/// <summary>Writes the stage; lists are "Field:{json},{json}" for AreaSave's lists (StaticObject, EnemyObject, ...) or "/file=text" for the stage's script files.</summary>
-	static GameRun Play(string name, string keys, params string[] lists)
+	internal static GameRun Play(string name, string keys, params string[] lists)
 	{
 		var run = new GameRun();
 		string dir = Path.Combine(run.DataDir, "Levels");
@@ -41,13 +41,13 @@ public class EnemiesTests
 	}
 
 	/// <summary>Waits until the player stands, then plays the key script with frames counted from now.</summary>
-	static GameRun Keys(GameRun run, string keys)
+	internal static GameRun Keys(GameRun run, string keys)
 	{
 		run.StepUntil(() => Standing() != null && Standing().transform.position.y > 0.5f, 900).Step(10);
 		return Rel(run, keys);
 	}
 
-	static GameRun Rel(GameRun run, string keys)
+	internal static GameRun Rel(GameRun run, string keys)
 	{
 		int f = Time.frameCount;
 		UnityEngine.Input.LoadKeyScript(string.Join("\n", keys.Split('\n').Select(l => l.Trim() == "" ? l : (int.Parse(l.Split(' ')[0]) + f) + l.Substring(l.IndexOf(' ')))));
@@ -55,7 +55,7 @@ public class EnemiesTests
 	}
 
 	/// <summary>Holds D until the player reaches x, then plays the key script with frames counted from then.</summary>
-	static GameRun Walk(GameRun run, float x, string keys = "")
+	internal static GameRun Walk(GameRun run, float x, string keys = "")
 	{
 		UnityEngine.Input.LoadKeyScript((Time.frameCount + 1) + " up W\n" + (Time.frameCount + 1) + " down D\n");
 		run.StepUntil(() => Find<Player>().transform.position.x >= x, 120);
@@ -75,7 +75,7 @@ public class EnemiesTests
 		Assert.Equal(0, Find<DoorSwitchEvent>().execTimes);
 	}
 
-	static string Obj(string list, int id, int type, float x, string item, string more = "") => list + ":{" + H(id, type, x, 1) + ",\"ItemID\":\"" + item + "\"" + more + "}";
+	internal static string Obj(string list, int id, int type, float x, string item, string more = "") => list + ":{" + H(id, type, x, 1) + ",\"ItemID\":\"" + item + "\"" + more + "}";
 
 	[Fact]
 	public void SignBoardDataDeviceScriptEventAndTutorialDeviceRunTheirScripts()
@@ -134,7 +134,7 @@ public class EnemiesTests
 		Assert.False(Find<GoalEvent>().transform.Find("Broken").gameObject.activeSelf);
 	}
 
-	static string Enemy(string item, float x) => Obj("EnemyObject", 100, 2, x, item, ",\"prefabName\":\"\",\"damaged\":\"\",\"guardPartsBroken\":[],\"optionPartsBroken\":[],\"extraPieceTimes\":0");
+	internal static string Enemy(string item, float x) => Obj("EnemyObject", 100, 2, x, item, ",\"prefabName\":\"\",\"damaged\":\"\",\"guardPartsBroken\":[],\"optionPartsBroken\":[],\"extraPieceTimes\":0");
 
 	[Fact]
 	public void Enemy00WalksUpAttacksAndHurtsThePlayerByContact()
