@@ -43,7 +43,7 @@ namespace UnityEngine
 		public void SetInteger(int h, int v) => SetInteger(h.ToString(), v);
 		public void SetFloat(int h, float v) => SetFloat(h.ToString(), v);
 		public void SetFloat(int h, float v, float damp, float dt) => SetFloat(h.ToString(), v);
-		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) => new AnimatorStateInfo { state = state, normalizedTime = 1 + (Time.frameCount - startFrame) / 60f };
+		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) => !gameObject.activeInHierarchy ? default : new AnimatorStateInfo { state = state, normalizedTime = 1 + (Time.frameCount - startFrame) / 60f }; // an inactive object's Animator plays no state
 		public void Update(float dt) { }
 		public void Rebind() { }
 		public T GetBehaviour<T>() where T : StateMachineBehaviour
