@@ -151,20 +151,21 @@ public class PlayerTests
 	[Fact]
 	public void DamageShowsOnTheHudAndDeathRetriesFromTheLastCheckpoint()
 	{
-		// Area 2 (door of area 1 at x 3.5) holds an Enemy00 between two walls; the door there is the checkpoint.
+		// Area 2 (door of area 1 at x 3.5) holds an Enemy00 between two walls; the door there is the checkpoint. The debug
+		// game holds every skill: 5 HP and the ten life-ups.
 		var run = ToArea1();
 		Keys(run, "1 down D\n15 up D\n30 down W\n40 up W\n");
 		run.StepUntil(() => AreaId == 2 && Stands() && P.transform.position.x < 2, 600).Step(20);
 		var hp = MainGamePersistData.PlayerData.hpManager;
-		Assert.Equal(5, hp.Hp);
+		Assert.Equal(15, hp.Hp);
 		Keys(run, string.Concat(Enumerable.Range(0, 12).Select(i => (1 + i * 122) + " down D\n" + (61 + i * 122) + " up D\n" + (62 + i * 122) + " down A\n" + (122 + i * 122) + " up A\n")));
-		run.StepUntil(() => hp.Hp == 4, 300).Step(2);
+		run.StepUntil(() => hp.Hp == 14, 300).Step(2);
 		var dots = GameObject.Find("HudCanvas(Clone)/Root/HpBarRoot").GetComponentsInChildren<HpBarDot>().Select(d => d.transform.Find("full").gameObject.activeSelf).ToArray();
-		Assert.Equal(4, dots.Count(d => d));
-		run.StepUntil(() => hp.IsDead, 900);
+		Assert.Equal(14, dots.Count(d => d));
+		run.StepUntil(() => hp.IsDead, 1500);
 		var dead = P;
 		run.StepUntil(() => P != dead && Stands(), 600);
-		Assert.Equal(5, hp.Hp);
+		Assert.Equal(15, hp.Hp);
 		Assert.Equal(2, AreaId);
 		Assert.InRange(P.transform.position.x, 0.5f, 1.5f);
 	}
