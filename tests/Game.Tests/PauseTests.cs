@@ -10,15 +10,15 @@ using Xunit;
 /// </summary>
 public class PauseTests
 {
-	static void Tap(GameRun run, string key, int wait = 10)
+	internal static void Tap(GameRun run, string key, int wait = 10)
 	{
 		UnityEngine.Input.LoadKeyScript((Time.frameCount + 1) + " tap " + key);
 		run.Step(wait);
 	}
 
-	static string Selected => EventSystem.current?.currentSelectedGameObject?.name;
-	static ApplicationBase Current => GameSystem.ApplicationManager.CurrentApplication;
-	static string Label(string path) => GameObject.Find(path).GetComponent<UnityEngine.UI.Text>().text;
+	internal static string Selected => EventSystem.current?.currentSelectedGameObject?.name;
+	internal static ApplicationBase Current => GameSystem.ApplicationManager.CurrentApplication;
+	internal static string Label(string path) => GameObject.Find(path).GetComponent<UnityEngine.UI.Text>().text;
 
 	static GameRun Save() => new GameRun().Boot("Save", frames: 60);
 
@@ -53,7 +53,7 @@ public class PauseTests
 	}
 
 	/// <summary>New game on the first slot, then the field of the story stage.</summary>
-	static GameRun Field()
+	internal static GameRun Field()
 	{
 		var run = new GameRun().Boot("Save", "60 tap Return", 10);
 		run.StepUntil(() => MainGamePersistData.MainGameProcess?.IsInitialized == true && FadeManager.IsEnd);
@@ -160,7 +160,7 @@ public class PauseTests
 	}
 
 	/// <summary>Moves down to a pause entry and confirms it in the yes/no window.</summary>
-	static void Confirm(GameRun run, int down)
+	internal static void Confirm(GameRun run, int down)
 	{
 		for (int i = 0; i < down; i++) Tap(run, "S");
 		Tap(run, "Return");
