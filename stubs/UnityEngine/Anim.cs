@@ -26,10 +26,11 @@ namespace UnityEngine
 		public float speed { get; set; } = 1;
 		public Vector3 deltaPosition => Vector3.zero;
 		public string onStates = "", onType = ""; public GameObject onTarget; // prefab layout: the behaviour a clip's curve enables while one of these states plays
+		public int onFrames; // prefab layout: how many frames the onStates' clips last (the rest end at once)
 		public GameObject moved; Vector3? rest; // prefab layout: an object the clips move; with no clip each evaluation writes back its place when bound (Unity's write defaults)
 		public void Play(string s, int layer = -1, float t = float.NegativeInfinity)
 		{
-			state = s; playedFrame = startFrame = Time.frameCount;
+			state = s; playedFrame = Time.frameCount; startFrame = playedFrame + (onStates.Split(',').Contains(s) ? onFrames : 0);
 			if (onTarget) foreach (Behaviour b in onTarget.GetComponents<Behaviour>()) if (b.GetType().Name == onType) b.enabled = onStates.Split(',').Contains(s);
 		}
 		public void Play(int hash, int layer = -1, float t = float.NegativeInfinity) => Play(hash.ToString(), layer, t);
