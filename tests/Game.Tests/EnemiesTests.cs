@@ -101,7 +101,7 @@ public class EnemiesTests
 	[Fact]
 	public void StopperOpensItsSystemMessage()
 	{
-		var run = Walk(Keys(Play("St", "", Obj("StaticObject", 100, 5, 2.5f, "STOPPER", ",\"prefabName\":\"Stopper\"")), ""), 2.3f, "25 tap W\n");
+		var run = Walk(Keys(Play("St", "", Obj("StaticObject", 100, 5, 2.5f, "STOPPER", ",\"prefabName\":\"Stopper\"")), ""), 1.4f, "25 tap W\n");
 		run.StepUntil(() => InEvent() && MainGamePersistData.MainGameProcess.MessageWindow.GetMessageWindow() != null, 60);
 		Assert.Equal(MessageWindowProcess.WinType.System, MainGamePersistData.MainGameProcess.MessageWindow.GetMessageWindow().WinType);
 	}
