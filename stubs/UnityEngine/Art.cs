@@ -34,6 +34,7 @@ namespace UnityEngine
 		T Get<T>(string n, T d) => props.TryGetValue(n, out object v) && v is T t ? t : d;
 		public void SetTexture(string n, Texture t) => props[n] = t;
 		public Texture GetTexture(string n) => Get<Texture>(n, null);
+		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 		public void SetColor(string n, Color v) => props[n] = v;
 	}
 	public class Texture : Object

@@ -28,7 +28,7 @@ public class EnemiesMoreTests
 		run.StepUntil(() => body.IsActive(), 5);
 		run.StepUntil(() => en.IsDead, 5);
 		run.StepUntil(() => !body.IsActive(), 30).Step(30);
-		var core = GameObject.Find("Core(Clone)").GetComponent<PhysicsObject>();
+		var core = GameObject.Find("Enemy00Piece00(Clone)").GetComponent<PhysicsObject>();
 		Assert.True(core.IsPhysicsInitialized);
 		// The core lands on the ground and is recalled into the stock.
 		run.StepUntil(() => core.transform.position.y < 1f && core.body.Body.GetLinearVelocity().Length() < 0.01f, 180);
