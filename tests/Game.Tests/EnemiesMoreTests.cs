@@ -76,9 +76,9 @@ public class EnemiesMoreTests
 
 	static string Obj(string list, int id, int type, float x, string item, string more = "") => EnemiesTests.Obj(list, id, type, x, item, more);
 	/// <summary>The stage with twenty nanomachine pieces around the player, recalled into an L stock.</summary>
-	static GameRun PlayWithALargeStock(string name, string obj)
+	internal static GameRun PlayWithALargeStock(string name, params string[] objs)
 	{
-		var run = Play(name, Enumerable.Range(0, 20).Select(i => Piece(200 + i, -2.4f + i * 0.12f)).Append(obj).ToArray());
+		var run = Play(name, Enumerable.Range(0, 20).Select(i => Piece(200 + i, -2.4f + i * 0.12f)).Concat(objs).ToArray());
 		Keys(run, "1 tap I\n");
 		return run.StepUntil(() => P.stockManager.CurrentMold.StockSize == Stock.Size.L, 90);
 	}

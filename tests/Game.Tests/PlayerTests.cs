@@ -44,9 +44,9 @@ public class PlayerTests
 		return seen;
 	}
 
-	static string Selected => UnityEngine.EventSystems.EventSystem.current?.currentSelectedGameObject?.name;
+	internal static string Selected => UnityEngine.EventSystems.EventSystem.current?.currentSelectedGameObject?.name;
 
-	static void TapUntil(GameRun run, string key, System.Func<bool> done)
+	internal static void TapUntil(GameRun run, string key, System.Func<bool> done)
 	{
 		for (int i = 0; i < 20 && !done(); i++) { Keys(run, "1 tap " + key); run.Step(30); }
 		Assert.True(done(), key + " did not get there; log:\n" + run.Tail(1500));
