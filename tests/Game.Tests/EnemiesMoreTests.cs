@@ -28,7 +28,7 @@ public class EnemiesMoreTests
 		run.StepUntil(() => body.IsActive(), 5);
 		run.StepUntil(() => en.IsDead, 5);
 		run.StepUntil(() => !body.IsActive(), 30).Step(30);
-		var core = GameObject.Find("Core(Clone)").GetComponent<PhysicsObject>();
+		var core = GameObject.Find("Enemy00Piece00(Clone)").GetComponent<PhysicsObject>();
 		Assert.True(core.IsPhysicsInitialized);
 		// The core lands on the ground and is recalled into the stock.
 		run.StepUntil(() => core.transform.position.y < 1f && core.body.Body.GetLinearVelocity().Length() < 0.01f, 180);
@@ -76,9 +76,9 @@ public class EnemiesMoreTests
 
 	static string Obj(string list, int id, int type, float x, string item, string more = "") => EnemiesTests.Obj(list, id, type, x, item, more);
 	/// <summary>The stage with twenty nanomachine pieces around the player, recalled into an L stock.</summary>
-	static GameRun PlayWithALargeStock(string name, string obj)
+	internal static GameRun PlayWithALargeStock(string name, params string[] objs)
 	{
-		var run = Play(name, Enumerable.Range(0, 20).Select(i => Piece(200 + i, -2.4f + i * 0.12f)).Append(obj).ToArray());
+		var run = Play(name, Enumerable.Range(0, 20).Select(i => Piece(200 + i, -2.4f + i * 0.12f)).Concat(objs).ToArray());
 		Keys(run, "1 tap I\n");
 		return run.StepUntil(() => P.stockManager.CurrentMold.StockSize == Stock.Size.L, 90);
 	}
