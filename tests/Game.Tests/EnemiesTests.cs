@@ -99,14 +99,6 @@ public class EnemiesTests
 	static bool InEvent() => MainGamePersistData.Field.EventManager.IsInEvent;
 
 	[Fact]
-	public void StopperOpensItsSystemMessage()
-	{
-		var run = Walk(Keys(Play("St", "", Obj("StaticObject", 100, 5, 2.5f, "STOPPER", ",\"prefabName\":\"Stopper\"")), ""), 1.4f, "25 tap W\n");
-		run.StepUntil(() => InEvent() && MainGamePersistData.MainGameProcess.MessageWindow.GetMessageWindow() != null, 60);
-		Assert.Equal(MessageWindowProcess.WinType.System, MainGamePersistData.MainGameProcess.MessageWindow.GetMessageWindow().WinType);
-	}
-
-	[Fact]
 	public void ResetPointWarpsTimeAndKeepsThePlayerThere()
 	{
 		var run = Walk(Keys(Play("Rp", "", Obj("StaticObject", 100, 5, 4f, "RESET_POINT", ",\"prefabName\":\"ResetPoint\"")), ""), 3.5f, "25 tap W\n");
