@@ -11,7 +11,7 @@ public class EnemiesGimmickTests
 	[Fact]
 	public void LiftRisesOnRecall()
 	{
-		var run = Play("Li", Joint(100, 4f, 1f, "LIFT", "Lift", 22));
+		var run = Play("Li", EnemiesTests.Obj("StaticObject", 100, 5, 4f, "LIFT", ",\"prefabName\":\"Lift\""));
 		var up = Object.FindObjectOfType<GimmickLift>().transform.Find("Up");
 		float y = up.position.y;
 		run.Step(30);
