@@ -133,12 +133,13 @@ namespace UnityEngine
 		}
 		static int fillDepth;
 		internal static List<Component> unfilled; // while a layout line is read: its components, filled after its values are set
+		internal static readonly HashSet<(object, string)> unassigned = new HashSet<(object, string)>(); // members a layout leaves unassigned ("=null")
 		internal static void Filled(Component c) { fillDepth++; try { Fill(c, fillDepth); } finally { fillDepth--; } }
 		static void Fill(Component c, int depth)
 		{
 			foreach (FieldInfo f in Serialized(c.GetType()))
 			{
-				if (f.GetValue(c) is object v && !(v is Object ov && !Object.Alive(ov))) continue;
+				if (f.GetValue(c) is object v && !(v is Object ov && !Object.Alive(ov)) || unassigned.Contains((c, f.Name))) continue;
 				Type ft = f.FieldType;
 				if (ft == typeof(GameObject)) f.SetValue(c, depth < 3 ? Child(c.go, f.Name) : null);
 				else if (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract && depth < 3)

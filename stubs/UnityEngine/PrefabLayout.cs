@@ -1,6 +1,7 @@
 // Stand-in for Unity prefabs: Resources/<path>.prefab.txt describes a prefab's objects only as far as the game's code needs
 // their layout (nothing renders). One line per object: "PATH [Type [member=value ...] ...]", PATH under the root ("." = the root),
-// members of the type before them (a value "@PATH" names an object of the prefab, "quoted" may hold spaces), members before any
+// members of the type before them (a value "@PATH" names an object of the prefab, "null" leaves a reference unassigned as Unity's
+// serializer does: never filled; "quoted" may hold spaces), members before any
 // type set the GameObject's own (active=false); "PATH!" holds only the listed components and children. Objects and components
 // not described stay lazy placeholders.
 using System;
@@ -63,7 +64,8 @@ namespace UnityEngine
 				PropertyInfo p = f == null ? t.GetProperty(n, All | BindingFlags.DeclaredOnly) : null;
 				Type vt = f?.FieldType ?? p?.PropertyType;
 				if (vt == null) continue;
-				object x = dot >= 0 ? Set((f != null ? f.GetValue(o) : p.GetValue(o)) ?? New(vt), member.Substring(dot + 1), v, root) : v.StartsWith("@") ? Ref(At(root, v.Substring(1)), vt)
+				if (dot < 0 && v == "null") Engine.unassigned.Add((o, n));
+				object x = dot >= 0 ? Set((f != null ? f.GetValue(o) : p.GetValue(o)) ?? New(vt), member.Substring(dot + 1), v, root) : v == "null" ? null : v.StartsWith("@") ? Ref(At(root, v.Substring(1)), vt)
 					: vt.IsEnum ? Enum.Parse(vt, v) : vt == typeof(Vector2) ? (object)new Vector2(F(v, 0), F(v, 1)) : vt == typeof(Vector3) ? new Vector3(F(v, 0), F(v, 1), F(v, 2))
 					: Convert.ChangeType(v, vt, CultureInfo.InvariantCulture);
 				if (f != null) f.SetValue(o, x); else p.SetValue(o, x);
