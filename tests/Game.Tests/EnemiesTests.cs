@@ -208,7 +208,7 @@ public class EnemiesTests
 	[Fact]
 	public void SkillChipCapsuleIsTakenOnTouch()
 	{
-		var run = Keys(Play("Sk", "", Obj("StaticObject", 100, 5, 3f, "SKILLCHIP_CAPSULE", ",\"prefabName\":\"SkillChipCapsule\"")), "1 down D\n30 up D\n");
+		var run = Keys(Play("Sk", "", Obj("StaticObject", 100, 5, 3f, "SKILLCHIP_CAPSULE", ",\"prefabName\":\"SkillChipCapsule_00\"")), "1 down D\n30 up D\n");
 		run.StepUntil(() => run.Log.Contains("1 SkillChip Get"), 60);
 	}
 
