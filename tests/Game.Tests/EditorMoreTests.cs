@@ -20,7 +20,7 @@ public class EditorMoreTests
 	static string Click(int f, string xy, int button = 0) => $"{f} mouse {xy}\n{f + 1} mousedown {button}\n{f + 2} mouseup {button}\n";
 	static string Menu(int f, string menu, int n) => Click(f, menu) + Click(f + 4, menu.Split(' ')[0] + " " + (935 - 100 * n));
 	static string Type(int f, string xy, string text) => Click(f, xy) + $"{f + 4} text {text}\n";
-	static string NewStage(int f, string name) => Menu(f, File, 0) + Type(f + 10, Field1, name) + Type(f + 18, Field2, "Area1") + Type(f + 26, Field3, "Me") + Click(f + 34, Ok);
+	internal static string NewStage(int f, string name) => Menu(f, File, 0) + Type(f + 10, Field1, name) + Type(f + 18, Field2, "Area1") + Type(f + 26, Field3, "Me") + Click(f + 34, Ok);
 	static string Save(int f) => Menu(f, File, 1);
 	// A left drag along y from x0 to x1, 40 pixels a frame (tiles grow under each point the mouse passes).
 	static string Sweep(int f, int x0, int x1, int y) => $"{f} mouse {x0} {y}\n{f + 1} mousedown 0\n" + string.Concat(Enumerable.Range(1, (x1 - x0) / 40).Select(i => $"{f + 1 + i} mouse {x0 + 40 * i} {y}\n")) + $"{f + 3 + (x1 - x0) / 40} mouseup 0\n";
@@ -102,14 +102,14 @@ public class EditorMoreTests
 		NoException(run);
 	}
 
-	static bool Shown(string text) => Object.FindObjectsOfType<UnityEngine.UI.Text>().Any(t => t.gameObject.activeInHierarchy && t.text.Contains(text));
+	internal static bool Shown(string text) => Object.FindObjectsOfType<UnityEngine.UI.Text>().Any(t => t.gameObject.activeInHierarchy && t.text.Contains(text));
 
 	// Ground from world (-1.5, 0) to about (4, 0); Events: a start point at (-1, 1), a goal at (2.6, 1). 70 frames from f.
-	static string StartAndGoal(int f) => Click(f, Land00) + Sweep(f + 5, 800, 1390, 555) + Click(f + 25, "1680 860") + Click(f + 31, "1680 155")
+	internal static string StartAndGoal(int f) => Click(f, Land00) + Sweep(f + 5, 800, 1390, 555) + Click(f + 25, "1680 860") + Click(f + 31, "1680 155")
 		+ Click(f + 37, "1680 135") + Click(f + 42, "860 650") + Click(f + 47, "1680 75") + Click(f + 52, "1240 650");
 
 	// In the play: walks right (D) to the goal and presses up (W) there.
-	static void WalkToGoal(GameRun run)
+	internal static void WalkToGoal(GameRun run)
 	{
 		run.StepUntil(() => Object.FindObjectOfType<Player>() != null && Object.FindObjectOfType<GoalEvent>() != null, 300).Step(60);
 		var goal = Object.FindObjectOfType<GoalEvent>().transform.position.x;

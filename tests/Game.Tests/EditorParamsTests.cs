@@ -20,7 +20,7 @@ public class EditorParamsTests
 	static string NewStage(int f) => Menu(f, File, 0) + Type(f + 10, Field1, "Stage1") + Type(f + 18, Field2, "Area1") + Type(f + 26, Field3, "Me") + Click(f + 34, Ok);
 
 	// A key-and-mouse script that starts with the next frame.
-	static void Keys(GameRun run, System.Func<int, string> keys, int frames)
+	internal static void Keys(GameRun run, System.Func<int, string> keys, int frames)
 	{
 		UnityEngine.Input.LoadKeyScript(keys(Time.frameCount + 1));
 		run.Step(frames);
@@ -45,13 +45,13 @@ public class EditorParamsTests
 	// Clicks into a field, types and leaves it: the text typed replaces the field's old one.
 	static void Typed(GameRun run, InputField f, string s) { Press(f); Keys(run, fr => $"{fr} text {s}\n", 2); f.DeactivateInputField(); }
 	// The control of the panel row whose label reads label.
-	static T Control<T>(string label) where T : Component => Label(label).parent.GetComponentsInChildren<T>().First();
+	internal static T Control<T>(string label) where T : Component => Label(label).parent.GetComponentsInChildren<T>().First();
 
 	// A new stage with the item of the category put at each point (screen pixels over the editing area).
-	static GameRun Put(string category, string item, params string[] at) => Put(new GameRun().Boot("MapEditor", NewStage(60), 110), category, item, at);
+	internal static GameRun Put(string category, string item, params string[] at) => Put(new GameRun().Boot("MapEditor", NewStage(60), 110), category, item, at);
 
 	// Objects tab: the item of the category is put at each point; then the Parameters tab.
-	static GameRun Put(GameRun run, string category, string item, params string[] at)
+	internal static GameRun Put(GameRun run, string category, string item, params string[] at)
 	{
 		Press(Label("Objects").parent);
 		run.Step(2);
@@ -66,12 +66,12 @@ public class EditorParamsTests
 	}
 
 	// Selects the object under the point; its parameter panel opens.
-	static void Select(GameRun run, string xy) { Click(run, xy); Assert.NotNull(GUIMapEditorPropertyManager.itemParameter); }
+	internal static void Select(GameRun run, string xy) { Click(run, xy); Assert.NotNull(GUIMapEditorPropertyManager.itemParameter); }
 
-	static int Count(GameRun run, string s) => run.Log.Split(s).Length - 1;
+	internal static int Count(GameRun run, string s) => run.Log.Split(s).Length - 1;
 
 	// File > Save, then the first area's level file.
-	static string Save(GameRun run)
+	internal static string Save(GameRun run)
 	{
 		int saves = Count(run, "save stage end.");
 		Keys(run, f => Menu(f, File, 1), 20);
@@ -81,7 +81,7 @@ public class EditorParamsTests
 	}
 
 	// File > Load of the saved stage; then the object under the point is selected again.
-	static void Reload(GameRun run, string xy)
+	internal static void Reload(GameRun run, string xy)
 	{
 		int loads = Count(run, "load stage end.");
 		Keys(run, f => Menu(f, File, 3) + Click(f + 10, "960 740") + Click(f + 15, "780 150"), 40);
