@@ -12,30 +12,30 @@ using Xunit;
 /// </summary>
 public class EditorMoreTests
 {
-	const string File = "575 1035", Ok = "795 240", Land00 = "1680 645", SelectTab = "1552 945";
+	internal const string File = "575 1035", Ok = "795 240", Land00 = "1680 645", SelectTab = "1552 945";
 	const string Field1 = "960 660", Field2 = "960 480", Field3 = "960 300";
 	// Two one-tile ground groups: A at world (1, 1), B at world (3, 1) (put and clicked at (1.1, 1.1) and (3.1, 1.1)).
-	const string A = "1080 660", B = "1290 660";
+	internal const string A = "1080 660", B = "1290 660";
 
-	static string Click(int f, string xy, int button = 0) => $"{f} mouse {xy}\n{f + 1} mousedown {button}\n{f + 2} mouseup {button}\n";
+	internal static string Click(int f, string xy, int button = 0) => $"{f} mouse {xy}\n{f + 1} mousedown {button}\n{f + 2} mouseup {button}\n";
 	static string Menu(int f, string menu, int n) => Click(f, menu) + Click(f + 4, menu.Split(' ')[0] + " " + (935 - 100 * n));
 	static string Type(int f, string xy, string text) => Click(f, xy) + $"{f + 4} text {text}\n";
-	static string NewStage(int f, string name) => Menu(f, File, 0) + Type(f + 10, Field1, name) + Type(f + 18, Field2, "Area1") + Type(f + 26, Field3, "Me") + Click(f + 34, Ok);
-	static string Save(int f) => Menu(f, File, 1);
+	internal static string NewStage(int f, string name) => Menu(f, File, 0) + Type(f + 10, Field1, name) + Type(f + 18, Field2, "Area1") + Type(f + 26, Field3, "Me") + Click(f + 34, Ok);
+	internal static string Save(int f) => Menu(f, File, 1);
 	// A left drag along y from x0 to x1, 40 pixels a frame (tiles grow under each point the mouse passes).
-	static string Sweep(int f, int x0, int x1, int y) => $"{f} mouse {x0} {y}\n{f + 1} mousedown 0\n" + string.Concat(Enumerable.Range(1, (x1 - x0) / 40).Select(i => $"{f + 1 + i} mouse {x0 + 40 * i} {y}\n")) + $"{f + 3 + (x1 - x0) / 40} mouseup 0\n";
+	internal static string Sweep(int f, int x0, int x1, int y) => $"{f} mouse {x0} {y}\n{f + 1} mousedown 0\n" + string.Concat(Enumerable.Range(1, (x1 - x0) / 40).Select(i => $"{f + 1 + i} mouse {x0 + 40 * i} {y}\n")) + $"{f + 3 + (x1 - x0) / 40} mouseup 0\n";
 	static string Drag(int f, string from, string to, int button = 0) => $"{f} mouse {from}\n{f + 1} mousedown {button}\n{f + 3} mouse {to}\n{f + 5} mouse {to}\n{f + 7} mouseup {button}\n";
 	// A new stage with the ground groups A and B, then select mode. 130 frames.
 	static string TwoGroups() => NewStage(60, "Stage1") + Click(110, Land00) + Click(115, A) + Click(120, B) + Click(125, SelectTab);
 
 	// No exception logged.
-	static void NoException(GameRun run)
+	internal static void NoException(GameRun run)
 	{
 		var lines = run.Log.Split('\n');
 		int i = System.Array.FindIndex(lines, l => l.StartsWith("Exception"));
 		Assert.True(i < 0, i < 0 ? "" : string.Join("\n", lines.Skip(i).Take(20)));
 	}
-	static JsonElement Area(GameRun run) => JsonDocument.Parse(System.IO.File.ReadAllText(Path.Combine(run.DataDir, "Levels", "Stage1", "Stage1_0.level"))).RootElement;
+	internal static JsonElement Area(GameRun run) => JsonDocument.Parse(System.IO.File.ReadAllText(Path.Combine(run.DataDir, "Levels", "Stage1", "Stage1_0.level"))).RootElement;
 
 	// The saved area's ground groups: root position and angle, and the item IDs of their tiles.
 	static List<(float x, float y, float rot, string[] items)> Grounds(GameRun run)
@@ -105,7 +105,7 @@ public class EditorMoreTests
 	static bool Shown(string text) => Object.FindObjectsOfType<UnityEngine.UI.Text>().Any(t => t.gameObject.activeInHierarchy && t.text.Contains(text));
 
 	// Ground from world (-1.5, 0) to about (4, 0); Events: a start point at (-1, 1), a goal at (2.6, 1). 70 frames from f.
-	static string StartAndGoal(int f) => Click(f, Land00) + Sweep(f + 5, 800, 1390, 555) + Click(f + 25, "1680 860") + Click(f + 31, "1680 155")
+	internal static string StartAndGoal(int f) => Click(f, Land00) + Sweep(f + 5, 800, 1390, 555) + Click(f + 25, "1680 860") + Click(f + 31, "1680 155")
 		+ Click(f + 37, "1680 135") + Click(f + 42, "860 650") + Click(f + 47, "1680 75") + Click(f + 52, "1240 650");
 
 	// In the play: walks right (D) to the goal and presses up (W) there.
