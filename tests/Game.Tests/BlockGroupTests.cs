@@ -41,4 +41,20 @@ public class BlockGroupTests
 		Assert.Contains(57, InGroups()); // the far end stands
 		Assert.DoesNotContain("Exception", run.Log);
 	}
+
+	[Fact]
+	public void WireHoldsTheLoosePartOfASplitBlockGroup()
+	{
+		// A "[" of pieces: the bottom arm (anchored), the face, the top arm; the wire holds the top arm's right end. A plain
+		// attack breaks the face at the bottom, which joins the two arms: the top arm comes loose, as a new group.
+		var at = new[] { (3.5f, 0.5f), (4f, 0.5f), (4.5f, 0.5f), (3f, 0.5f), (3f, 1f), (3f, 1.5f), (3.5f, 1.5f), (4f, 1.5f), (4.5f, 1.5f) };
+		var run = Keys(Play("Bw", "", Group(at), "JointObject:{" + H(100, 6, 4.25f, 4f) + ",\"ItemID\":\"WIRE\",\"prefabName\":\"Wire\",\"uniqIdB\":50,\"localAnchorA\":{\"x\":0,\"y\":0},\"localAnchorB\":{\"x\":0.5,\"y\":0.5}}"), "1 down D\n60 up D\n70 tap J\n");
+		var group = Object.FindObjectOfType<GimmickWire>().Joint.JointBodyB;
+		run.StepUntil(() => Object.FindObjectsOfType<PieceCombine>().Length == 2, 90).Step(5);
+		var wire = Object.FindObjectsOfType<GimmickWire>().Single(w => !w.GetComponent<PhysicsObject>().DestroyReq);
+		Assert.NotEqual(group, wire.Joint.JointBodyB);
+		Assert.Contains(59, wire.Joint.JointBodyB.GetComponentsInChildren<GameObjectHeader>().Select(h => h.uniqueID));
+		Assert.NotNull(wire.Joint.Joint);
+		Assert.DoesNotContain("Exception", run.Log);
+	}
 }
