@@ -105,7 +105,7 @@ public class EditorMoreTests
 	static bool Shown(string text) => Object.FindObjectsOfType<UnityEngine.UI.Text>().Any(t => t.gameObject.activeInHierarchy && t.text.Contains(text));
 
 	// Ground from world (-1.5, 0) to about (4, 0); Events: a start point at (-1, 1), a goal at (2.6, 1). 70 frames from f.
-	static string StartAndGoal(int f) => Click(f, Land00) + Sweep(f + 5, 800, 1390, 555) + Click(f + 25, "1680 860") + Click(f + 31, "1680 155")
+	internal static string StartAndGoal(int f) => Click(f, Land00) + Sweep(f + 5, 800, 1390, 555) + Click(f + 25, "1680 860") + Click(f + 31, "1680 155")
 		+ Click(f + 37, "1680 135") + Click(f + 42, "860 650") + Click(f + 47, "1680 75") + Click(f + 52, "1240 650");
 
 	// In the play: walks right (D) to the goal and presses up (W) there.

@@ -14,18 +14,18 @@ public class EditorParamsTests
 {
 	const string File = "575 1035", Ok = "795 240", Field1 = "960 660", Field2 = "960 480", Field3 = "960 300";
 
-	static string Click(int f, string xy) => $"{f} mouse {xy}\n{f + 1} mousedown 0\n{f + 2} mouseup 0\n";
-	static string Menu(int f, string menu, int n) => Click(f, menu) + Click(f + 4, menu.Split(' ')[0] + " " + (935 - 100 * n));
+	internal static string Click(int f, string xy) => $"{f} mouse {xy}\n{f + 1} mousedown 0\n{f + 2} mouseup 0\n";
+	internal static string Menu(int f, string menu, int n) => Click(f, menu) + Click(f + 4, menu.Split(' ')[0] + " " + (935 - 100 * n));
 	static string Type(int f, string xy, string text) => Click(f, xy) + $"{f + 4} text {text}\n";
-	static string NewStage(int f) => Menu(f, File, 0) + Type(f + 10, Field1, "Stage1") + Type(f + 18, Field2, "Area1") + Type(f + 26, Field3, "Me") + Click(f + 34, Ok);
+	internal static string NewStage(int f) => Menu(f, File, 0) + Type(f + 10, Field1, "Stage1") + Type(f + 18, Field2, "Area1") + Type(f + 26, Field3, "Me") + Click(f + 34, Ok);
 
 	// A key-and-mouse script that starts with the next frame.
-	static void Keys(GameRun run, System.Func<int, string> keys, int frames)
+	internal static void Keys(GameRun run, System.Func<int, string> keys, int frames)
 	{
 		UnityEngine.Input.LoadKeyScript(keys(Time.frameCount + 1));
 		run.Step(frames);
 	}
-	static void Click(GameRun run, string xy) => Keys(run, f => Click(f, xy), 5);
+	internal static void Click(GameRun run, string xy) => Keys(run, f => Click(f, xy), 5);
 
 	static Transform Label(string text) => Object.FindObjectsOfType<Text>().First(t => t.gameObject.activeInHierarchy && t.text == text).transform;
 	static void Press(Component c) => ExecuteEvents.Execute(c.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
@@ -48,10 +48,10 @@ public class EditorParamsTests
 	static T Control<T>(string label) where T : Component => Label(label).parent.GetComponentsInChildren<T>().First();
 
 	// A new stage with the item of the category put at each point (screen pixels over the editing area).
-	static GameRun Put(string category, string item, params string[] at) => Put(new GameRun().Boot("MapEditor", NewStage(60), 110), category, item, at);
+	internal static GameRun Put(string category, string item, params string[] at) => Put(new GameRun().Boot("MapEditor", NewStage(60), 110), category, item, at);
 
 	// Objects tab: the item of the category is put at each point; then the Parameters tab.
-	static GameRun Put(GameRun run, string category, string item, params string[] at)
+	internal static GameRun Put(GameRun run, string category, string item, params string[] at)
 	{
 		Press(Label("Objects").parent);
 		run.Step(2);
@@ -71,7 +71,7 @@ public class EditorParamsTests
 	static int Count(GameRun run, string s) => run.Log.Split(s).Length - 1;
 
 	// File > Save, then the first area's level file.
-	static string Save(GameRun run)
+	internal static string Save(GameRun run)
 	{
 		int saves = Count(run, "save stage end.");
 		Keys(run, f => Menu(f, File, 1), 20);

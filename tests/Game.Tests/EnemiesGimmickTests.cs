@@ -4,9 +4,9 @@ using Xunit;
 // Issue 9 (gimmicks): the lift raised by recall and the wire cut by an attack. Stages are written and started by EnemiesTests' helpers.
 public class EnemiesGimmickTests
 {
-	static GameRun Play(string name, params string[] lists) => EnemiesTests.Keys(EnemiesTests.Play(name, "", lists), "");
+	internal static GameRun Play(string name, params string[] lists) => EnemiesTests.Keys(EnemiesTests.Play(name, "", lists), "");
 	static GameRun Keys(GameRun run, string keys) => EnemiesTests.Rel(run, keys);
-	static string Joint(int id, float x, float y, string item, string prefab, int b) => "JointObject:{" + EnemiesTests.H(id, 6, x, y) + ",\"ItemID\":\"" + item + "\",\"prefabName\":\"" + prefab + "\",\"uniqIdB\":" + b + ",\"localAnchorA\":{\"x\":0,\"y\":0},\"localAnchorB\":{\"x\":0,\"y\":0}}";
+	internal static string Joint(int id, float x, float y, string item, string prefab, int b) => "JointObject:{" + EnemiesTests.H(id, 6, x, y) + ",\"ItemID\":\"" + item + "\",\"prefabName\":\"" + prefab + "\",\"uniqIdB\":" + b + ",\"localAnchorA\":{\"x\":0,\"y\":0},\"localAnchorB\":{\"x\":0,\"y\":0}}";
 
 	[Fact]
 	public void LiftRisesOnRecall()
