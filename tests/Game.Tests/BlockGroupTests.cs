@@ -53,8 +53,10 @@ public class BlockGroupTests
 		run.StepUntil(() => Object.FindObjectsOfType<PieceCombine>().Length == 2, 90).Step(5);
 		var wire = Object.FindObjectsOfType<GimmickWire>().Single(w => !w.GetComponent<PhysicsObject>().DestroyReq);
 		Assert.NotEqual(group, wire.Joint.JointBodyB);
-		Assert.Contains(59, wire.Joint.JointBodyB.GetComponentsInChildren<GameObjectHeader>().Select(h => h.uniqueID));
+		var top = wire.Joint.JointBodyB.GetComponentsInChildren<GameObjectHeader>().Single(h => h.uniqueID == 59).transform;
 		Assert.NotNull(wire.Joint.Joint);
+		run.Step(60);
+		Assert.True(top.position.y > 1.3f, top.position.ToString()); // the loose top arm hangs, off the bottom arm
 		Assert.DoesNotContain("Exception", run.Log);
 	}
 }

@@ -40,6 +40,8 @@ public class CatalogueItemTests
 		var wire = Object.FindObjectOfType<GimmickWire>();
 		Assert.Same(Hard(), wire.Joint.JointBodyB);
 		Assert.InRange(Vector2.Distance(wire.transform.position, Hard().transform.position), 1.8f, 2.2f); // the length put, the joint a spring
+		run.Step(60);
+		Assert.InRange(Hard().transform.position.y, 2.8f, 3.2f); // it hangs where it was put
 		Assert.DoesNotContain("Exception", run.Log);
 	}
 
