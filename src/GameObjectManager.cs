@@ -70,7 +70,7 @@ public class GameObjectManager
 	private bool IsTileRoot(GameObjectHeader header)
 	{
 		return header != null
-			&& header.type == SaveType.Block && header.parentID == 0;
+			&& (header.type == SaveType.Land || header.type == SaveType.Block) && header.parentID == 0;
 	}
 
 	/// <summary>

@@ -1250,8 +1250,6 @@ public class MapEditorApplication : ApplicationBase
 		{
 			Rect rect = GetRectFromObj(obj, false, 0.7f);
 			PhysicsObject po = obj.GetComponent<PhysicsObject>();
-			// A block root has no PhysicsObject (Unity's editor answered a throwaway one).
-			if(!po) continue;
 			// The old value is cleared first, so a piece that no longer touches ground loses its
 			// anchor.
 			bool onAnchor = po.dropPieceParam.isAnchor;
