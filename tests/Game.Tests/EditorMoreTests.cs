@@ -24,7 +24,7 @@ public class EditorMoreTests
 	internal static string Save(int f) => Menu(f, File, 1);
 	// A left drag along y from x0 to x1, 40 pixels a frame (tiles grow under each point the mouse passes).
 	internal static string Sweep(int f, int x0, int x1, int y) => $"{f} mouse {x0} {y}\n{f + 1} mousedown 0\n" + string.Concat(Enumerable.Range(1, (x1 - x0) / 40).Select(i => $"{f + 1 + i} mouse {x0 + 40 * i} {y}\n")) + $"{f + 3 + (x1 - x0) / 40} mouseup 0\n";
-	static string Drag(int f, string from, string to, int button = 0) => $"{f} mouse {from}\n{f + 1} mousedown {button}\n{f + 3} mouse {to}\n{f + 5} mouse {to}\n{f + 7} mouseup {button}\n";
+	internal static string Drag(int f, string from, string to, int button = 0) => $"{f} mouse {from}\n{f + 1} mousedown {button}\n{f + 3} mouse {to}\n{f + 5} mouse {to}\n{f + 7} mouseup {button}\n";
 	// A new stage with the ground groups A and B, then select mode. 130 frames.
 	static string TwoGroups() => NewStage(60, "Stage1") + Click(110, Land00) + Click(115, A) + Click(120, B) + Click(125, SelectTab);
 
