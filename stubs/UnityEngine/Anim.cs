@@ -30,8 +30,9 @@ namespace UnityEngine
 		public GameObject moved; Vector3? rest; // prefab layout: an object the clips move; with no clip each evaluation writes back its place when bound (Unity's write defaults)
 		public void Play(string s, int layer = -1, float t = float.NegativeInfinity)
 		{
-			state = s; playedFrame = Time.frameCount; startFrame = playedFrame + (onStates.Split(',').Contains(s) ? onFrames : 0);
-			if (onTarget) foreach (Behaviour b in onTarget.GetComponents<Behaviour>()) if (b.GetType().Name == onType) b.enabled = onStates.Split(',').Contains(s);
+			bool on = onStates.Split(',').Contains(s);
+			state = s; playedFrame = Time.frameCount; startFrame = playedFrame + (on ? onFrames : 0);
+			if (onTarget) foreach (Behaviour b in onTarget.GetComponents<Behaviour>()) if (b.GetType().Name == onType) b.enabled = on;
 		}
 		public void Play(int hash, int layer = -1, float t = float.NegativeInfinity) => Play(hash.ToString(), layer, t);
 		public void SetTrigger(string n) { prm[n] = true; playedFrame = Time.frameCount; }
