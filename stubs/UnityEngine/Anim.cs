@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (Animator, ParticleSystem: values kept, every state counts as played to its end).
+// Stand-in for the Unity engine (Animator, ParticleSystem: values kept, a state counts as played to its end at once, or after a layout's onFrames; none plays on an inactive object).
 using System;
 using System.Collections.Generic;
 using System.Linq;
