@@ -351,7 +351,7 @@ public class FieldScriptEvent : MainGameScriptEvent
 	int CreateEffect(string prefabPath, float x, float y, float z)
 	{
 		UserData.RegisterExtensionType(typeof(GameObject), InteropAccessMode.Reflection);
-		GameObject obj = field.FieldEffectManager.GetEffect(prefabPath);
+		GameObject obj = field.FieldEffectManager.GetEffect(prefabPath, new Vector3(x, y, z), Quaternion.identity);
 		// Scripts receive only the instance ID, which DeleteEffect later takes to find the object
 		// again.
 		return obj.GetInstanceID();
