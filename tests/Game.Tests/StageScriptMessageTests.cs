@@ -1,0 +1,43 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Issue 36: stage scripts' effect and boss commands in an editor Test Play, and a story text paged over several windows.
+public class StageScriptMessageTests
+{
+	// A one-area stage whose area script holds Go() with the given body; the player stands.
+	static GameRun Play(string name, string body, params string[] more) =>
+		EnemiesTests.Keys(EnemiesTests.Play(name, "", more.Append("/AreaScriptArea0.txt=function Go() " + body + " end\n").ToArray()), "");
+
+	// Runs Go() as a script event does when the player walks into it.
+	static void Go() => MainGamePersistData.Field.EventManager.EventRequest(new FieldScriptEvent(MainGamePersistData.Field).LoadAreaScript("Go"));
+
+	[Fact]
+	public void CreateEffectPutsTheEffectWhereTheScriptSaysAndDeleteEffectRemovesIt()
+	{
+		var run = Play("Ef", "local id = CreateEffect('Prefabs/Effect/ScriptTest', 3, 2, 0) Wait(30) DeleteEffect(id)");
+		Go();
+		run.StepUntil(() => GameObject.Find("ScriptTest(Clone)") != null, 10);
+		Assert.Equal(new Vector3(3, 2, 0), GameObject.Find("ScriptTest(Clone)").transform.position);
+		run.StepUntil(() => GameObject.Find("ScriptTest(Clone)") == null, 60);
+		Assert.DoesNotContain("Exception", run.Log);
+	}
+
+	static string State()
+	{
+		try { return Object.FindObjectOfType<Boss01>().CurrentCharacterState.GetType().Name; } catch (System.NullReferenceException) { return null; }
+	}
+
+	// The event starts while the boss rises in a jump of its fight: it lands during the event and waits there for Start.
+	[Theory]
+	[InlineData(20)]
+	[InlineData(21)]
+	public void FactoryBossStartDuringAnEventBringsTheBossOn(int wait)
+	{
+		var run = Play("Bs", "FactoryBoss_SetPos(4, 0.5) Wait(" + wait + ") FactoryBoss_Start()", EnemiesTests.Enemy("BOSS_01", 8));
+		run.StepUntil(() => State() == "Boss01StateJumpUp", 300).Step(18);
+		Go();
+		run.StepUntil(() => State() == "Boss01StateAppear", 120);
+		Assert.DoesNotContain("Exception", run.Log);
+	}
+}
