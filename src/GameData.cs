@@ -47,7 +47,7 @@ public class GameData {
 	}
 
 	/// <summary>
-	/// Rows of a tab-separated text in Resources; empty lines and lines starting with '#' are skipped.
+	/// Rows of a tab-separated text in Resources; empty lines and lines starting with '#' are skipped; a backslash and n written in a row make a line break.
 	/// </summary>
 	public static List<string[]> LoadTable( string path ) {
 		var rows = new List<string[]>();
@@ -55,7 +55,7 @@ public class GameData {
 		foreach( var line in asset.text.Split( '\n' ) ) {
 			var row = line.TrimEnd( '\r' );
 			if( row.Length == 0 || row[0] == '#' ) continue;
-			rows.Add( row.Split( '\t' ) );
+			rows.Add( row.Replace( "\\n", "\n" ).Split( '\t' ) );
 		}
 		return rows;
 	}
