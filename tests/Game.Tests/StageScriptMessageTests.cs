@@ -40,4 +40,28 @@ public class StageScriptMessageTests
 		run.StepUntil(() => State() == "Boss01StateAppear", 120);
 		Assert.DoesNotContain("Exception", run.Log);
 	}
+
+	// The story's data device text: two lines at a time, OK scrolls on by one line, the last OK closes the window.
+	[Fact]
+	public void DataDeviceTextScrollsTwoLinesAtATimeAndClosesOnTheLastOk()
+	{
+		var run = new GameRun().Boot("Title", "", 30);
+		GameSystem.MainProces.ChildProcessManager.AddProcess((ProcessBase)System.Activator.CreateInstance(typeof(NewGameSetup), System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance, null,
+			new object[] { GameSystem.MainProces.ChildProcessManager }, null), 65535);
+		run.StepUntil(() => MainGamePersistData.MainGameProcess != null && MainGamePersistData.MainGameProcess.IsInitialized, 3000);
+		var windows = MainGamePersistData.MainGameProcess.MessageWindow;
+		var mark = windows.GetMessageWindow(MessageWindowProcess.WinType.System).transform.Find("KeyMark").gameObject;
+		var ev = new FieldScriptEvent(MainGamePersistData.Field).LoadAreaScript("data_00");
+		MainGamePersistData.Field.EventManager.EventRequest(ev);
+		foreach (var lines in new[] { "Data recorded./New skills are written to your nanomachines:", "New skills are written to your nanomachines:/sword, javelin, drill, lock and time warp." })
+		{
+			run.StepUntil(() => mark.activeSelf, 300);
+			Assert.Equal(lines, string.Join("/", mark.transform.parent.GetComponentsInChildren<UnityEngine.UI.Text>().Select(t => t.text).Where(t => t != "")));
+			UnityEngine.Input.LoadKeyScript((Time.frameCount + 1) + " tap Return\n");
+			run.StepUntil(() => !mark.activeSelf, 30);
+		}
+		run.StepUntil(() => ev.IsFinish, 120);
+		Assert.Null(windows.GetMessageWindow());
+		Assert.DoesNotContain("Exception", run.Log);
+	}
 }
