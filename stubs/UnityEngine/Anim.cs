@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine (Animator, ParticleSystem: values kept, a state counts as played to its end at once, or after a layout's onFrames; none plays on an inactive object).
+// Stand-in for the Unity engine (Animator, ParticleSystem: values kept, a state counts as played to its end at once, or after a layout's onFrames
+// or its last clip event; events are sent to the Animator's own object, none while it is switched off; none plays on an inactive object).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -21,17 +22,18 @@ namespace UnityEngine
 		readonly List<StateMachineBehaviour> behaviours = new List<StateMachineBehaviour>();
 		string state = "";
 		int playedFrame = -1;
-		int startFrame; // a played state runs on past its end (normalizedTime above 1), as a finished clip does
+		int startFrame, playedAt; // a played state runs on past its end (normalizedTime above 1), as a finished clip does
 		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 		public float speed { get; set; } = 1;
 		public Vector3 deltaPosition => Vector3.zero;
 		public string onStates = "", onType = ""; public GameObject onTarget; // prefab layout: the behaviour a clip's curve enables while one of these states plays
 		public int onFrames; // prefab layout: how many frames the onStates' clips last (the rest end at once)
+		public string events = ""; // prefab layout: the clips' events, "State:Method@frame,..." (frames after Play; a Method left empty only lengthens the state)
 		public GameObject moved; Vector3? rest; // prefab layout: an object the clips move; with no clip each evaluation writes back its place when bound (Unity's write defaults)
 		public void Play(string s, int layer = -1, float t = float.NegativeInfinity)
 		{
 			bool on = onStates.Split(',').Contains(s);
-			state = s; playedFrame = Time.frameCount; startFrame = playedFrame + (on ? onFrames : 0);
+			state = s; playedAt = playedFrame = Time.frameCount; startFrame = playedFrame + Math.Max(on ? onFrames : 0, Events(s).Select(e => e.f + 1).DefaultIfEmpty().Max());
 			if (onTarget) foreach (Behaviour b in onTarget.GetComponents<Behaviour>()) if (b.GetType().Name == onType) b.enabled = on;
 		}
 		public void Play(int hash, int layer = -1, float t = float.NegativeInfinity) => Play(hash.ToString(), layer, t);
@@ -54,9 +56,12 @@ namespace UnityEngine
 			if (b == null) behaviours.Add(b = ScriptableObject.CreateInstance<T>()); // the controller (art) isn't shipped
 			return b;
 		}
+		IEnumerable<(string n, int f)> Events(string s) => events.Split(',', StringSplitOptions.RemoveEmptyEntries).Select(e => e.Split(':', '@')).Where(e => e[0] == s).Select(e => (e[1], int.Parse(e[2])));
 		internal void Tick()
 		{
 			if (moved) moved.transform.localPosition = rest ??= moved.transform.localPosition;
+			int at = Time.frameCount - playedAt; // a clip's events are sent as the state's time passes them
+			if (enabled) foreach ((string n, int f) in Events(state).Where(e => e.n != "" && e.f == at).ToArray()) gameObject.SendMessage(n);
 			if (playedFrame < 0 || playedFrame >= Time.frameCount) return;
 			playedFrame = -1;
 			foreach (StateMachineBehaviour b in behaviours.ToArray()) b.OnStateExit(this, GetCurrentAnimatorStateInfo(0), 0);
