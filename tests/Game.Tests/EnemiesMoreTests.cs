@@ -48,7 +48,12 @@ public class EnemiesMoreTests
 		Assert.Equal(8, hp.GetValue(boss));
 		boss.powerUpHp = boss.lastPowerUpHp = 0;
 		hp.SetValue(boss, 1);
-		run.StepUntil(() => Mathf.Abs(boss.transform.position.x - P.transform.position.x) < 1.6f, 300);
+		// Its pillar slash carries it past the player: the player walks up to where it comes down and attacks as it lands.
+		run.StepUntil(() => boss.CurrentCharacterState is Boss01StateFlying, 300);
+		Keys(run, "1 down A\n");
+		run.StepUntil(() => P.transform.position.x < boss.transform.position.x + 1.5f, 120);
+		Keys(run, "1 up A\n");
+		run.StepUntil(() => boss.transform.position.y < 3f, 120);
 		Keys(run, "1 tap J\n");
 		run.StepUntil(() => boss.CurrentCharacterState is Boss01StateDamage, 20);
 		run.StepUntil(() => boss.CurrentCharacterState is Boss01StateDead, 300);

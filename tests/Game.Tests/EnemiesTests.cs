@@ -157,13 +157,12 @@ public class EnemiesTests
 	[InlineData("ENEMY_06", "EnemyStateMove,EnemyStateAttack")]
 	[InlineData("ENEMY_09", "EnemyStateSpin,EnemyStateDash,EnemyStateImpact")]
 	[InlineData("ENEMY_10", "EnemyStateFlying,EnemyStateAttackStart,EnemyStateAttackLoop,EnemyStateAttackSticks,EnemyStateAttackEnd")]
-	// 02 and 05 walk only between their clips' Move_Start and Move_Stop events, which no clip sends here: the player walks up to them.
-	[InlineData("ENEMY_02", "EnemyStateWait,EnemyStateAttack", 3f)]
-	[InlineData("ENEMY_05", "EnemyStateWait,EnemyStateAttack2", 3f)]
-	public void EnemyAiRunsItsStatesTowardThePlayer(string item, string expected, float walkTo = 0)
+	// 02 and 05 walk only after their walk clips' Move_Start event (their layouts list it).
+	[InlineData("ENEMY_02", "EnemyStateMove,EnemyStateAttack")]
+	[InlineData("ENEMY_05", "EnemyStateMove,EnemyStateAttack2")]
+	public void EnemyAiRunsItsStatesTowardThePlayer(string item, string expected)
 	{
 		var run = Keys(Play("En", "", Enemy(item, 5)), "");
-		if (walkTo > 0) Walk(run, walkTo);
 		var states = States(run, 300);
 		foreach (var st in expected.Split(',')) Assert.Contains(st, states);
 		Assert.DoesNotContain("Exception", run.Log);
@@ -173,8 +172,7 @@ public class EnemiesTests
 	public void Enemy06ShootsAHomingMissile()
 	{
 		var run = Keys(Play("E6", "", Enemy("ENEMY_06", 5)), "");
-		run.StepUntil(() => Find<Enemy06>().CurrentCharacterState is EnemyStateAttack, 200);
-		Find<Enemy06Event>().gameObject.SendMessage("Attack01_Shoot"); // the event the attack clip sends
+		run.StepUntil(() => GameObject.Find("Enemy06Missile(Clone)") != null, 200); // the attack clip's event shoots it
 		var missile = GameObject.Find("Enemy06Missile(Clone)");
 		float x = missile.transform.position.x;
 		run.Step(60);
