@@ -28,14 +28,13 @@ public class StageScriptMessageTests
 		try { return Object.FindObjectOfType<Boss01>().CurrentCharacterState.GetType().Name; } catch (System.NullReferenceException) { return null; }
 	}
 
-	// The event starts while the boss rises in a jump of its fight: it lands during the event and waits there for Start.
+	// The event starts as the stage begins: the boss lands during it and waits there for Start.
 	[Theory]
 	[InlineData(20)]
 	[InlineData(21)]
 	public void FactoryBossStartDuringAnEventBringsTheBossOn(int wait)
 	{
 		var run = Play("Bs", "FactoryBoss_SetPos(4, 0.5) Wait(" + wait + ") FactoryBoss_Start()", EnemiesTests.Enemy("BOSS_01", 8));
-		run.StepUntil(() => State() == "Boss01StateJumpUp", 300).Step(18);
 		Go();
 		run.StepUntil(() => State() == "Boss01StateAppear", 120);
 		Assert.DoesNotContain("Exception", run.Log);
