@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine (Animator, ParticleSystem: values kept, a state counts as played to its end at once, or after a layout's onFrames; none plays on an inactive object).
+// Stand-in for the Unity engine (Animator, ParticleSystem: values kept, a state counts as played to its end at once, or after a layout's onFrames; none plays on an inactive object;
+// the state behaviours it holds, fetched by code or named by a layout, get OnStateExit once a played state ends).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -28,6 +29,7 @@ namespace UnityEngine
 		public string onStates = "", onType = ""; public GameObject onTarget; // prefab layout: the behaviour a clip's curve enables while one of these states plays
 		public int onFrames; // prefab layout: how many frames the onStates' clips last (the rest end at once)
 		public GameObject moved; Vector3? rest; // prefab layout: an object the clips move; with no clip each evaluation writes back its place when bound (Unity's write defaults)
+		public string stateBehaviours = ""; // prefab layout: the state behaviours (type names) its controller holds, besides those that code fetches
 		public void Play(string s, int layer = -1, float t = float.NegativeInfinity)
 		{
 			bool on = onStates.Split(',').Contains(s);
@@ -57,8 +59,9 @@ namespace UnityEngine
 		internal void Tick()
 		{
 			if (moved) moved.transform.localPosition = rest ??= moved.transform.localPosition;
-			if (playedFrame < 0 || playedFrame >= Time.frameCount) return;
+			if (playedFrame < 0 || Math.Max(playedFrame, startFrame) >= Time.frameCount) return;
 			playedFrame = -1;
+			foreach (string n in stateBehaviours.Split(',', StringSplitOptions.RemoveEmptyEntries)) if (!behaviours.Any(b => b.GetType().Name == n)) behaviours.Add((StateMachineBehaviour)ScriptableObject.CreateInstance(PrefabLayout.Find(n)));
 			foreach (StateMachineBehaviour b in behaviours.ToArray()) b.OnStateExit(this, GetCurrentAnimatorStateInfo(0), 0);
 		}
 	}

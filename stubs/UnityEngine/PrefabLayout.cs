@@ -44,7 +44,7 @@ namespace UnityEngine
 
 		static Transform At(GameObject root, string path) => path == "." ? root.transform : root.transform.Find(path);
 
-		static Type Find(string n) => AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(n) ?? a.GetType("UnityEngine." + n) ?? a.GetType("UnityEngine.UI." + n))
+		internal static Type Find(string n) => AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(n) ?? a.GetType("UnityEngine." + n) ?? a.GetType("UnityEngine.UI." + n))
 			.FirstOrDefault(t => t != null) ?? throw new TypeLoadException("prefab layout: no type " + n);
 
 		// "a.b=v" sets b inside the value of a (a struct such as navigation) and writes it back.
