@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine (Animator, ParticleSystem: values kept, a state counts as played to its end at once, or after a layout's onFrames
-// or its last clip event; events are sent to the Animator's own object, none while it is switched off; none plays on an inactive object).
+// or its last clip event; events are sent to the Animator's own object, none while it is switched off; none plays on an inactive object;
+// the state behaviours it holds, fetched by code or named by a layout, get OnStateExit once a played state ends).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -30,6 +31,7 @@ namespace UnityEngine
 		public int onFrames; // prefab layout: how many frames the onStates' clips last (the rest end at once)
 		public string events = ""; // prefab layout: the clips' events, "State:Method@frame,..." (frames after Play; a Method left empty only lengthens the state)
 		public GameObject moved; Vector3? rest; // prefab layout: an object the clips move; with no clip each evaluation writes back its place when bound (Unity's write defaults)
+		public string stateBehaviours = ""; // prefab layout: the state behaviours (type names) its controller holds, besides those that code fetches
 		public void Play(string s, int layer = -1, float t = float.NegativeInfinity)
 		{
 			bool on = onStates.Split(',').Contains(s);
@@ -62,8 +64,9 @@ namespace UnityEngine
 			if (moved) moved.transform.localPosition = rest ??= moved.transform.localPosition;
 			int at = Time.frameCount - playedAt; // a clip's events are sent as the state's time passes them
 			if (enabled) foreach ((string n, int f) in Events(state).Where(e => e.n != "" && e.f == at).ToArray()) gameObject.SendMessage(n);
-			if (playedFrame < 0 || playedFrame >= Time.frameCount) return;
+			if (playedFrame < 0 || Math.Max(playedFrame, startFrame) >= Time.frameCount) return;
 			playedFrame = -1;
+			foreach (string n in stateBehaviours.Split(',', StringSplitOptions.RemoveEmptyEntries)) if (!behaviours.Any(b => b.GetType().Name == n)) behaviours.Add((StateMachineBehaviour)ScriptableObject.CreateInstance(PrefabLayout.Find(n)));
 			foreach (StateMachineBehaviour b in behaviours.ToArray()) b.OnStateExit(this, GetCurrentAnimatorStateInfo(0), 0);
 		}
 	}
