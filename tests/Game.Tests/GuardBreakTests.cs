@@ -26,8 +26,12 @@ public class GuardBreakTests
 		float x = en.transform.position.x;
 		var body = GameObject.Find(piece + "(Clone)").GetComponent<PhysicsObject>();
 		run.StepUntil(() => body.IsPhysicsInitialized && body.transform.position.y < 0.6f && body.body.Body.GetLinearVelocity().Length() < 0.01f, 180);
-		// Enemy 03 stays where its guard broke, knocked back a little.
-		if (item == "ENEMY_03") Assert.True(en.CurrentCharacterState is EnemyStateNoMove && Mathf.Abs(en.transform.position.x - x) < 3, "" + en.transform.position);
+		// Enemy 03 stays where its guard broke, knocked back a little, and goes to NoMove as its guard-break clip ends.
+		if (item == "ENEMY_03")
+		{
+			run.StepUntil(() => en.CurrentCharacterState is EnemyStateNoMove, 30);
+			Assert.True(Mathf.Abs(en.transform.position.x - x) < 3, "" + en.transform.position);
+		}
 		Assert.DoesNotContain("Exception", run.Log);
 	}
 
