@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine (Animator, ParticleSystem: values kept, a state counts as played to its end at once, or after a layout's onFrames; none plays on an inactive object).
+// Stand-in for the Unity engine (Animator, ParticleSystem: values kept, a state counts as played to its end at once, or after a layout's onFrames; none plays on an inactive object;
+// an Animator is only where a layout puts it, its layout-only members unset unless the layout sets them).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -25,9 +26,9 @@ namespace UnityEngine
 		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 		public float speed { get; set; } = 1;
 		public Vector3 deltaPosition => Vector3.zero;
-		public string onStates = "", onType = ""; public GameObject onTarget; // prefab layout: the behaviour a clip's curve enables while one of these states plays
+		public string onStates = "", onType = ""; [NonSerialized] public GameObject onTarget; // prefab layout (unset unless it names one): the behaviour a clip's curve enables while one of these states plays
 		public int onFrames; // prefab layout: how many frames the onStates' clips last (the rest end at once)
-		public GameObject moved; Vector3? rest; // prefab layout: an object the clips move; with no clip each evaluation writes back its place when bound (Unity's write defaults)
+		[NonSerialized] public GameObject moved; Vector3? rest; // prefab layout (unset unless it names one): an object the clips move; with no clip each evaluation writes back its place when bound (Unity's write defaults)
 		public void Play(string s, int layer = -1, float t = float.NegativeInfinity)
 		{
 			bool on = onStates.Split(',').Contains(s);
