@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine (Animator, ParticleSystem: values kept, a state counts as played to its end at once, or after a layout's onFrames
 // or its last clip event; events are sent to the Animator's own object, none while it is switched off; none plays on an inactive object;
-// the state behaviours it holds, fetched by code or named by a layout, get OnStateExit once a played state ends).
+// the state behaviours it holds, fetched by code or named by a layout, get OnStateExit once a played state ends;
+// an Animator is only where a layout puts it, its layout-only members unset unless the layout sets them).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -27,10 +28,10 @@ namespace UnityEngine
 		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 		public float speed { get; set; } = 1;
 		public Vector3 deltaPosition => Vector3.zero;
-		public string onStates = "", onType = ""; public GameObject onTarget; // prefab layout: the behaviour a clip's curve enables while one of these states plays
+		public string onStates = "", onType = ""; [NonSerialized] public GameObject onTarget; // prefab layout (unset unless it names one): the behaviour a clip's curve enables while one of these states plays
 		public int onFrames; // prefab layout: how many frames the onStates' clips last (the rest end at once)
 		public string events = ""; // prefab layout: the clips' events, "State:Method@frame,..." (frames after Play; a Method left empty only lengthens the state)
-		public GameObject moved; Vector3? rest; // prefab layout: an object the clips move; with no clip each evaluation writes back its place when bound (Unity's write defaults)
+		[NonSerialized] public GameObject moved; Vector3? rest; // prefab layout (unset unless it names one): an object the clips move; with no clip each evaluation writes back its place when bound (Unity's write defaults)
 		public string stateBehaviours = ""; // prefab layout: the state behaviours (type names) its controller holds, besides those that code fetches
 		public void Play(string s, int layer = -1, float t = float.NegativeInfinity)
 		{
