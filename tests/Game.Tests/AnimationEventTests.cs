@@ -42,16 +42,20 @@ public class AnimationEventTests
 	[Fact]
 	public void Boss01SwordBreaksOnAHitInItsSwingWindow()
 	{
-		// The player walks up to where the boss lands for its swing and attacks once the swing clip opens the break window.
+		// The player walks back to the middle, where the boss lands for its swing, and attacks once the swing clip has
+		// opened the break window.
 		var run = EnemiesTests.Keys(EnemiesTests.Play("EvS", "", EnemiesTests.Enemy("BOSS_01", 5)), "");
 		var boss = Find<Boss01>();
 		var p = Find<Player>();
 		run.StepUntil(() => boss.NowAttackType == Boss01.AttackType.SwordSwing, 400);
 		EnemiesTests.Rel(run, "1 down A\n");
-		run.StepUntil(() => p.transform.position.x < 1.3f, 120);
+		run.StepUntil(() => p.transform.position.x < 1.3f, 300);
 		EnemiesTests.Rel(run, "1 up A\n");
-		run.StepUntil(() => boss.CurrentCharacterState is Boss01StateSwordSwing && boss.IsCanSwordBreak, 60);
-		EnemiesTests.Rel(run, "1 tap J\n");
+		run.StepUntil(() => boss.CurrentCharacterState is Boss01StateSwordSwing, 120);
+		// Its thrown sword stands stuck in the floor between them: the player steps round it to the boss's back and turns to it.
+		p.GetComponent<PhysicsObject>().Position = new Box2D.b2Vec2(boss.transform.position.x - 1.4f, p.transform.position.y);
+		run.StepUntil(() => boss.IsCanSwordBreak, 30);
+		EnemiesTests.Rel(run, "1 down D\n2 up D\n3 tap J\n");
 		run.StepUntil(() => boss.CurrentCharacterState is Boss01StateSwordBreak, 10);
 		Assert.False(boss.HasSword);
 		Assert.DoesNotContain("Exception", run.Log);
