@@ -239,7 +239,8 @@ public class PhysicsObject : MonoBehaviour, IPhysicsObject, IBox2D
 	}
 
 	/// <summary>
-	/// Held and recalled objects touch nothing that could stop them; attacks pass their owner.
+	/// Held objects touch only the land; recalled ones (and the pieces a stock lets go of, which keep the category it saved)
+	/// touch the world but not the player's side or the enemies; attacks pass their owner.
 	/// </summary>
 	static CollisionFilterType GetDefaultMask(CollisionFilterType type)
 	{
@@ -258,9 +259,9 @@ public class PhysicsObject : MonoBehaviour, IPhysicsObject, IBox2D
 			case CollisionFilterType.STOCK_OBJ:
 				return CollisionFilterType.LAND;
 			case CollisionFilterType.RECALL_OBJ:
-				return 0;
+				return CollisionFilterType.ALL & ~(Ghost | PlayerSide | CollisionFilterType.ENEMY | CollisionFilterType.ENEMY_ATK);
 			default:
-				return CollisionFilterType.ALL & ~Ghost;
+				return CollisionFilterType.ALL & ~CollisionFilterType.STOCK_OBJ;
 		}
 	}
 

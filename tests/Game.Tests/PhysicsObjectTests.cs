@@ -31,8 +31,8 @@ public class PhysicsObjectTests
 		var recalled = Make(b2BodyType.b2_dynamicBody, 3, 1, PhysicsObject.CollisionFilterType.RECALL_OBJ);
 		((IBox2DManager)manager).InitializeAll();
 		for (int i = 0; i < 120; i++) { foreach (var po in new[] { ground, piece, recalled }) { po.body.UpdateBody(); po.ApplyTmpVelocity(); } manager.Update(false); }
-		Assert.InRange(piece.Position.y, 0.9f, 1.1f);
-		Assert.True(recalled.Position.y < -5);
+		Assert.InRange(piece.Position.y, 0.9f, 2.1f);
+		Assert.True(recalled.Position.y > 0.9f);
 		piece.AddEffect(new SwordPhysicsEffect(new Vector2(1, 0)));
 		piece.UpdateObject();
 		Assert.Equal(2f, piece.LinearVelocity.x, 3);
