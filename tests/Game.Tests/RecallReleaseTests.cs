@@ -31,7 +31,10 @@ public class RecallReleaseTests
 		var en = Object.FindObjectOfType<EnemyBase>();
 		if (walk) EnemiesTests.Rel(run, "1 down D\n");
 		run.StepUntil(() => en.transform.position.x - P.transform.position.x < 1.8f && en.transform.position.y < 1f, 300);
-		EnemiesTests.Rel(run, "1 up D\n2 tap J\n").StepUntil(() => en.GuardPartsBroken.Count == guards, 30);
+		EnemiesTests.Rel(run, "1 up D\n2 tap J\n").StepUntil(() => en.GuardPartsBroken.Count > 0, 30);
+		// Each break staggers it: the player recalls the stock and throws it again until all its guards are broken.
+		for (int i = 0; i < 600 && en.GuardPartsBroken.Count < guards; i++) { if (i % 60 == 0) EnemiesTests.Rel(run, "1 tap I\n40 tap J\n"); run.Step(1); }
+		Assert.Equal(guards, en.GuardPartsBroken.Count);
 		run.Step(30);
 		float x = en.transform.position.x;
 		// The player walks up to it and attacks until it dies; it has not slid away meanwhile.
