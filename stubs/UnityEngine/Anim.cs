@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine (Animator, ParticleSystem: values kept, a state counts as played to its end at once, or after a layout's onFrames
 // or its last clip event; events are sent to the Animator's own object, none while it is switched off; none plays on an inactive object;
-// the state behaviours it holds, fetched by code or named by a layout, get OnStateExit once a played state ends;
+// the state behaviours it holds, fetched by code or named by a layout, get OnStateExit once a played state ends; a layout's moved object sits at its
+// movedOn place while one of the onStates plays;
 // an Animator is only where a layout puts it, its layout-only members unset unless the layout sets them).
 using System;
 using System.Collections.Generic;
@@ -32,6 +33,7 @@ namespace UnityEngine
 		public int onFrames; // prefab layout: how many frames the onStates' clips last (the rest end at once)
 		public string events = ""; // prefab layout: the clips' events, "State:Method@frame,..." (frames after Play; a Method left empty only lengthens the state)
 		[NonSerialized] public GameObject moved; Vector3? rest; // prefab layout (unset unless it names one): an object the clips move; with no clip each evaluation writes back its place when bound (Unity's write defaults)
+		Vector3? onPlace; public Vector3 movedOn { get => onPlace ?? default; set => onPlace = value; } // prefab layout (unset unless it sets it): where the onStates' clips hold the moved object
 		public string stateBehaviours = ""; // prefab layout: the state behaviours (type names) its controller holds, besides those that code fetches
 		public void Play(string s, int layer = -1, float t = float.NegativeInfinity)
 		{
@@ -62,7 +64,7 @@ namespace UnityEngine
 		IEnumerable<(string n, int f)> Events(string s) => events.Split(',', StringSplitOptions.RemoveEmptyEntries).Select(e => e.Split(':', '@')).Where(e => e[0] == s).Select(e => (e[1], int.Parse(e[2])));
 		internal void Tick()
 		{
-			if (moved) moved.transform.localPosition = rest ??= moved.transform.localPosition;
+			if (moved) { rest ??= moved.transform.localPosition; moved.transform.localPosition = onPlace != null && onStates.Split(',').Contains(state) ? onPlace.Value : rest.Value; }
 			int at = Time.frameCount - playedAt; // a clip's events are sent as the state's time passes them
 			if (enabled) foreach ((string n, int f) in Events(state).Where(e => e.n != "" && e.f == at).ToArray()) gameObject.SendMessage(n);
 			if (playedFrame < 0 || Math.Max(playedFrame, startFrame) >= Time.frameCount) return;

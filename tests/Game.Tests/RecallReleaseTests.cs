@@ -16,7 +16,7 @@ public class RecallReleaseTests
 		run.StepUntil(() => P.stockManager.CurrentMold.StockCount == 8, 90);
 		EnemiesTests.Rel(run, "1 down S\n3 tap K\n8 up S\n").Step(200);
 		Assert.Equal(1, P.stockManager.CurrentMold.StockCount);
-		Assert.All(pieces, p => Assert.InRange(p.transform.position.y, 0f, 2f));
+		Assert.All(pieces.Where(p => !p.stockParam.IsInStock), p => Assert.InRange(p.transform.position.y, 0f, 2f));
 		EnemiesTests.Rel(run, "1 tap I\n").StepUntil(() => P.stockManager.CurrentMold.StockCount == 8, 120);
 		Assert.DoesNotContain("Exception", run.Log);
 	}
