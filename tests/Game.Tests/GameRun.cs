@@ -85,10 +85,19 @@ public class GameRun
 		Console.SetOut(log);
 		try
 		{
-			for (int i = 0; i < frames && !PlayerLoopHost.QuitRequested; i++) PlayerLoopHost.Step();
+			for (int i = 0; i < frames && !PlayerLoopHost.QuitRequested; i++) { PlayerLoopHost.Step(); WaitForWorkers(); }
 		}
 		finally { Console.SetOut(old); }
 		return this;
+	}
+
+	// The game reads and writes areas on worker threads (ThreadManager) and waits frames for them; a frame here takes no
+	// real time, so each frame waits for them to end, as a frame of the game would be long enough for them.
+	static void WaitForWorkers()
+	{
+		var quit = (Action)typeof(GameSystem).GetField("OnApplicationQuit", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null);
+		foreach (var d in quit?.GetInvocationList() ?? new Delegate[0])
+			while (d.Target is ThreadManager m && m.IsAliveThread()) System.Threading.Thread.Sleep(1);
 	}
 
 	/// <summary>Steps until the condition holds; fails after the given number of frames.</summary>

@@ -4,9 +4,12 @@ using UnityEngine;
 using Xunit;
 
 // Issue 8: PhysicsObject's filter categories, velocities and attached effects.
-public class PhysicsObjectTests
+public class PhysicsObjectTests : IDisposable
 {
 	readonly ProcessBase manager = (ProcessBase)Activator.CreateInstance(typeof(PhysicsObject).Assembly.GetType("Box2DManager"), "Box2D Manager");
+	// Destroys the test's objects while their world lives: left for the next test's start, they would switch their bodies
+	// off after the world's finalizer had freed it (the test host crashes).
+	public void Dispose() { PlayerLoopHost.Boot("Test"); GC.KeepAlive(manager); }
 
 	PhysicsObject Make(b2BodyType type, float y, float w, PhysicsObject.CollisionFilterType category)
 	{

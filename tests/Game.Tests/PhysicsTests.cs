@@ -6,7 +6,7 @@ using Xunit;
 
 // Issue 7: the physics through the game's own classes (Box2DManager, PhysicsObject, BodyB2D, BoxFixtureB2D,
 // ContactListenerB2D, the *JointB2D components), as FieldProcess joins them.
-public class PhysicsTests
+public class PhysicsTests : IDisposable
 {
 	class Contacts : IBeginContactB2D, IEndContactB2D
 	{
@@ -32,6 +32,9 @@ public class PhysicsTests
 	readonly ProcessBase manager = (ProcessBase)Activator.CreateInstance(typeof(PhysicsObject).Assembly.GetType("Box2DManager"), "Box2D Manager");
 	IBox2DManager Box2D { get { return (IBox2DManager)manager; } }
 	readonly List<PhysicsObject> objects = new List<PhysicsObject>();
+	// Destroys the test's objects while their world lives: left for the next test's start, they would switch their bodies
+	// off after the world's finalizer had freed it (the test host crashes).
+	public void Dispose() { PlayerLoopHost.Boot("Test"); GC.KeepAlive(manager); }
 
 	PhysicsObject Make(b2BodyType type, float x, float y, float w, float h)
 	{
