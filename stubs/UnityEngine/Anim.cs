@@ -26,6 +26,7 @@ namespace UnityEngine
 		string state = "";
 		int playedFrame = -1;
 		int startFrame, playedAt; // a played state runs on past its end (normalizedTime above 1), as a finished clip does
+		bool on; (string n, int f)[] stateEvents = { }; // the played state: one of the onStates, and its clip's events
 		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 		public float speed { get; set; } = 1;
 		public Vector3 deltaPosition => Vector3.zero;
@@ -37,8 +38,8 @@ namespace UnityEngine
 		public string stateBehaviours = ""; // prefab layout: the state behaviours (type names) its controller holds, besides those that code fetches
 		public void Play(string s, int layer = -1, float t = float.NegativeInfinity)
 		{
-			bool on = onStates.Split(',').Contains(s);
-			state = s; playedAt = playedFrame = Time.frameCount; startFrame = playedFrame + Math.Max(on ? onFrames : 0, Events(s).Select(e => e.f + 1).DefaultIfEmpty().Max());
+			on = onStates.Split(',').Contains(s); stateEvents = Events(s).ToArray();
+			state = s; playedAt = playedFrame = Time.frameCount; startFrame = playedFrame + Math.Max(on ? onFrames : 0, stateEvents.Select(e => e.f + 1).DefaultIfEmpty().Max());
 			if (onTarget) foreach (Behaviour b in onTarget.GetComponents<Behaviour>()) if (b.GetType().Name == onType) b.enabled = on;
 		}
 		public void Play(int hash, int layer = -1, float t = float.NegativeInfinity) => Play(hash.ToString(), layer, t);
@@ -64,9 +65,9 @@ namespace UnityEngine
 		IEnumerable<(string n, int f)> Events(string s) => events.Split(',', StringSplitOptions.RemoveEmptyEntries).Select(e => e.Split(':', '@')).Where(e => e[0] == s).Select(e => (e[1], int.Parse(e[2])));
 		internal void Tick()
 		{
-			if (moved) { rest ??= moved.transform.localPosition; moved.transform.localPosition = onPlace != null && onStates.Split(',').Contains(state) ? onPlace.Value : rest.Value; }
+			if (moved) { rest ??= moved.transform.localPosition; moved.transform.localPosition = onPlace != null && on ? onPlace.Value : rest.Value; }
 			int at = Time.frameCount - playedAt; // a clip's events are sent as the state's time passes them
-			if (enabled) foreach ((string n, int f) in Events(state).Where(e => e.n != "" && e.f == at).ToArray()) gameObject.SendMessage(n);
+			if (enabled) foreach ((string n, int f) in stateEvents.Where(e => e.n != "" && e.f == at)) gameObject.SendMessage(n);
 			if (playedFrame < 0 || Math.Max(playedFrame, startFrame) >= Time.frameCount) return;
 			playedFrame = -1;
 			foreach (string n in stateBehaviours.Split(',', StringSplitOptions.RemoveEmptyEntries)) if (!behaviours.Any(b => b.GetType().Name == n)) behaviours.Add((StateMachineBehaviour)ScriptableObject.CreateInstance(PrefabLayout.Find(n)));
