@@ -87,7 +87,7 @@ public class EnemiesMoreTests
 		Keys(run, "1 tap I\n");
 		return run.StepUntil(() => P.stockManager.CurrentMold.StockSize == Stock.Size.L, 90);
 	}
-	static string Piece(int id, float x) => Obj("BreakPieceObject", id, 7, x, "", ",\"size\":{\"x\":0.25,\"y\":0.25},\"isNanomachine\":true,\"spriteName\":\"ExtraPiece_00\"");
+	internal static string Piece(int id, float x) => Obj("BreakPieceObject", id, 7, x, "", ",\"size\":{\"x\":0.25,\"y\":0.25},\"isNanomachine\":true,\"spriteName\":\"ExtraPiece_00\"");
 
 	[Fact]
 	public void RubberFallTurnsTheStockIntoARubberBall()

@@ -6,12 +6,11 @@ using Xunit;
 public class RecallReleaseTests
 {
 	static Player P => Object.FindObjectOfType<Player>();
-	static string Piece(int id, float x) => EnemiesTests.Obj("BreakPieceObject", id, 7, x, "", ",\"size\":{\"x\":0.25,\"y\":0.25},\"isNanomachine\":true,\"spriteName\":\"ExtraPiece_00\"");
 
 	[Fact]
 	public void PiecesThrownByADrillLandAndAreRecalledAgain()
 	{
-		var run = EnemiesTests.Keys(EnemiesTests.Play("Dr", "", Enumerable.Range(0, 8).Select(i => Piece(200 + i, -1.2f + i * 0.3f)).ToArray()), "1 tap I\n");
+		var run = EnemiesTests.Keys(EnemiesTests.Play("Dr", "", Enumerable.Range(0, 8).Select(i => EnemiesMoreTests.Piece(200 + i, -1.2f + i * 0.3f)).ToArray()), "1 tap I\n");
 		var pieces = Object.FindObjectsOfType<PhysicsObject>().Where(p => p.stockParam.nanomachine.IsSticking).ToList();
 		run.StepUntil(() => P.stockManager.CurrentMold.StockCount == 8, 90);
 		EnemiesTests.Rel(run, "1 down S\n3 tap K\n8 up S\n").Step(200);
