@@ -101,9 +101,11 @@ class AnimatorObjectManager : ProcessBase {
 	}
 
 	protected override void StartPause () {
-		// StartPause and EndPause reach every listed object, including those flagged isNoPause.
+		// StartPause skips objects flagged isNoPause; EndPause resumes every listed object.
 		foreach (AnimatorObject obj in objectList) {
-			obj.Pause();
+			if (!obj.isNoPause) {
+				obj.Pause();
+			}
 		}
 	}
 	
