@@ -226,7 +226,7 @@ public class ApplicationManager : ProcessBase
         this.applicationList.Remove(manageData);
         Object.Destroy(manageData.input);
 
-        if (0 <= lastApplicationIndex)
+        if (0 <= lastApplicationIndex && this.nextApplicatioData == null)
         {
             var lastAppData = this.applicationList[lastApplicationIndex];
 
@@ -234,8 +234,7 @@ public class ApplicationManager : ProcessBase
             lastAppData.input.enabled = true;
         }
 
-        // A queued change is pushed on top after the previous application was resumed, and the
-        // resumed one is not paused again.
+        // A queued change is pushed on top, and the application below it stays paused.
         if (this.nextApplicatioData != null)
         {
             nextApplicatioData.input.enabled = true;
