@@ -414,7 +414,7 @@ public class BodyB2D : MonoBehaviour, IBeginContactB2D, IEndContactB2D, IPostSol
 
     public void SetTransform(b2Vec2 position)
     {
-        SetTransform(position, Body.GetAngle());
+        SetTransform(position, Body.GetAngle() * Mathf.Rad2Deg);
     }
 
     /// <summary>
