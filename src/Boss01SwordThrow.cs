@@ -331,7 +331,7 @@ public class Boss01SwordThrow : FieldObject, IBeginContactB2D
 			for( int i = 0; i < breakPieceCount; i++ )
 			{
 				// Piece 0 uses texture 01 and the others use 00.
-				GetCrashPiece("Prefabs/Character/ExtraPiece00", physicsObject.transform.position, isBreak, i);
+				GetCrashPiece("Prefabs/Character/ExtraPiece00", physicsObject.transform.position, isBreak && i < breakPieceNanoCount, i);
 			}
 
 			sequenceStep = SequenceStep.Destroy;
