@@ -101,10 +101,10 @@ public class BossHpBar : HudItem
     /// </summary>
     public void SubHp()
     {
-        // Going below zero wraps hp back to full instead of stopping.
+        // Going below zero stops hp at zero.
         if ((hp -= 1) < 0)
         {
-            hp = hpMax;
+            hp = 0;
         }
 
         // scl is the lost fraction, e.g. hpMax 10, hp 7 gives 0.3.
