@@ -14,6 +14,11 @@ public class CameraOffset : MonoBehaviour {
 	/// </summary>
 	private AnimatorObject animator;
 
+	/// <summary>
+	/// 最後に更新したフレーム
+	/// </summary>
+	private int lastUpdateFrame = -1;
+
 	public static bool dd;
 	/// <summary>
 	/// 初期化処理
@@ -28,6 +33,11 @@ public class CameraOffset : MonoBehaviour {
 	/// 更新処理
 	/// </summary>
 	public void Update() {
+		// Unity and CameraManager both call this: advance at most once per frame.
+		if (lastUpdateFrame == Time.frameCount) {
+			return;
+		}
+		lastUpdateFrame = Time.frameCount;
 		// The debug flag freezes the offset animation.
 		if (!DebugParam.IsDisableAnimatorObjectUpdate) {
 			animator.UpdateAnimation();
