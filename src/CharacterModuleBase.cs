@@ -6,8 +6,8 @@ public abstract class CharacterModuleBase : ICharacterModule
 
 	public void SetInitializeEndFlag()
     {
-        // Sets the flag to false, so IsEndInitialize never turns true through this method.
-        IsEndInitialize = false;
+        // Sets the flag to true, marking initialization as finished.
+        IsEndInitialize = true;
     }
 
 	// Initialize.
