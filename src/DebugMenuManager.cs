@@ -120,6 +120,7 @@ public class DebugMenuManager : ProcessBase {
 
     protected override IEnumerator UpdateProcess() {
         while(true) {
+            UpdateDebugMenu();
             yield return null;
         }
     }
