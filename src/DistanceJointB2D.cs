@@ -49,9 +49,10 @@ public class DistanceJointB2D : JointB2D
         b2Body thisBody = gameObject.GetComponent<BodyB2D>().Body;
         b2Body other = (JointBodyB.GetComponent<BodyB2D>().Body);
 
-        // Anchor A is not rotated with this body, while anchor B is turned by the other object's
-        // rotation; e.g. with B rotated 90 degrees, an anchor of (1,0) becomes an offset of (0,1).
-        Vector2 thisAnchor = new Vector2(thisBody.GetPosition().x + localAnchorA.x, thisBody.GetPosition().y + localAnchorA.y);
+        // Each anchor is turned by its own object's rotation; e.g. with B rotated 90 degrees,
+        // an anchor of (1,0) becomes an offset of (0,1).
+        Vector2 thisOffset = transform.rotation * localAnchorA;
+        Vector2 thisAnchor = new Vector2(thisBody.GetPosition().x + thisOffset.x, thisBody.GetPosition().y + thisOffset.y);
 
         Vector2 otherOffset = JointBodyB.transform.rotation * localAnchorB;
         Vector2 otherAnchor = new Vector2(other.GetPosition().x + otherOffset.x, other.GetPosition().y + otherOffset.y);

@@ -34,10 +34,11 @@ public class RevoluteJointB2D : JointB2D
         jointDef.Initialize(bodyA, bodyB, bodyA.GetPosition());
         jointDef.localAnchorA = new b2Vec2(localAnchorA.x, localAnchorA.y);
 
-        // Anchor B is the offset from B's origin to A's anchor in world terms; it equals B's local
-        // frame only while B is unrotated.
-        float x = gameObject.transform.position.x - JointBodyB.transform.position.x + localAnchorA.x;
-        float y = gameObject.transform.position.y - JointBodyB.transform.position.y + localAnchorA.y;
+        // Anchor B is the offset from B's origin to A's anchor, turned by A's rotation, in world
+        // terms; it equals B's local frame only while B is unrotated.
+        Vector2 offsetA = transform.rotation * localAnchorA;
+        float x = gameObject.transform.position.x - JointBodyB.transform.position.x + offsetA.x;
+        float y = gameObject.transform.position.y - JointBodyB.transform.position.y + offsetA.y;
         jointDef.localAnchorB = new b2Vec2(x, y);
 
         jointDef.enableMotor = true;
