@@ -79,6 +79,7 @@ public class DoorSwitchExecEvent : ICamera,IEvent
 		// ドアの解除
 		foreach (var door in doorInfo)
 		{
+			execInfoNum = doorInfo.IndexOf(door);
 			// Only locked doors are switched, so unlocked ones are left alone; each unlock waits
 			// 2/6 seconds before the next.
 			if(door.Locked)
