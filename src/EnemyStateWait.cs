@@ -59,7 +59,7 @@ public class EnemyStateWait : EnemyStateBase
 
             // Plays the landing action when ground contact begins, since isLanding still holds the
             // previous check's value.
-            if(!isLanding) {
+            if(!isLanding && Enemy.statusFlag[Character.StatusFlag.IsLanding]) {
                 Enemy.ActionLanding();
             }
         }
