@@ -78,20 +78,20 @@ public abstract class EventBase : MonoBehaviour, IBeginContactB2D, IEndContactB2
             SetRange(true);
         }
 
-        // This runs for any category of contact, not only for the player.
-        SetPlayerIsIn(true);
+        // This runs only for a contact with the player.
+        if(other.CategoryBits == PhysicsObject.CollisionFilterType.PLAYER) SetPlayerIsIn(true);
     }
 
     public virtual void EndContact(Box2D.b2Contact contact) {
         var myFixture = GetComponent<PhysicsObject>();
         var other = myFixture.GetOther(contact);
-        // This runs only if range was set. Ending a contact with anything else still clears
+        // This runs only if range was set. Only ending a contact with the player clears
         // player.IsInEvent.
         if(IsInRange && other.CategoryBits == PhysicsObject.CollisionFilterType.PLAYER) {
             SetRange(false);
         }
 
-        SetPlayerIsIn(false);
+        if(other.CategoryBits == PhysicsObject.CollisionFilterType.PLAYER) SetPlayerIsIn(false);
     }
 
     void SetPlayerIsIn(bool flag) {

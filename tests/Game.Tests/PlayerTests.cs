@@ -83,7 +83,7 @@ public class PlayerTests
 		var s = States(run, 50);
 		Assert.Equal(8, Mold.StockCount);
 		Assert.Equal(Stock.Size.M, Mold.StockSize);
-		Assert.Equal(new[] { "Wait", "RecallLand", "Wait", "AttackStockLandFront", "Wait", "LookUp", "AttackStockLandUp" }, s.Take(7));
+		Assert.Equal(new[] { "Wait", "RecallLand", "Wait", "AttackStockLandFront", "Wait", "AttackStockLandUp" }, s.Take(6));
 	}
 
 	[Fact]
