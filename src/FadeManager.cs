@@ -311,7 +311,7 @@ public class FadeManager : ProcessBase {
 			instance.colorCorrectionCurves = camera.GetComponent<ColorCorrectionCurves>();
 			instance.colorCorrectionCurves.colorCorrectionCurvesShader				= Shader.Find( "Hidden/ColorCorrectionCurves" );
 			instance.colorCorrectionCurves.simpleColorCorrectionCurvesShader		= Shader.Find( "Hidden/ColorCorrectionCurvesSimple" );
-			instance.colorCorrectionCurves.colorCorrectionSelectiveShader			= Shader.Find( "Hidden/ContrastComposite" );
+			instance.colorCorrectionCurves.colorCorrectionSelectiveShader			= Shader.Find( "Hidden/ColorCorrectionSelective" );
 			instance.colorCorrectionCurves.enabled = false;
 
 			instance.fisheye = camera.GetComponent<Fisheye>();
@@ -319,7 +319,7 @@ public class FadeManager : ProcessBase {
 
 			instance.contrastEnhance = camera.GetComponent<ContrastEnhance>();
 			instance.contrastEnhance.separableBlurShader      = Shader.Find( "Hidden/SeparableBlur" );
-			instance.contrastEnhance.contrastCompositeShader  = Shader.Find( "Hidden/FisheyeShader" );
+			instance.contrastEnhance.contrastCompositeShader  = Shader.Find( "Hidden/ContrastComposite" );
 			instance.contrastEnhance.enabled = false;
 
 			instance.vignetteAndChromaticAberration = camera.GetComponent<VignetteAndChromaticAberration>();
