@@ -109,6 +109,10 @@ public class GUICameraPanel : GUIElementEntity<GUICameraPanel>, IGUIActivePanel,
                 var f = commands.GetCommand<Func<int>>(0);
                 // Items must be set before value, or the index would have no options to refer to.
                 dropDownPanel.value = f();
+            } else {
+                for (int i = (int)FieledID.WidX; i <= (int)FieledID.Speed; i++) {
+                    GetEntity<GUIInputPanel>(i).isOn = value;
+                }
             }
             dropDownPanel.isOn = value;
         }
