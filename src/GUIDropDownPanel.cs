@@ -33,7 +33,7 @@ public class GUIDropDownPanel : GUILabelPanel<GUIDropDownPanel>
 	}
 
 	/// <summary>有効/無効アクセサ</summary>
-	public bool isOn { set { this.dropdown.isOn = true; } }
+	public bool isOn { set { this.dropdown.isOn = value; } }
 
 	/// <summary>インスタンス生成</summary>
 	public override GUIDropDownPanel Instantiate(Transform parent)
