@@ -85,10 +85,12 @@ public class GUIItemCommonParameterPanel : GUIElementEntity<GUIItemCommonParamet
 					SetInputField(index, setStrings[index]);
 				}
 
-				// Nothing here turns interaction back on, so if the same panel is reused the
-				// rotation field may stay disabled after a rotatable item is selected.
+				// Interaction is set again each time the panel is shown, so a reused panel enables
+				// the rotation field for a rotatable item.
 				if(!CheckNeedRotation())	//回転値入力フィールドの操作を不能にする。
 					SetInputFieldInteractable(childElement[(int)FieledID.Rotation] as GUIInputPanel);
+				else
+					SetInputFieldInteractable(childElement[(int)FieledID.Rotation] as GUIInputPanel, true);
 			}
 		}
 	}
