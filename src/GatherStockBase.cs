@@ -51,7 +51,7 @@ abstract public class GatherStockBase : StockMold {
 		if (IsDestroyed) {
 			return;
 		}
-		base.Destroy();
+		base.Destroy(isChange);
 		DestroyRootObject();
 	}
 
