@@ -28,7 +28,7 @@ public class PauseProcess : EnumlateProcessBase, IPauseProcess {
 	}
 
 	protected override IEnumerator Update() {
-		foreach( var process in pauseProcess ) process.SetPause( true );
+		foreach( var process in pauseProcess ) if( process != null ) process.SetPause( true );
 		GameSystem.pauseRootProcess.SetPause( true );
 
 		while( true ) {
@@ -42,7 +42,7 @@ public class PauseProcess : EnumlateProcessBase, IPauseProcess {
 		}
 
 		GameSystem.pauseRootProcess.SetPause( false );
-		foreach( var process in pauseProcess ) process.SetPause( false );
+		foreach( var process in pauseProcess ) if( process != null ) process.SetPause( false );
 	}
 
 	protected virtual void CallMenu() {
