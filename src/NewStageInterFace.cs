@@ -154,7 +154,7 @@ public class NewStageInterFace : IStageInterFace<StageSave, AreaSave>
 	}
 
 	/// <summary>
-	/// The new area is built and configured but never added to areaArray.
+	/// The new area is built, configured and added to areaArray.
 	/// </summary>
 	public void AddNewArea(string areaName, int lastUniqID)
 	{
@@ -162,5 +162,6 @@ public class NewStageInterFace : IStageInterFace<StageSave, AreaSave>
 		newArea.areaName = areaName;
 		newArea.Clear ();
 		newArea.lastUniqID = lastUniqID;
+		SetArea(stageData.areaArray.Count, newArea);
 	}
 }
