@@ -1169,9 +1169,9 @@ public partial class OptionApplication : GUIApplication
         bgmVolume = save.bgmVolume;
         screenMode = save.screenMode;
         screenSize = save.screenSize;
-        graphicQuality = save.graphicQuality;
+        SetupDevice(Mode.GraphicQuality, save.graphicQuality);
         // Same inversion as SetupSaveData.
-        controllerMode = save.controllerMode == 0 ? 1 : 0;
+        SetupDevice(Mode.DeviceStart, save.controllerMode == 0 ? 1 : 0);
 
         
         buttonRoot = GetButtonRoot(normalRoot);
