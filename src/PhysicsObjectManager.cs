@@ -267,7 +267,7 @@ public class PhysicsObjectManager: MainGameChildProcessBase
 
     private void ApplyBodyDeleteRequest(PhysicsObject po)
     {
-        if (po.body.DestroyReq == true && po.IsCanDestroy == true)
+        if (po.body && po.body.DestroyReq == true && po.IsCanDestroy == true)
         {
             box2DManager.DeleteBody(po.body);
 
