@@ -260,7 +260,7 @@ public class Player : CharacterBase, IBeginContactB2D, IPostSolveB2D, IPreSolveB
             .AddState(new PlayerStateAttackLandMove(this, new Vector2(1, 0)))
             .AddState(new PlayerStateAttackAirFront(this, new Vector2(1, 0)))
             .AddState(new PlayerStateAttackAirUp(this, new Vector2(0, 1)))
-            .AddState(new PlayerStateAttackAirDown(this, new Vector2(0, 1)))
+            .AddState(new PlayerStateAttackAirDown(this, new Vector2(0, -1)))
             .AddState(new PlayerStateAttackStockLandFront(this, new Vector2(1, 0)))
             .AddState(new PlayerStateAttackStockLandMove(this, new Vector2(1, 0)))
             .AddState(new PlayerStateAttackStockLandUp(this, new Vector2(0, 1)))
