@@ -89,7 +89,7 @@ public class PlayerAnimeManager : CharacterAnimeManager
     }
     public static string GetDirSuffix(CharacterBase.Dir dir)
     {
-        // Both branches return the same suffix, so left and right play the same clip.
-        return dir == CharacterBase.Dir.Left ? "_R" : "_R";
+        // Each facing returns its own suffix, so left and right play their own clips.
+        return dir == CharacterBase.Dir.Left ? "_L" : "_R";
     }
 }
