@@ -373,6 +373,10 @@ public class PlayerStockManager : PlayerModuleBase
 			{
 				physicsObject = box.RootPhysicsObject;
 			}
+			else
+			{
+				return;
+			}
 			SoundManager.SetSwitch(AK.SWITCHES.SIZE.GROUP, Stock.GetWwiseSwitchFromSize(box.StockSize), Player.MainBody.gameObject);
 			SoundManager.PosEvent(AK.EVENTS.PLAY_SE_PLAYER_FORMLOCK, Player.MainBody.gameObject);
 			SoundManager.PosEvent(AK.EVENTS.PLAY_SE_PLAYER_LOCKRELEASE, physicsObject.gameObject);
