@@ -39,8 +39,8 @@ public class PrismaticJointB2D : JointB2D
         // expects to be a unit vector.
         jointDef.Initialize(bodyA, bodyB, bodyA.GetPosition(), bodyB.GetPosition());
         jointDef.localAxisA = new b2Vec2(localAxisA.x, localAxisA.y);
-        // referenceAngle is never serialized or set, so it stays 0.
-        jointDef.referenceAngle = referenceAngle * Mathf.Deg2Rad;
+        // referenceAngle keeps the initial relative rotation, in degrees, computed by Initialize.
+        referenceAngle = jointDef.referenceAngle * Mathf.Rad2Deg;
 
         // Limits are in world units along the axis, 0 to 5 by default.
         jointDef.enableLimit = true;
