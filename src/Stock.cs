@@ -115,6 +115,11 @@ public class Stock
         {
             var stock = stockBase.IncludeObject[i];
 
+            if (this.IsFull)
+            {
+                break;
+            }
+
             stockBase.Remove(stock);
             this.Add(stock);
             moveC++;
