@@ -154,7 +154,7 @@ public class StockJavelin : GeneratableMoldBase,IBeginContactB2D
         PhysicsObject=null;
         // Members are spread around the javelin before being released by the base Destroy.
         ResetIncludeObjectPos(javelinObject.Position);
-        if (isUntie)
+        if (!isUntie)
         {
             UntieJavelin(javelinObject.Position);
         }
