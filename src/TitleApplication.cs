@@ -334,12 +334,9 @@ public class TitleApplication : ApplicationBase
 
         EventSystem.current.SetSelectedGameObject(null);
 
-        // Sign-in runs only on the skip path. When sign-in fails, the flow goes back here to wait
+        // Sign-in runs on both paths. When sign-in fails, the flow goes back here to wait
         // for a key.
-        if (this.skipPressAnyKey)
-            this.SetNextUpdater(this.SignIn());
-        else
-            this.SetNextUpdater(this.OpenMenu());
+        this.SetNextUpdater(this.SignIn());
     }
 
     public IEnumerator SignIn()
@@ -364,6 +361,7 @@ public class TitleApplication : ApplicationBase
 
         if (pickupResult == false)
         {
+            this.skipPressAnyKey = false;
             this.SetNextUpdater(this.WaitPressAnyKey());
         }
         else
