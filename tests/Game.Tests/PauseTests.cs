@@ -60,6 +60,19 @@ public class PauseTests
 		return run;
 	}
 
+	[Fact]
+	public void PauseWhileTheFieldIsBuiltOpensTheLimitMenuAndResumes()
+	{
+		var run = new GameRun().Boot("Save", "60 tap Return", 10);
+		run.StepUntil(() => MainGamePersistData.MainGameProcess != null && MainGamePersistData.MainGameProcess.FieldProcess == null);
+		Tap(run, "Tab");
+		run.StepUntil(() => Current is PauseApplication && Selected == "Title", 60);
+		Tap(run, "S");
+		Tap(run, "Return");
+		run.StepUntil(() => MainGamePersistData.MainGameProcess.IsInitialized && !MainGamePersistData.MainGameProcess.IsPause);
+		Assert.DoesNotContain("Exception", run.Log);
+	}
+
 	static GameRun FieldPause()
 	{
 		var run = Field();
