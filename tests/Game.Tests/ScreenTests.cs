@@ -240,6 +240,28 @@ public class ScreenTests
 	}
 
 	[Fact]
+	public void OptionsResetAppliesTheDefaultQualityAndVibration()
+	{
+		var run = Options();
+		Down(run, "Quality");
+		Tap(run, "Return");
+		Tap(run, "S");
+		Tap(run, "S");
+		Tap(run, "Return");
+		Down(run, "Vibration");
+		Tap(run, "Return");
+		Tap(run, "S");
+		Tap(run, "Return");
+		Assert.Equal(0, QualitySettings.GetQualityLevel());
+		Assert.False(GameSystem.ApplicationManager.CurrentApplication.input.IsUseVibration);
+		Down(run, "Resume");
+		Tap(run, "Return");
+		Assert.Equal(2, QualitySettings.GetQualityLevel());
+		Assert.True(GameSystem.ApplicationManager.CurrentApplication.input.IsUseVibration);
+		Assert.DoesNotContain("Exception", run.Log);
+	}
+
+	[Fact]
 	public void CreditsPlayThenTheTitleMenuComesBack()
 	{
 		var run = Title();
