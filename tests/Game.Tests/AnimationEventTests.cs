@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Issue 32: the clips' events, listed per state in the enemies' and the boss's layouts, reach their *Event components on
+// The clips' events, listed per state in the enemies' and the boss's layouts, reach their *Event components on
 // `Renderer` as the states play. Stages are written and started by EnemiesTests' helpers.
 public class AnimationEventTests
 {

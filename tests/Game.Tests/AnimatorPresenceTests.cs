@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using static EnemiesTests;
 
-// Issue 33: an Animator is only where a layout puts it (none grown on placeholders, no phantom children), the boss's
+// An Animator is only where a layout puts it (none grown on placeholders, no phantom children), the boss's
 // thrown sword holds its box, the editor's rubber fall keeps its physics on its child.
 public class AnimatorPresenceTests
 {

@@ -4,7 +4,7 @@ using Xunit;
 using static EnemiesTests;
 using static EditorMoreTests;
 
-// Issues 25 and 26: block groups (SaveType Block) in the editor's replace and in play.
+// Block groups (SaveType Block) in the editor's replace and in play.
 public class BlockGroupTests
 {
 	// A block group (root id 50) of BLOCK_00 pieces at the given places (ids from 51).

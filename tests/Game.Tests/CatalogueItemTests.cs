@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issue 27: the catalogue's hard block is a static object (a loose box that no attack breaks and a wire's B end can hold),
+// The catalogue's hard block is a static object (a loose box that no attack breaks and a wire's B end can hold),
 // its background scrolls with the camera and is saved where it was put.
 public class CatalogueItemTests
 {

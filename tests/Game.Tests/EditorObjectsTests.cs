@@ -2,7 +2,7 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-// Issue 29: the editor after a play, and the lift, the wire and the skill-chip capsule put in it (EditorParamsTests' helpers).
+// The editor after a play, and the lift, the wire and the skill-chip capsule put in it (EditorParamsTests' helpers).
 public class EditorObjectsTests
 {
 	const string TestPlay = "210 945", Execute = "405 1035";

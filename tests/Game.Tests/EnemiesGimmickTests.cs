@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Issue 9 (gimmicks): the lift raised by recall and the wire cut by an attack. Stages are written and started by EnemiesTests' helpers.
+// The lift raised by recall and the wire cut by an attack. Stages are written and started by EnemiesTests' helpers.
 public class EnemiesGimmickTests
 {
 	internal static GameRun Play(string name, params string[] lists) => EnemiesTests.Keys(EnemiesTests.Play(name, "", lists), "");

@@ -3,7 +3,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// Issue 9 (more): the player's plain attack on enemies, a stock attack on the boss, and the gimmicks left. Stages are written and
+// The player's plain attack on enemies, a stock attack on the boss, and the gimmicks left. Stages are written and
 // started by EnemiesTests' helpers.
 public class EnemiesMoreTests
 {

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issue 9: field events, gimmicks, enemies and the boss in the running game. Each test writes a one-area
+// Field events, gimmicks, enemies and the boss in the running game. Each test writes a one-area
 // editor stage (Levels/<name>.level + Levels/<name>/<name>_0.level: a floor from x=-10 to 15 and the objects given)
 // and starts it the way the editor's TestPlay does (MainGameSetupProcess, Mode.Edit, with a StageBuilder).
 public class EnemiesTests

@@ -2,7 +2,7 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-// Issue 23: an enemy's death ends once (its Animator plays no state once its renderer is hidden).
+// An enemy's death ends once (its Animator plays no state once its renderer is hidden).
 public class EnemyDeathTests
 {
 	[Theory]

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
 
-// Issue 34: a broken guard drops its piece and staggers the enemy; the capsule's pickup particle goes when "Get" ends; A or B
+// A broken guard drops its piece and staggers the enemy; the capsule's pickup particle goes when "Get" ends; A or B
 // skips the credits. Stages are written and started by EnemiesTests' helpers.
 public class GuardBreakTests
 {

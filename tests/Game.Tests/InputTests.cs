@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Issue 4: keys from the key script reach the game through its Input process and key tables.
+// Keys from the key script reach the game through its Input process and key tables.
 public class InputTests
 {
 	static global::Input GameInput { get { return GameSystem.MainProces.InputManager; } }

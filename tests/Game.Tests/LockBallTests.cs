@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Issue 35: a lock throws the held rubber ball forward and leaves the player where he stood.
+// A lock throws the held rubber ball forward and leaves the player where he stood.
 public class LockBallTests
 {
 	static Player P => Object.FindObjectOfType<Player>();

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Issue 8: the debug main game (any other scene name) loads the story stage "EditorSave" and builds area 0.
+// The debug main game (any other scene name) loads the story stage "EditorSave" and builds area 0.
 public class MainGameTests
 {
 	static Player Standing()

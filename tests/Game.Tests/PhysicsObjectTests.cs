@@ -3,7 +3,7 @@ using Box2D;
 using UnityEngine;
 using Xunit;
 
-// Issue 8: PhysicsObject's filter categories, velocities and attached effects.
+// PhysicsObject's filter categories, velocities and attached effects.
 public class PhysicsObjectTests : IDisposable
 {
 	readonly ProcessBase manager = (ProcessBase)Activator.CreateInstance(typeof(PhysicsObject).Assembly.GetType("Box2DManager"), "Box2D Manager");

@@ -4,7 +4,7 @@ using Box2D;
 using UnityEngine;
 using Xunit;
 
-// Issue 7: the physics through the game's own classes (Box2DManager, PhysicsObject, BodyB2D, BoxFixtureB2D,
+// The physics through the game's own classes (Box2DManager, PhysicsObject, BodyB2D, BoxFixtureB2D,
 // ContactListenerB2D, the *JointB2D components), as FieldProcess joins them.
 public class PhysicsTests : IDisposable
 {

@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issue 8: the player's moves in the debug main game (stage "EditorSave"; area 0 holds eight loose nanomachine
+// The player's moves in the debug main game (stage "EditorSave"; area 0 holds eight loose nanomachine
 // pieces left of the start, area 2 an enemy), driven by keys as a player would.
 public class PlayerTests
 {

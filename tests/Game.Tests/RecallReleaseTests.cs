@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issue 35: pieces let go by a stock touch the floor again; enemies 02, 03 and 06 keep a body after their guard breaks.
+// Pieces let go by a stock touch the floor again; enemies 02, 03 and 06 keep a body after their guard breaks.
 public class RecallReleaseTests
 {
 	static Player P => Object.FindObjectOfType<Player>();

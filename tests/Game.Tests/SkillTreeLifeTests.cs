@@ -4,7 +4,7 @@ using Xunit;
 using static PauseTests;
 
 /// <summary>
-/// Issue 24: the life-up and heal-speed skills that the player reads are in the skill table and the tree.
+/// The life-up and heal-speed skills that the player reads are in the skill table and the tree.
 /// </summary>
 public class SkillTreeLifeTests
 {

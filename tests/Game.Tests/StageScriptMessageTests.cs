@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issue 36: stage scripts' effect and boss commands in an editor Test Play, and a story text paged over several windows.
+// Stage scripts' effect and boss commands in an editor Test Play, and a story text paged over several windows.
 public class StageScriptMessageTests
 {
 	// A one-area stage whose area script holds Go() with the given body; the player stands.

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Issue 28: the sword hurts, a closed stopper stops the player, enemy 00's core is saved and built again. Stages are written and
+// The sword hurts, a closed stopper stops the player, enemy 00's core is saved and built again. Stages are written and
 // started by EnemiesTests' helpers.
 public class SwordStopperCoreTests
 {
