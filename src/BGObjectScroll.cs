@@ -101,7 +101,7 @@ public class BGObjectScroll : MonoBehaviour, IFieldObject, IInitializableObject
         float zoomRate = Mathf.Abs(position.z) + 1.0f;
         // Same factor as WorldToLocalPosition; this method applies the inverse scaling for each
         // axis.
-        zoomRate = (zoomRate / (1 - (camBaseZ - cameraPosition.z) / (float)ZoomRate));
+        zoomRate = (zoomRate / (1 - (camBaseZ - cameraPosition.z) / ZoomRate));
 
         //カメラの初期配置地点よりも手前のオブジェクトは当たり判定を大きく取る
         if (position.z > 0)

@@ -189,7 +189,7 @@ public class DrillBullet : FieldObject, IBeginContactB2D {
         pos.x += dir.x;
 
         // 物理演算用Objブロックに位置を適用
-        ((Component)this.physicsObject).transform.position = pos;
+        this.physicsObject.transform.position = pos;
 
 
 		// x方向が進む方向ならそのまま
@@ -206,7 +206,7 @@ public class DrillBullet : FieldObject, IBeginContactB2D {
     private void SetBodyParam()
     {
         // Bodyの設定
-        var body = ((Component)this.physicsObject).GetComponent<BodyB2D>();
+        var body = this.physicsObject.GetComponent<BodyB2D>();
         // Gravity is zeroed so the drill flies straight.
         body.GravityScale = 0;
     }

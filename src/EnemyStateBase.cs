@@ -104,7 +104,7 @@ public abstract class EnemyStateBase : CharacterState
         if(Enemy.footingManager.ExistLeftWall && Enemy.FrontDir == EnemyBase.Dir.Left) {
             return Enemy.footingManager.LeftFootingFilterType != PhysicsObject.CollisionFilterType.FALL_OBJ;
         }
-        else if(Enemy.footingManager.ExistRightWall && (EnemyBase.Dir)Enemy.FrontDir == EnemyBase.Dir.Right) {
+        else if(Enemy.footingManager.ExistRightWall && Enemy.FrontDir == EnemyBase.Dir.Right) {
             return Enemy.footingManager.RightFootingFilterType != PhysicsObject.CollisionFilterType.FALL_OBJ;
         }
         return false;

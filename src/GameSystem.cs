@@ -158,12 +158,12 @@ public class SoundManager : EnumlateProcessBase{
 	/// サウンドオブジェクトを生成
 	private void CreateSoundObject(){
 		// WwiseGlobalオブジェクトのプレハブを読み込み
-		UnityEngine.Object prefabSource_WwiseGlobal = Resources.Load( "Prefabs/Tool/WwiseGlobal" ) as UnityEngine.Object;
+		UnityEngine.Object prefabSource_WwiseGlobal = Resources.Load( "Prefabs/Tool/WwiseGlobal" );
 		// WwiseGlobalオブジェクト生成します
 		wwiseGlobal = UnityEngine.Object.Instantiate( prefabSource_WwiseGlobal ) as GameObject;
 		
 		// AudioListenerオブジェクトのプレハブを読み込み
-		UnityEngine.Object prefabSource_AudioListener = Resources.Load( "Prefabs/Tool/AudioListener" ) as UnityEngine.Object;
+		UnityEngine.Object prefabSource_AudioListener = Resources.Load( "Prefabs/Tool/AudioListener" );
 		// AudioListenerオブジェクトを生成
 		audioListener = UnityEngine.Object.Instantiate( prefabSource_AudioListener ) as GameObject;
 	}
@@ -281,7 +281,7 @@ public class StageMapManager : ProcessBase{
 		// マップ読み込み
 		if( !isLoadedStageMap ){
 			UnityEngine.Object prefabSource_StageMap =
-					Resources.Load( "Prefabs/StageMap/StageMap" + StageID.ToString( "00" )	) as UnityEngine.Object;
+					Resources.Load( "Prefabs/StageMap/StageMap" + StageID.ToString( "00" )	);
 			stageMap = UnityEngine.Object.Instantiate( prefabSource_StageMap ) as GameObject;
 			isLoadedStageMap = true;
 		}

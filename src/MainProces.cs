@@ -65,10 +65,10 @@ public class MainProces : EnumlateProcessBase
                 yield return null;
             }
             
-            if((saveData).version < 1235)
+            if(saveData.version < 1235)
             {
-                Debug.Log("System saveData version is old :" + (saveData).version);
-                ((SystemSaveData)saveData).ClearSave();
+                Debug.Log("System saveData version is old :" + saveData.version);
+                saveData.ClearSave();
                 saveData.Save();
             }
         }
@@ -85,12 +85,12 @@ public class MainProces : EnumlateProcessBase
         }
         
         // A screenMode of 0 means fullscreen; every other value means windowed.
-        bool fullScreen = ((SystemSaveData)saveData).screenMode == 0;
+        bool fullScreen = saveData.screenMode == 0;
         // screenSize indexes this table (0 gives 1280x720, 4 gives 1920x1080). Values outside 0..4
         // throw.
         Vector2[] resolutions = { new Vector3(1280,720), new Vector3(1360,768), new Vector3(1600,900), new Vector3(1776,1000), new Vector3(1920,1080) };
         
-        Screen.SetResolution((int)resolutions[((SystemSaveData)saveData).screenSize].x, (int)resolutions[((SystemSaveData)saveData).screenSize].y, fullScreen);
+        Screen.SetResolution((int)resolutions[saveData.screenSize].x, (int)resolutions[saveData.screenSize].y, fullScreen);
         // Reverses the order: graphicQuality 0 selects Unity quality level 2, and 2 selects level
         // 0. Only 0..2 are valid.
         int[] qualityLevel = {2, 1, 0};

@@ -183,7 +183,7 @@ namespace UnityEngine.EventSystems
 				foreach (var g in Engine.Tree(root, false))
 				{
 					if (!g.GetComponents<UI.Graphic>().Any(x => x.enabled) || !(g.transform is RectTransform r)) continue;
-					var canvas = g.GetComponentInParent<Canvas>() as Canvas;
+					var canvas = g.GetComponentInParent<Canvas>();
 					int order = canvas ? canvas.sortingOrder : 0;
 					if (order >= bestOrder && r.rect.Contains(r.InverseTransformPoint(root.transform.TransformPoint(p)))) { best = g; bestOrder = order; }
 				}
