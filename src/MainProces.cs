@@ -65,7 +65,7 @@ public class MainProces : EnumlateProcessBase
                 yield return null;
             }
             
-            if(saveData.version < 1235)
+            if(saveData.version < SystemSaveDataInfo.SaveDataVersion)
             {
                 Debug.Log("System saveData version is old :" + saveData.version);
                 saveData.ClearSave();
