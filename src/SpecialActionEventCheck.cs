@@ -7,7 +7,7 @@ using UnityEngine;
 /// </summary>
 public class SpecialActionEventCheck : PlayerEventCheckBase
 {
-    Frame recallRepeateFrame  = new Frame( 10 );
+    Frame recallRepeateFrame  = new Frame( PLDef.recallRepeateFrame );
     public Type RecallLand
     {
         get;
@@ -107,7 +107,7 @@ public class SpecialActionEventCheck : PlayerEventCheckBase
                  ( lastState is PlayerStateRecallMove ) ||
                  ( lastState is PlayerStateRecallAir ) )
             {
-                this.recallRepeateFrame.Set( 10 );
+                this.recallRepeateFrame.Set( PLDef.recallRepeateFrame );
                 return;
             }
         }
