@@ -9,6 +9,6 @@ public class PlayerStateJavelinAttackAir : PlayerStateJavelinAttackLand
     public PlayerStateJavelinAttackAir( Player player )
         : base( player )
     {
-        this.stockSkillEventCheck = new StockSkillEventCheck( 0, false, false );
+        this.stockSkillEventCheck = new StockSkillEventCheck( PLDef.javelinResrveTime, false, false );
     }
 }

@@ -9,7 +9,7 @@ public class PlayerStateJavelinAttackLand : PlayerStateMoveBase
     public PlayerStateJavelinAttackLand( Player player )
         : base( player )
     {
-        this.stockSkillEventCheck = new StockSkillEventCheck( 0, true, false );
+        this.stockSkillEventCheck = new StockSkillEventCheck( PLDef.javelinResrveTime, true, false );
     }
 
     #region implemented abstract members of PlayerEventCheckBase

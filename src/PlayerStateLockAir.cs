@@ -16,7 +16,7 @@ public class PlayerStateLockAir : PlayerStateBase
     public PlayerStateLockAir( Player player )
         : base( player )
     {
-        this.stockSkillEventCheck = new StockSkillEventCheck( 0, false, false );
+        this.stockSkillEventCheck = new StockSkillEventCheck( PLDef.lockResrveTime, false, false );
     }
 
     #region implemented abstract members of PlayerEventCheckBase

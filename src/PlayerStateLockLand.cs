@@ -13,7 +13,7 @@ public class PlayerStateLockLand : PlayerStateBase
     public PlayerStateLockLand( Player player )
         : base( player )
     {
-        this.stockSkillEventCheck = new StockSkillEventCheck( 0, true, false );
+        this.stockSkillEventCheck = new StockSkillEventCheck( PLDef.lockResrveTime, true, false );
     }
 
     #region implemented abstract members of PlayerEventCheckBase

@@ -12,7 +12,7 @@ public class PlayerStateLockMove : PlayerStateMoveBase
     public PlayerStateLockMove( Player player )
         : base( player )
     {
-        this.stockSkillEventCheck = new StockSkillEventCheck( 0, true, true );
+        this.stockSkillEventCheck = new StockSkillEventCheck( PLDef.lockResrveTime, true, true );
     }
 
     #region implemented abstract members of PlayerEventCheckBase

@@ -6,6 +6,6 @@ public class PlayerStateRecallAir : PlayerStateRecallLand
     public PlayerStateRecallAir( Player player )
         : base( player )
     {
-        this.stockSkillEventCheck = new StockSkillEventCheck( 0, false, false );
+        this.stockSkillEventCheck = new StockSkillEventCheck( PLDef.recallResrveTime, false, false );
     }
 }

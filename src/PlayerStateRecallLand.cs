@@ -6,7 +6,7 @@ public class PlayerStateRecallLand : PlayerStateBase
     public PlayerStateRecallLand( Player player )
         : base( player )
     {
-        this.stockSkillEventCheck = new StockSkillEventCheck( 0, true, false );
+        this.stockSkillEventCheck = new StockSkillEventCheck( PLDef.recallResrveTime, true, false );
     }
 
     #region implemented abstract members of CharacterState

@@ -6,7 +6,7 @@ public class PlayerStateRecallMove : PlayerStateMoveBase
     public PlayerStateRecallMove( Player player )
         : base( player )
     {
-        this.stockSkillEventCheck = new StockSkillEventCheck( 0, true, true );
+        this.stockSkillEventCheck = new StockSkillEventCheck( PLDef.recallResrveTime, true, true );
     }
 
     #region implemented abstract members of CharacterState

@@ -10,7 +10,7 @@ public class PlayerStateShootDrillAir : PlayerStateShootDrillLand
     public PlayerStateShootDrillAir( Player player )
         : base( player )
     {
-        this.stockSkillEventCheck = new StockSkillEventCheck( 15, false, false );
+        this.stockSkillEventCheck = new StockSkillEventCheck( PLDef.defaultResrveTime, false, false );
     }
 
     #region implemented abstract members of CharacterState

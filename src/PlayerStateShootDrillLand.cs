@@ -6,7 +6,7 @@ public class PlayerStateShootDrillLand : PlayerStateBase
     public PlayerStateShootDrillLand( Player player )
 		: base( player )
     {
-        this.stockSkillEventCheck = new StockSkillEventCheck( 15, true, false );
+        this.stockSkillEventCheck = new StockSkillEventCheck( PLDef.defaultResrveTime, true, false );
     }
 
     #region implemented abstract members of PlayerEventCheckBase

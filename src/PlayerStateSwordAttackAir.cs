@@ -8,7 +8,7 @@ public class PlayerStateSwordAttackAir : PlayerStateSwordAttackLand
     {
         // Replaces the ground attack object created by the base constructor.
         this.swordAttack = new PlayerSwordAttack( this.Player, true );
-        this.stockSkillEventCheck = new StockSkillEventCheck( 15, false, false );
+        this.stockSkillEventCheck = new StockSkillEventCheck( PLDef.defaultResrveTime, false, false );
     }
 
     protected override void PostSowrdAnime()

@@ -9,7 +9,7 @@ public class PlayerStateSwordAttackLand : PlayerStateBase
         : base( player )
     {
         this.swordAttack = new PlayerSwordAttack( this.Player, false );
-        this.stockSkillEventCheck = new StockSkillEventCheck( 15, true, false );
+        this.stockSkillEventCheck = new StockSkillEventCheck( PLDef.defaultResrveTime, true, false );
     }
 
     #region implemented abstract members of PlayerEventCheckBase
