@@ -30,6 +30,6 @@ public class GameStartup {
 		go.tag = ProcessRootObject.Tag;
 		// Game time advances exactly 1/60 s per frame whatever the real frame time, which matches
 		// the frame-based timing elsewhere.
-		Time.captureFramerate = 60;
+		Time.captureFramerate = Frame.FPS;
 	}
 }

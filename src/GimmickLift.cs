@@ -84,7 +84,7 @@ public class GimmickLift : MonoBehaviour,IFieldObject, IInitializableObject {
         idleEffectObject.GetComponent<Animator>().Play(animName);
 
         // UpTime is in seconds, turned into frames at 60 per second.
-        upTimer.Set(this.UpTime * 60);
+        upTimer.Set(this.UpTime * Frame.FPS);
         isStack = false;
     }
 
