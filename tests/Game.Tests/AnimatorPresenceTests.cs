@@ -12,8 +12,8 @@ public class AnimatorPresenceTests
 	{
 		// The wall of BlockGroupTests: four columns two high, the bottom row anchored; a plain attack breaks its face.
 		var at = new[] { 3f, 3.5f, 4f, 4.5f }.SelectMany(x => new[] { (x: x, y: 0.5f), (x: x, y: 1f) }).ToArray();
-		var run = Keys(Play("Bp", "", "BlockObject:{" + H(50, 1, 0, 0) + ",\"ItemID\":\"\",\"prefabName\":\"\"}" + string.Concat(at.Select((p, i) =>
-			",{" + H(51 + i, 1, p.x, p.y, 50) + ",\"ItemID\":\"BLOCK_00\",\"prefabName\":\"Block\",\"isAnchor\":" + (p.y < 0.6f ? "true" : "false") + "}"))), "1 down D\n60 up D\n");
+		var run = Keys(Play("Bp", "", "BlockObject:{" + Header(50, 1, 0, 0) + ",\"ItemID\":\"\",\"prefabName\":\"\"}" + string.Concat(at.Select((p, i) =>
+			",{" + Header(51 + i, 1, p.x, p.y, 50) + ",\"ItemID\":\"BLOCK_00\",\"prefabName\":\"Block\",\"isAnchor\":" + (p.y < 0.6f ? "true" : "false") + "}"))), "1 down D\n60 up D\n");
 		run.Step(65);
 		Rel(run, "1 tap J\n").StepUntil(() => Object.FindObjectsOfType<PieceCombine>().Single().GetComponentsInChildren<TileResourceHeader>().Length < 8, 30).Step(2);
 		Assert.DoesNotContain(Object.FindObjectsOfType<GameObjectHeader>(), h => h.type == SaveType.BreakPiece);

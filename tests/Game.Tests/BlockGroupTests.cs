@@ -8,8 +8,8 @@ using static EditorMoreTests;
 public class BlockGroupTests
 {
 	// A block group (root id 50) of BLOCK_00 pieces at the given places (ids from 51).
-	static string Group(params (float x, float y)[] at) => "BlockObject:{" + H(50, 1, 0, 0) + ",\"ItemID\":\"\",\"prefabName\":\"\"}"
-		+ string.Concat(at.Select((p, i) => ",{" + H(51 + i, 1, p.x, p.y, 50) + ",\"ItemID\":\"BLOCK_00\",\"prefabName\":\"Block\",\"isAnchor\":" + (p.y < 0.6f ? "true" : "false") + "}"));
+	static string Group(params (float x, float y)[] at) => "BlockObject:{" + Header(50, 1, 0, 0) + ",\"ItemID\":\"\",\"prefabName\":\"\"}"
+		+ string.Concat(at.Select((p, i) => ",{" + Header(51 + i, 1, p.x, p.y, 50) + ",\"ItemID\":\"BLOCK_00\",\"prefabName\":\"Block\",\"isAnchor\":" + (p.y < 0.6f ? "true" : "false") + "}"));
 
 	[Fact]
 	public void EditorReplacesABlockGroupsTilesAndTestPlaysThem()
@@ -48,7 +48,7 @@ public class BlockGroupTests
 		// A "[" of pieces: the bottom arm (anchored), the face, the top arm; the wire holds the top arm's right end. A plain
 		// attack breaks the face at the bottom, which joins the two arms: the top arm comes loose, as a new group.
 		var at = new[] { (3.5f, 0.5f), (4f, 0.5f), (4.5f, 0.5f), (3f, 0.5f), (3f, 1f), (3f, 1.5f), (3.5f, 1.5f), (4f, 1.5f), (4.5f, 1.5f) };
-		var run = Keys(Play("Bw", "", Group(at), "JointObject:{" + H(100, 6, 4.25f, 4f) + ",\"ItemID\":\"WIRE\",\"prefabName\":\"Wire\",\"uniqIdB\":50,\"localAnchorA\":{\"x\":0,\"y\":0},\"localAnchorB\":{\"x\":0.5,\"y\":0.5}}"), "1 down D\n60 up D\n70 tap J\n");
+		var run = Keys(Play("Bw", "", Group(at), "JointObject:{" + Header(100, 6, 4.25f, 4f) + ",\"ItemID\":\"WIRE\",\"prefabName\":\"Wire\",\"uniqIdB\":50,\"localAnchorA\":{\"x\":0,\"y\":0},\"localAnchorB\":{\"x\":0.5,\"y\":0.5}}"), "1 down D\n60 up D\n70 tap J\n");
 		var group = Object.FindObjectOfType<GimmickWire>().Joint.JointBodyB;
 		run.StepUntil(() => Object.FindObjectsOfType<PieceCombine>().Length == 2, 90).Step(5);
 		var wire = Object.FindObjectsOfType<GimmickWire>().Single(w => !w.GetComponent<PhysicsObject>().DestroyReq);

@@ -35,7 +35,7 @@ public class CatalogueItemTests
 	public void WiresBEndHoldsOnToAHardBlock()
 	{
 		// A wire from (6, 5) whose B end is a hard block at (6, 3): its joint takes the block as body B and keeps it at that length.
-		var run = EnemiesGimmickTests.Play("Hw", "StaticObject:{" + EnemiesTests.H(200, 5, 6f, 3f) + ",\"ItemID\":\"HARDBLOCK_00\",\"prefabName\":\"HardBlock_00\"}",
+		var run = EnemiesGimmickTests.Play("Hw", "StaticObject:{" + EnemiesTests.Header(200, 5, 6f, 3f) + ",\"ItemID\":\"HARDBLOCK_00\",\"prefabName\":\"HardBlock_00\"}",
 			EnemiesGimmickTests.Joint(100, 6f, 5f, "WIRE", "Wire", 200));
 		var wire = Object.FindObjectOfType<GimmickWire>();
 		Assert.Same(Hard(), wire.Joint.JointBodyB);
@@ -50,7 +50,7 @@ public class CatalogueItemTests
 	{
 		// A background put at (6, 2): in play it follows the camera (at depth 1, half as fast); loaded in the editor it
 		// moves with the editor's camera too and is saved at (6, 2).
-		var run = EnemiesGimmickTests.Play("Stage1", "StaticObject:{" + EnemiesTests.H(200, 5, 6f, 2f) + ",\"ItemID\":\"BG_00\",\"prefabName\":\"BG_00\"}");
+		var run = EnemiesGimmickTests.Play("Stage1", "StaticObject:{" + EnemiesTests.Header(200, 5, 6f, 2f) + ",\"ItemID\":\"BG_00\",\"prefabName\":\"BG_00\"}");
 		var bg = Object.FindObjectOfType<BGObjectScroll>().transform;
 		float x = bg.position.x;
 		EnemiesTests.Walk(run, 8f).Step(30);

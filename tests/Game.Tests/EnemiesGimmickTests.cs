@@ -6,7 +6,7 @@ public class EnemiesGimmickTests
 {
 	internal static GameRun Play(string name, params string[] lists) => EnemiesTests.Keys(EnemiesTests.Play(name, "", lists), "");
 	static GameRun Keys(GameRun run, string keys) => EnemiesTests.Rel(run, keys);
-	internal static string Joint(int id, float x, float y, string item, string prefab, int b) => "JointObject:{" + EnemiesTests.H(id, 6, x, y) + ",\"ItemID\":\"" + item + "\",\"prefabName\":\"" + prefab + "\",\"uniqIdB\":" + b + ",\"localAnchorA\":{\"x\":0,\"y\":0},\"localAnchorB\":{\"x\":0,\"y\":0}}";
+	internal static string Joint(int id, float x, float y, string item, string prefab, int b) => "JointObject:{" + EnemiesTests.Header(id, 6, x, y) + ",\"ItemID\":\"" + item + "\",\"prefabName\":\"" + prefab + "\",\"uniqIdB\":" + b + ",\"localAnchorA\":{\"x\":0,\"y\":0},\"localAnchorB\":{\"x\":0,\"y\":0}}";
 
 	[Fact]
 	public void LiftRisesOnRecall()
@@ -25,7 +25,7 @@ public class EnemiesGimmickTests
 	[Fact]
 	public void WireIsCutByAPlainAttack()
 	{
-		var run = Play("Wi", "StaticObject:{" + EnemiesTests.H(200, 5, 6f, 3f) + ",\"ItemID\":\"CHIPCONTAINER_00\",\"prefabName\":\"ChipContainer_00\"}", Joint(100, 2.2f, 1.2f, "WIRE", "Wire", 200));
+		var run = Play("Wi", "StaticObject:{" + EnemiesTests.Header(200, 5, 6f, 3f) + ",\"ItemID\":\"CHIPCONTAINER_00\",\"prefabName\":\"ChipContainer_00\"}", Joint(100, 2.2f, 1.2f, "WIRE", "Wire", 200));
 		var wire = Object.FindObjectOfType<GimmickWire>();
 		Assert.False(wire.GetComponent<PhysicsObject>().DestroyReq);
 		Keys(run, "1 tap J\n");

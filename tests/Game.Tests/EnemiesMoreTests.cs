@@ -92,7 +92,7 @@ public class EnemiesMoreTests
 	[Fact]
 	public void RubberFallTurnsTheStockIntoARubberBall()
 	{
-		var run = Play("Rf", Piece(200, -0.5f), Piece(201, -0.2f), Piece(202, 0.1f), "StaticObject:{" + EnemiesTests.H(100, 5, 4f, 4f) + ",\"ItemID\":\"RUBBERFALL\",\"prefabName\":\"RubberFall\"}");
+		var run = Play("Rf", Piece(200, -0.5f), Piece(201, -0.2f), Piece(202, 0.1f), "StaticObject:{" + EnemiesTests.Header(100, 5, 4f, 4f) + ",\"ItemID\":\"RUBBERFALL\",\"prefabName\":\"RubberFall\"}");
 		Keys(run, "1 tap I\n");
 		run.StepUntil(() => P.stockManager.CurrentMold.StockCount == 3, 60);
 		Keys(run, "10 down D\n28 tap Space\n50 up D\n");

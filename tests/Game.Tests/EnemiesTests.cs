@@ -8,7 +8,7 @@ using Xunit;
 // and starts it the way the editor's TestPlay does (MainGameSetupProcess, Mode.Edit, with a StageBuilder).
 public class EnemiesTests
 {
-	internal static string H(int id, int type, float x, float y, int parent = 0) =>
+	internal static string Header(int id, int type, float x, float y, int parent = 0) =>
 		"\"header\":{\"areaID\":0,\"uniqueID\":" + id + ",\"parentID\":" + parent + ",\"type\":" + type + ",\"pos\":{\"x\":" + x + ",\"y\":" + y + ",\"z\":0},\"rot\":{\"x\":0,\"y\":0,\"z\":0},\"scl\":{\"x\":1,\"y\":1,\"z\":1}}";
 
 	/// <summary>Writes the stage; lists are "Field:{json},{json}" for AreaSave's lists (StaticObject, EnemyObject, ...) or "/file=text" for the stage's script files.</summary>
@@ -18,7 +18,7 @@ public class EnemiesTests
 		string dir = Path.Combine(run.DataDir, "Levels");
 		Directory.CreateDirectory(Path.Combine(dir, name));
 		File.WriteAllText(Path.Combine(dir, name + ".level"), "{\"stageName\":\"" + name + "\",\"lastUniqId\":900,\"startAreaID\":0,\"startPlayerX\":1,\"startPlayerY\":1,\"areaArray\":[{\"areaName\":\"Area0\",\"areaID\":0}]}");
-		string land = "{" + H(1, 0, 0, 0) + ",\"ItemID\":\"\",\"prefabName\":\"\"}" + string.Concat(Enumerable.Range(-20, 51).Select(i => ",{" + H(22 + i, 0, i * 0.5f, 0, 1) + ",\"ItemID\":\"LAND_00\",\"prefabName\":\"Land_00\"}"));
+		string land = "{" + Header(1, 0, 0, 0) + ",\"ItemID\":\"\",\"prefabName\":\"\"}" + string.Concat(Enumerable.Range(-20, 51).Select(i => ",{" + Header(22 + i, 0, i * 0.5f, 0, 1) + ",\"ItemID\":\"LAND_00\",\"prefabName\":\"Land_00\"}"));
 		string area = "{\"areaName\":\"Area0\",\"areaID\":0,\"lastUniqID\":900,\"LandObject\":{\"AreaGameObjectList\":[" + land + "]}"
 			+ string.Concat(lists.Where(l => !l.StartsWith("/")).GroupBy(l => l.Substring(0, l.IndexOf(':')))
 				.Select(g => ",\"" + g.Key + "\":{\"AreaGameObjectList\":[" + string.Join(",", g.Select(l => l.Substring(l.IndexOf(':') + 1))) + "]}")) + "}";
@@ -67,15 +67,15 @@ public class EnemiesTests
 	[Fact]
 	public void DoorSwitchUnlocksItsDoorAndCountsDown()
 	{
-		var run = Walk(Keys(Play("Sw", "", "DoorObject:{" + H(100, 3, 6.5f, 1) + ",\"ItemID\":\"DOOR\",\"doorName\":\"D1\",\"exitDoorUniqID\":0,\"locked\":true}",
-			"DoorSwitchObject:{" + H(101, 11, 2.5f, 1) + ",\"ItemID\":\"DOOR_SWITCH\",\"execDoorCount\":1,\"execDoorInfo\":[{\"execDoorUniqID\":100,\"cameraFocus\":true}],\"execTimes\":1,\"beforeScript\":\"\",\"afterScript\":\"\"}"),
+		var run = Walk(Keys(Play("Sw", "", "DoorObject:{" + Header(100, 3, 6.5f, 1) + ",\"ItemID\":\"DOOR\",\"doorName\":\"D1\",\"exitDoorUniqID\":0,\"locked\":true}",
+			"DoorSwitchObject:{" + Header(101, 11, 2.5f, 1) + ",\"ItemID\":\"DOOR_SWITCH\",\"execDoorCount\":1,\"execDoorInfo\":[{\"execDoorUniqID\":100,\"cameraFocus\":true}],\"execTimes\":1,\"beforeScript\":\"\",\"afterScript\":\"\"}"),
 			""), 2.3f, "25 tap W\n");
 		Assert.True(Find<DoorEvent>().Locked);
 		run.StepUntil(() => !Find<DoorEvent>().Locked, 300);
 		Assert.Equal(0, Find<DoorSwitchEvent>().execTimes);
 	}
 
-	internal static string Obj(string list, int id, int type, float x, string item, string more = "") => list + ":{" + H(id, type, x, 1) + ",\"ItemID\":\"" + item + "\"" + more + "}";
+	internal static string Obj(string list, int id, int type, float x, string item, string more = "") => list + ":{" + Header(id, type, x, 1) + ",\"ItemID\":\"" + item + "\"" + more + "}";
 
 	[Fact]
 	public void SignBoardDataDeviceScriptEventAndTutorialDeviceRunTheirScripts()

@@ -10,7 +10,7 @@ public class LockBallTests
 	public void LockThrowsTheHeldRubberBallForwardAndARecallRightAfterRecalls()
 	{
 		// The largest rubber ball (radius 1): an L stock walked into a rubber fall.
-		var run = EnemiesMoreTests.PlayWithALargeStock("Lb", "StaticObject:{" + EnemiesTests.H(100, 5, 4f, 4f) + ",\"ItemID\":\"RUBBERFALL\",\"prefabName\":\"RubberFall\"}");
+		var run = EnemiesMoreTests.PlayWithALargeStock("Lb", "StaticObject:{" + EnemiesTests.Header(100, 5, 4f, 4f) + ",\"ItemID\":\"RUBBERFALL\",\"prefabName\":\"RubberFall\"}");
 		EnemiesTests.Rel(run, "1 down D\n40 up D\n").StepUntil(() => P.stockManager.CurrentMold is StockRubberBall, 60);
 		var ball = (StockRubberBall)P.stockManager.CurrentMold;
 		int count = ball.StockCount;
