@@ -41,16 +41,16 @@ namespace UnityEngine
 				{
 					case "down": case "tap": held.Add(Key(a[0])); break;
 					case "up": held.Remove(Key(a[0])); break;
-					case "axis": axes[a[0]] = F(a[1]); break;
-					case "mouse": mousePosition = new Vector3(F(a[0]), F(a[1]), 0); break;
+					case "axis": axes[a[0]] = ParseFloat(a[1]); break;
+					case "mouse": mousePosition = new Vector3(ParseFloat(a[0]), ParseFloat(a[1]), 0); break;
 					case "mousedown": held.Add(KeyCode.Mouse0 + int.Parse(a[0])); break;
 					case "mouseup": held.Remove(KeyCode.Mouse0 + int.Parse(a[0])); break;
-					case "scroll": mouseScrollDelta = new Vector2(0, F(a[0])); break;
+					case "scroll": mouseScrollDelta = new Vector2(0, ParseFloat(a[0])); break;
 					case "text": inputString += a[0].Replace("\\n", "\n"); break;
 				}
 			}
 		}
-		static float F(string s) => float.Parse(s, CultureInfo.InvariantCulture);
+		static float ParseFloat(string s) => float.Parse(s, CultureInfo.InvariantCulture);
 		static KeyCode Key(string n)
 		{
 			string s = n.Replace(" ", "").ToLowerInvariant();

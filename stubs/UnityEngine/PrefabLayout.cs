@@ -66,7 +66,7 @@ namespace UnityEngine
 				if (vt == null) continue;
 				if (dot < 0 && v == "null") Engine.unassigned.Add((o, n));
 				object x = dot >= 0 ? Set((f != null ? f.GetValue(o) : p.GetValue(o)) ?? New(vt), member.Substring(dot + 1), v, root) : v == "null" ? null : v.StartsWith("@") ? Ref(At(root, v.Substring(1)), vt)
-					: vt.IsEnum ? Enum.Parse(vt, v) : vt == typeof(Vector2) ? (object)new Vector2(F(v, 0), F(v, 1)) : vt == typeof(Vector3) ? new Vector3(F(v, 0), F(v, 1), F(v, 2))
+					: vt.IsEnum ? Enum.Parse(vt, v) : vt == typeof(Vector2) ? (object)new Vector2(ParseFloat(v, 0), ParseFloat(v, 1)) : vt == typeof(Vector3) ? new Vector3(ParseFloat(v, 0), ParseFloat(v, 1), ParseFloat(v, 2))
 					: Convert.ChangeType(v, vt, CultureInfo.InvariantCulture);
 				if (f != null) f.SetValue(o, x); else p.SetValue(o, x);
 				return o;
@@ -83,7 +83,7 @@ namespace UnityEngine
 			return o;
 		}
 
-		static float F(string v, int i) => float.Parse(v.Split(',')[i], CultureInfo.InvariantCulture);
+		static float ParseFloat(string v, int i) => float.Parse(v.Split(',')[i], CultureInfo.InvariantCulture);
 		static object Ref(Transform t, Type vt) => vt == typeof(GameObject) ? t.gameObject : typeof(Transform).IsAssignableFrom(vt) ? t : (object)t.GetComponent(vt);
 	}
 }

@@ -42,8 +42,8 @@ public class EditorMoreTests
 	{
 		var list = Area(run).GetProperty("LandObject").GetProperty("AreaGameObjectList").EnumerateArray().ToList();
 		int Id(JsonElement e, string n) => e.GetProperty("header").GetProperty(n).GetInt32();
-		float V(JsonElement e, string n, string c) => e.GetProperty("header").GetProperty(n).GetProperty(c).GetSingle();
-		return list.Where(e => Id(e, "parentID") == 0).Select(r => (V(r, "pos", "x"), V(r, "pos", "y"), V(r, "rot", "z"),
+		float HeaderFloat(JsonElement e, string n, string c) => e.GetProperty("header").GetProperty(n).GetProperty(c).GetSingle();
+		return list.Where(e => Id(e, "parentID") == 0).Select(r => (HeaderFloat(r, "pos", "x"), HeaderFloat(r, "pos", "y"), HeaderFloat(r, "rot", "z"),
 			list.Where(c => Id(c, "parentID") == Id(r, "uniqueID")).Select(c => c.GetProperty("ItemID").GetString()).ToArray())).ToList();
 	}
 
