@@ -24,10 +24,10 @@ public class GUIPushEventListener<Action> :
 
     public virtual void AddListener()
     {
-        var i = entity as IGUIPushEventListener<Action>;
+        var listener = entity as IGUIPushEventListener<Action>;
         // Registers whatever was stored through AddListener(calls, false); passing false sends
         // them straight back into this class's storage path on the entity.
-        i.AddListener(actions, false);
+        listener.AddListener(actions, false);
     }
 
     public IGUIDelayActionEntity entity
@@ -42,14 +42,14 @@ public class GUIPushEventListener<Action> :
 
     public virtual void AddListener(Action call)
     {   
-        var i = entity as IGUIPushEventListener<Action>;
-        ((IGUIEventListener<Action>)i).AddListener(call);
+        var listener = entity as IGUIPushEventListener<Action>;
+        ((IGUIEventListener<Action>)listener).AddListener(call);
     }
 
     public virtual void AddListener(IEnumerable<Action> calls)
     {
-        var i = entity as IGUIPushEventListener<Action>;
-        ((IGUIEventListener<Action>)i).AddListener(calls);
+        var listener = entity as IGUIPushEventListener<Action>;
+        ((IGUIEventListener<Action>)listener).AddListener(calls);
     }
 
     /// <summary>
