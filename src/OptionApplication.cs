@@ -505,9 +505,9 @@ public partial class OptionApplication : GUIApplication
     /// </summary>
     void SetPanelValue(Transform root, string s)
     {
-        var ahova = root.Find("Value");
-        ahova = ahova.Find("Text");
-        var text = ahova.gameObject.GetComponent<Text>();
+        var valueText = root.Find("Value");
+        valueText = valueText.Find("Text");
+        var text = valueText.gameObject.GetComponent<Text>();
         text.text = s;
     }
 
@@ -941,9 +941,9 @@ public partial class OptionApplication : GUIApplication
         t.text = value.ToString();
 
 
-        var ahova = slider.Find("Base");
+        var sliderBase = slider.Find("Base");
 
-        var bar = ahova.Find("Bar") as RectTransform;
+        var bar = sliderBase.Find("Bar") as RectTransform;
         // The slider spans 0 to 100 at 8 units per step, so the bar is 0 to 800 wide. The handle
         // is shifted by 400 to centre it. For example, 50 gives width 400 and handle x 0, and 100
         // gives width 800 and handle x 400.
@@ -951,8 +951,8 @@ public partial class OptionApplication : GUIApplication
 
         bar.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, x);
 
-        var amari = ahova.Find("Handler") as RectTransform;
-        amari.localPosition = new Vector3(x - ((1000f / 2.0f) / 10f * 8.0f), amari.localPosition.y, amari.localPosition.z);
+        var handler = sliderBase.Find("Handler") as RectTransform;
+        handler.localPosition = new Vector3(x - ((1000f / 2.0f) / 10f * 8.0f), handler.localPosition.y, handler.localPosition.z);
     }
 
     /// <summary>
