@@ -284,8 +284,7 @@ public class RecallModule : PlayerModuleBase
 		}
 
 		//子ボディの場合は、親にも通知を送る
-		var f2d = fixture;
-		FixtureB2D original = f2d.Original;
+		FixtureB2D original = fixture.Original;
 
 		if (original) //子ボディ
 		{
