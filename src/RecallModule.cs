@@ -227,7 +227,7 @@ public class RecallModule : PlayerModuleBase
 		foreach (var fixture in physicsObject.fixtures)
 		{
 			// Parent stocks are notified even when the object itself cannot be recalled.
-			CalklRecallRequest(fixture);
+			CallParentRecallRequest(fixture);
 		}
 
 		var receiver = physicsObject.GetComponent(typeof(IRecallReceiver)) as IRecallReceiver;
@@ -274,7 +274,7 @@ public class RecallModule : PlayerModuleBase
 		recallingObjectList.Remove(physicsObject);
 	}
 
-	static private void CalklRecallRequest(FixtureB2D fixture)
+	static private void CallParentRecallRequest(FixtureB2D fixture)
 	{
 		//親が回収されていたら、その親にも通知を送る
 		var parent = fixture.PhysicsObject;
