@@ -59,8 +59,8 @@ public class NavigationSystemApplication : GUIApplication
 
     private List<GameObject> blocks;    //!< ブロック.
     /// <summary>
-    /// Scale per zoom level, indexed by current; index 0 is the fully zoomed-out view and the last
-    /// index is the closest.
+    /// Scale per zoom level, indexed by current; index 0 (scale 1) is the closest view and the last
+    /// index the fully zoomed-out one.
     /// </summary>
     private float[] blockScales;        //!< ブロックの拡縮値.
     private int current;                //!< 現在のブロックのインデックス番号.
@@ -747,7 +747,7 @@ public class NavigationSystemApplication : GUIApplication
     /// </summary>
     private bool OnZoomIn()
     {
-        // Already at the closest zoom: return false so that no sound plays.
+        // Already at the smallest scale: return false so that no sound plays.
         if (current == blockScales.Length - 1)
         {
             return false;
@@ -764,7 +764,7 @@ public class NavigationSystemApplication : GUIApplication
     /// </summary>
     private bool OnZoomOut()
     {
-        // Already fully zoomed out: return false so that no sound plays.
+        // Already at the largest scale: return false so that no sound plays.
         if (current == 0)
         {
             return false;
