@@ -114,6 +114,18 @@ public class PlayerTests
 	}
 
 	[Fact]
+	public void SwordSwungFacingLeftPlaysTheLeftClipWithItsHitBox()
+	{
+		var run = Play("1 tap I\n15 tap A\n20 tap K\n");
+		var anim = P.transform.Find("Renderer").GetComponent<Animator>();
+		var sword = P.transform.Find("AttackCollider/Sword").GetComponent<BodyB2D>();
+		bool left = false, hits = false;
+		States(run, 40, st => { left |= anim.GetCurrentAnimatorStateInfo(0).IsName("BladeLand_L"); hits |= left && sword.enabled; });
+		Assert.True(left && hits, left + " " + hits);
+		Assert.DoesNotContain("Exception", run.Log);
+	}
+
+	[Fact]
 	public void JavelinUsesFiveAndDrillSevenOfTheStock()
 	{
 		var run = Play("1 tap I\n20 down W\n22 tap K\n26 up W\n");
