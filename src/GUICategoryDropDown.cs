@@ -55,9 +55,9 @@ public class GUICategoryDropDown : GUIItemElementEntity<GUICategoryDropDown, str
         set {
             if (value)
             {
-                var f = commands.GetCommand<Func<IEnumerable<string>>>(0);
-                var l = f();
-                SetItems(l);
+                var getCategoryLabels = commands.GetCommand<Func<IEnumerable<string>>>(0);
+                var categoryLabels = getCategoryLabels();
+                SetItems(categoryLabels);
                 // Category 0 is loaded on open, so a selection always exists after the panel is
                 // shown.
                 RefreshComboBox(0);
@@ -87,31 +87,31 @@ public class GUICategoryDropDown : GUIItemElementEntity<GUICategoryDropDown, str
     /// </summary>
     private void RefreshComboBox(int index)
     {
-        var f = commands.GetCommand<Func<int, List<string>>>(0);
-        itemID = f(index);
-        var g = commands.GetCommand<Func<IEnumerable<string>, IEnumerable<string>>>(0);
-        var l = g(itemID);
-        var l2 = new List<string>();
-        foreach (var item in l)
+        var getItemIDs = commands.GetCommand<Func<int, List<string>>>(0);
+        itemID = getItemIDs(index);
+        var getItemLabels = commands.GetCommand<Func<IEnumerable<string>, IEnumerable<string>>>(0);
+        var itemLabels = getItemLabels(itemID);
+        var displayNames = new List<string>();
+        foreach (var item in itemLabels)
         {
-            l2.Add(ConvertString(item));
+            displayNames.Add(ConvertString(item));
         }
         // A new combo box instance is created on every category change.
         Instantiate<GUISelectItemComboBox>();
-        comboBox.SetItems(l2.ToArray());
+        comboBox.SetItems(displayNames.ToArray());
         comboBox.AddListener(commands.GetCommandArray<UnityEngine.Events.UnityAction>(), true);
         // The loop runs at most once. It preselects the first item only when the list is not
         // empty.
-        foreach (var item in l)
+        foreach (var item in itemLabels)
         {
             comboBox.Select(0);
             comboBox.selectedID = 0;
             comboBox.selectedItems = new string[]{ConvertString(item)};
             break;
         }
-        var i = commands.GetCommand<Action<int, string>>(0);
+        var selectItem = commands.GetCommand<Action<int, string>>(0);
         // Reports the category's first item ID. An empty category throws here, because itemID[0]
         // does not exist.
-        i(index, itemID[0]);
+        selectItem(index, itemID[0]);
     }
 }
