@@ -58,8 +58,8 @@ public class GUICameraPanel : GUIElementEntity<GUICameraPanel>, IGUIActivePanel,
     /// </summary>
     private void InitInputPanel(FieledID fid, bool value)
     {
-        var f = commands.GetCommand<Func<float>>((int)fid);
-        GetEntity<GUIInputPanel>((int)fid).text = f().ToString();
+        var getValue = commands.GetCommand<Func<float>>((int)fid);
+        GetEntity<GUIInputPanel>((int)fid).text = getValue().ToString();
         GetEntity<GUIInputPanel>((int)fid).isOn = value;
     }
     
@@ -104,11 +104,11 @@ public class GUICameraPanel : GUIElementEntity<GUICameraPanel>, IGUIActivePanel,
                 InitInputPanel(FieledID.Speed, value);
                 // Item order sets the enum value: position 0 maps to (CameraType)0 and position 1
                 // to (CameraType)1. Reordering this list changes which camera mode is stored.
-                var l = new List<string>(){ Message.Get("ME_CAMERA_OFFSET"), Message.Get("ME_CAMERA_FIX") };
-                dropDownPanel.SetItems(l);
-                var f = commands.GetCommand<Func<int>>(0);
+                var itemList = new List<string>(){ Message.Get("ME_CAMERA_OFFSET"), Message.Get("ME_CAMERA_FIX") };
+                dropDownPanel.SetItems(itemList);
+                var dropValue = commands.GetCommand<Func<int>>(0);
                 // Items must be set before value, or the index would have no options to refer to.
-                dropDownPanel.value = f();
+                dropDownPanel.value = dropValue();
             } else {
                 for (int i = (int)FieledID.WidX; i <= (int)FieledID.Speed; i++) {
                     GetEntity<GUIInputPanel>(i).isOn = value;
