@@ -71,8 +71,8 @@ public abstract class EventBase : MonoBehaviour, IBeginContactB2D, IEndContactB2
         // A contact during a running event is fully ignored, including SetPlayerIsIn.
         if(eventManager.IsInEvent) return;
 
-        var myFixture = GetComponent<PhysicsObject>();
-        var other = myFixture.GetOther(contact);
+        var physicsObject = GetComponent<PhysicsObject>();
+        var other = physicsObject.GetOther(contact);
         // Range is only set for the player, and only while the object is awake.
         if(IsWakeUp && other.CategoryBits == PhysicsObject.CollisionFilterType.PLAYER) {
             SetRange(true);
@@ -83,8 +83,8 @@ public abstract class EventBase : MonoBehaviour, IBeginContactB2D, IEndContactB2
     }
 
     public virtual void EndContact(Box2D.b2Contact contact) {
-        var myFixture = GetComponent<PhysicsObject>();
-        var other = myFixture.GetOther(contact);
+        var physicsObject = GetComponent<PhysicsObject>();
+        var other = physicsObject.GetOther(contact);
         // This runs only if range was set. Only ending a contact with the player clears
         // player.IsInEvent.
         if(IsInRange && other.CategoryBits == PhysicsObject.CollisionFilterType.PLAYER) {
