@@ -193,9 +193,9 @@ public class FieldScriptEvent : MainGameScriptEvent
 		GameSystem.ApplicationManager.CallApplication<DemoInputModule>(demoApp);
 	}
 
-	void SetHudVisible(bool isHide)
+	void SetHudVisible(bool isVisible)
 	{
-		field.MainProcess.HudManager.SetVisible(isHide);
+		field.MainProcess.HudManager.SetVisible(isVisible);
 	}
 
 	// デモアプリの終了状態を返す
