@@ -45,9 +45,9 @@ public class GUIItemCommonParameterPanel : GUIElementEntity<GUIItemCommonParamet
 				{
 					// The parsed number goes into the Z component, the in-plane rotation, and X
 					// and Y rotation are kept.
-					float y;
-					if(float.TryParse(arg, out y))
-						itemParameter.Rotation = new Vector3(itemParameter.Rotation.x, itemParameter.Rotation.y, y);
+					float angle;
+					if(float.TryParse(arg, out angle))
+						itemParameter.Rotation = new Vector3(itemParameter.Rotation.x, itemParameter.Rotation.y, angle);
 					
 				}
 				),
@@ -126,8 +126,8 @@ public class GUIItemCommonParameterPanel : GUIElementEntity<GUIItemCommonParamet
 		var index = 0;
 		foreach(var call in calls)
 		{
-			var childEntity = childElement[index++] as GUIInputPanel;
-			childEntity.AddListener(call);
+			var panel = childElement[index++] as GUIInputPanel;
+			panel.AddListener(call);
 		}
 		commands = command;
 	}
