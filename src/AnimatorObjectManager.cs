@@ -53,7 +53,7 @@ class AnimatorObjectManager : ProcessBase {
 		if (animator && obj.tag != "GameController") {
 			AnimatorObject ao = obj.GetComponent<AnimatorObject>();
 			if (ao == null) {
-				ao = obj.AddComponent<AnimatorObject>() as AnimatorObject;
+				ao = obj.AddComponent<AnimatorObject>();
 			}
 			ao.Initialize(animator);
 			// Adding the same object twice lists it twice, so it is stepped twice per frame.

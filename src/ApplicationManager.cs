@@ -262,7 +262,7 @@ public class ApplicationManager : ProcessBase
             }
         }
 
-        return null as T;
+        return null;
     }
 
 

@@ -83,7 +83,7 @@ public class DebugMenuManager : ProcessBase {
         inputManager.disablePause = true;
 
         rootMenuData.debugMenuObject = Resources.Load("Prefabs/Debug/DebugMenu") as GameObject;
-        rootMenuData.debugMenuObject = UnityEngine.Object.Instantiate(rootMenuData.debugMenuObject) as GameObject;
+        rootMenuData.debugMenuObject = UnityEngine.Object.Instantiate(rootMenuData.debugMenuObject);
 
         dispMenuList.Add(rootMenuData);
 
@@ -207,7 +207,7 @@ public class DebugMenuManager : ProcessBase {
 
         if(isSubMenu) {
             menuData.debugMenuObject = Resources.Load("Prefabs/Debug/DebugMenu") as GameObject;
-            menuData.debugMenuObject = UnityEngine.Object.Instantiate(menuData.debugMenuObject) as GameObject;
+            menuData.debugMenuObject = UnityEngine.Object.Instantiate(menuData.debugMenuObject);
 
             dispMenuList.Add(menuData);
             CurrentDebugMenuObject.SetActive(false);

@@ -400,7 +400,7 @@ public class PlayerStockManager : PlayerModuleBase
 			CreateLockCallBack(Player, box);
 		}
 
-		if ((bool)physicsObject)
+		if (physicsObject)
 		{
 			physicsObject.LinearVelocity = velocity;
 			// The default spin is -5, multiplied by facing, so the thrown object rotates according

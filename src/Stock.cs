@@ -54,7 +54,7 @@ public class Stock
         // count of 0 returns SS, so None is only reached for a negative count.
         for(int n = (int)Size.L; n >= (int)Size.SS ;n--)
         {
-            if(stockNum >= includeObjectCountTable[(int)n])
+            if(stockNum >= includeObjectCountTable[n])
             {
                 return (Size)n;
             }
