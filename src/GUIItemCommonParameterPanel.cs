@@ -97,8 +97,7 @@ public class GUIItemCommonParameterPanel : GUIElementEntity<GUIItemCommonParamet
 	
 	void SetInputFieldInteractable(GUIInputPanel panel, bool interactable =false)
 	{
-		var temp = panel.selfTransform.GetComponentsInChildren<GUICustumInputField>();
-		foreach(GUICustumInputField input in temp)
+		foreach(GUICustumInputField input in panel.selfTransform.GetComponentsInChildren<GUICustumInputField>())
 		{
 			input.interactable = interactable;
 		}

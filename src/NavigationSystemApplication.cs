@@ -95,8 +95,7 @@ public class NavigationSystemApplication : GUIApplication
         {
 			StageInterFace data = MainGamePersistData.MainGameProcess.StageBuilder.CurrentStageData;
             // The ratio is multiplied by 100; SetupWindow rounds it up, so 42.1 shows as 43%.
-            float rate = GameData.saveGameData.GetDoorThroughRatio(data) * 100.0f;
-            return rate;
+            return GameData.saveGameData.GetDoorThroughRatio(data) * 100.0f;
         }
     }
 

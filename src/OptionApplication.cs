@@ -1326,7 +1326,6 @@ public partial class OptionApplication : GUIApplication
         SetupDefaultKeyboardKeys();
 
         // ユーザーデータのコピー
-        var padConfig = inputInfoPad;
         // Both user tables are sized to 26, the same as the default tables, so each input info
         // table must hold at least 26 entries.
         userPadKeys = new OptionConfigKey[26];
@@ -1335,7 +1334,7 @@ public partial class OptionApplication : GUIApplication
             // Each user pad entry is rebuilt from the snapshot and takes the label of the first
             // default key it matches. When nothing matches, it keeps whatever label the
             // constructor gives it.
-            userPadKeys[i] = new OptionConfigKey(padConfig[i].inputType, padConfig[i].joystickIndex, padConfig[i].keyCode);
+            userPadKeys[i] = new OptionConfigKey(inputInfoPad[i].inputType, inputInfoPad[i].joystickIndex, inputInfoPad[i].keyCode);
             for(int j = 0; j < defaultPadKeys.Length; j++)
             {
                 if(defaultPadKeys[j].IsSame(userPadKeys[i]))

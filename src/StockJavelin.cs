@@ -203,9 +203,7 @@ public class StockJavelin : GeneratableMoldBase,IBeginContactB2D
     static readonly float untiePosOffset = 0.5f;
     static Vector2 GetUntieVelocity(Vector2 offsetVec, float subAngle,ref float offsetAngle)
     {
-        Vector2 r = offsetVec * untieVelocity;
-
-        return r;
+        return offsetVec * untieVelocity;
     }
     static Vector2 CalcOffsetVec( float subAngle,ref float offsetAngle)
     {
