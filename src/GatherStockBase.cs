@@ -76,7 +76,7 @@ abstract public class GatherStockBase : StockMold {
 		Box2D.b2Vec2 target = beforTarget.Sub(stock.Position);
 		float magnitude = target.LengthSquared();
 		// Velocity covers the gap in one step at 60 Hz, e.g. a 0.1 gap gives speed 6.
-		target = target.Mul(60);
+		target = target.Mul(Frame.FPS);
 		stock.LinearVelocity = target;
 		stock.AngularVelocity = 0.0f;
 		// A squared distance over 10, about 3.16 units, means the stone fell behind and is

@@ -39,7 +39,7 @@ public class PlayerJumpManager : PlayerModuleBase
     /// About 131 / 60 * 5 ≈ 10.9. An upward speed at or above this counts as already launched, and
     /// jump and move keep it.
     /// </summary>
-    public static float JumpUpForceThreshold = JumpUpForce / 60.0f * 5;
+    public static float JumpUpForceThreshold = JumpUpForce / Frame.FPS * 5;
 
     private Vector2 jumpStartPos = new Vector2();
     private Vector2 jumpStartVelocity = new Vector2();
@@ -74,7 +74,7 @@ public class PlayerJumpManager : PlayerModuleBase
     {
         b2Vec2 velocity = body.LinearVelocity;
         // Adds about 2.18 per call, given JumpUpForce ≈ 131 at 60 frames per second.
-        velocity.y += JumpUpForce / 60f;
+        velocity.y += JumpUpForce / Frame.FPS;
         body.LinearVelocity = velocity;
         AddJumpSideForce(body);
         jumpContinueFrame++;
