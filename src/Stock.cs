@@ -180,17 +180,16 @@ public class Stock
         }
     }
 
-    protected void RemoveLast(int cout)
+    protected void RemoveOldest(int count)
     {
-        for (int i = 0; i < cout; ++i)
+        for (int i = 0; i < count; ++i)
         {
             if (this.IncludeObject.Count <= 0)
             {
                 break;
             }
 
-            // Despite its name, this removes from the front of the list, which holds the objects
-            // added earliest.
+            // Removes from the front of the list, which holds the objects added earliest.
             this.Remove(this.IncludeObject[0]);
         }
     }
