@@ -128,19 +128,19 @@ public class NavigationSystemApplication : GUIApplication
     {
 		// Only the first child is examined; a land root with no children throws here. Widths of 8
 		// or more count as large and 4 to 8 as medium.
-		Transform beforeChild = transform.GetChild(0);
-        TileResourceHeader header = beforeChild.gameObject.GetComponent<TileResourceHeader>();
+		Transform firstChild = transform.GetChild(0);
+        TileResourceHeader header = firstChild.gameObject.GetComponent<TileResourceHeader>();
 
         // The pass-through check comes first, so a wide pass-through floor is still drawn as Thru.
         if (header.isThrough)
         {
             return BlockType.Thru;
         }
-        else if(beforeChild.localScale.x >= 8)
+        else if(firstChild.localScale.x >= 8)
         {
             return BlockType.Land_L;
         }
-        else if (beforeChild.localScale.x >= 4)
+        else if (firstChild.localScale.x >= 4)
         {
             return BlockType.Land_M;
         }
@@ -564,13 +564,12 @@ public class NavigationSystemApplication : GUIApplication
         root.transform.localScale = Vector3.one;
         root.transform.localRotation = transform.localRotation;
 
-        // Draws a fixed 8 by 2 grid of tiles centred on the object, whatever its real size; y runs
-        // along the local x axis.
-        for (int y = -4; y < 4; y++)
+        // Draws a fixed 8 by 2 grid of tiles centred on the object, whatever its real size.
+        for (int x = -4; x < 4; x++)
         {
-            for (int x = -1; x < 1; x++)
+            for (int y = -1; y < 1; y++)
             {
-                CreateBlock(type, new Vector3(y + 0.5f, x + 0.5f), Quaternion.identity, root.transform);
+                CreateBlock(type, new Vector3(x + 0.5f, y + 0.5f), Quaternion.identity, root.transform);
             }
         }
 
