@@ -598,8 +598,8 @@ public partial class OptionApplication : GUIApplication
     {
         var root = GetListRootTransform(panel);
         var t = root.GetChild(GetListBarValue(panel));
-        var panelInformation = t.Find("Text");
-        var text = panelInformation.GetComponent<Text>();
+        var labelTransform = t.Find("Text");
+        var text = labelTransform.GetComponent<Text>();
         return text.text;
     }
 
@@ -679,10 +679,10 @@ public partial class OptionApplication : GUIApplication
         var labelTransform = panelChild.Find("Text");
 
         var labelCustom = labelTransform.GetComponent<TextLabel>();
-        var l = labelCustom == null ? null : ConvertString(labelCustom.Label);
+        var customLabel = labelCustom == null ? null : ConvertString(labelCustom.Label);
         var text = labelTransform.GetComponent<Text>();
 
-        SetPanelValue(ok.transform, l == null ? text.text : l);
+        SetPanelValue(ok.transform, customLabel == null ? text.text : customLabel);
 
         if (isReset)
         {
@@ -1030,8 +1030,8 @@ public partial class OptionApplication : GUIApplication
     string GetPanelTitle(Transform root)
     {
         var title = root.Find("Text");
-        var button = title.gameObject.GetComponent<Text>();
-        return button.text;
+        var text = title.gameObject.GetComponent<Text>();
+        return text.text;
     }
 
     /// <summary>
