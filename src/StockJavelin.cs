@@ -171,14 +171,14 @@ public class StockJavelin : GeneratableMoldBase,IBeginContactB2D
         // Members are released 1.75 back along the shaft, rotated with the javelin, rather than at
         // its centre.
         var offsetVec = new Vector3(-1.75f, 0, 0);
-        var vec3 = Box2D.UtilB2D.ToVector2(pos);
+        var untiePos = Box2D.UtilB2D.ToVector2(pos);
         offsetVec = this.javelinObject.physicsObject.transform.rotation * offsetVec;
-        vec3 = vec3 + new Vector2(offsetVec.x, offsetVec.y);
+        untiePos = untiePos + new Vector2(offsetVec.x, offsetVec.y);
 
         // isUntie is true only while members are being removed, guarding against re-entry from
         // recall and Destroy.
         isUntie = true;
-        ResetIncludeObjectPos(vec3.ToB2Vec2());
+        ResetIncludeObjectPos(untiePos.ToB2Vec2());
         SetVisibleStockAll(true);
         RemoveAll();
         isUntie = false;
