@@ -598,8 +598,8 @@ public partial class OptionApplication : GUIApplication
     {
         var root = GetListRootTransform(panel);
         var t = root.GetChild(GetListBarValue(panel));
-        var panelInformation = t.Find("Text");
-        var text = panelInformation.GetComponent<Text>();
+        var labelTransform = t.Find("Text");
+        var text = labelTransform.GetComponent<Text>();
         return text.text;
     }
 
@@ -679,10 +679,10 @@ public partial class OptionApplication : GUIApplication
         var labelTransform = panelChild.Find("Text");
 
         var labelCustom = labelTransform.GetComponent<TextLabel>();
-        var l = labelCustom == null ? null : ConvertString(labelCustom.Label);
+        var customLabel = labelCustom == null ? null : ConvertString(labelCustom.Label);
         var text = labelTransform.GetComponent<Text>();
 
-        SetPanelValue(ok.transform, l == null ? text.text : l);
+        SetPanelValue(ok.transform, customLabel == null ? text.text : customLabel);
 
         if (isReset)
         {
@@ -1030,8 +1030,8 @@ public partial class OptionApplication : GUIApplication
     string GetPanelTitle(Transform root)
     {
         var title = root.Find("Text");
-        var button = title.gameObject.GetComponent<Text>();
-        return button.text;
+        var text = title.gameObject.GetComponent<Text>();
+        return text.text;
     }
 
     /// <summary>
@@ -1326,7 +1326,6 @@ public partial class OptionApplication : GUIApplication
         SetupDefaultKeyboardKeys();
 
         // ユーザーデータのコピー
-        var padConfig = inputInfoPad;
         // Both user tables are sized to 26, the same as the default tables, so each input info
         // table must hold at least 26 entries.
         userPadKeys = new OptionConfigKey[26];
@@ -1335,7 +1334,7 @@ public partial class OptionApplication : GUIApplication
             // Each user pad entry is rebuilt from the snapshot and takes the label of the first
             // default key it matches. When nothing matches, it keeps whatever label the
             // constructor gives it.
-            userPadKeys[i] = new OptionConfigKey(padConfig[i].inputType, padConfig[i].joystickIndex, padConfig[i].keyCode);
+            userPadKeys[i] = new OptionConfigKey(inputInfoPad[i].inputType, inputInfoPad[i].joystickIndex, inputInfoPad[i].keyCode);
             for(int j = 0; j < defaultPadKeys.Length; j++)
             {
                 if(defaultPadKeys[j].IsSame(userPadKeys[i]))

@@ -54,7 +54,7 @@ public class Stock
         // count of 0 returns SS, so None is only reached for a negative count.
         for(int n = (int)Size.L; n >= (int)Size.SS ;n--)
         {
-            if(stockNum >= includeObjectCountTable[(int)n])
+            if(stockNum >= includeObjectCountTable[n])
             {
                 return (Size)n;
             }
@@ -180,17 +180,16 @@ public class Stock
         }
     }
 
-    protected void RemoveLast(int cout)
+    protected void RemoveOldest(int count)
     {
-        for (int i = 0; i < cout; ++i)
+        for (int i = 0; i < count; ++i)
         {
             if (this.IncludeObject.Count <= 0)
             {
                 break;
             }
 
-            // Despite its name, this removes from the front of the list, which holds the objects
-            // added earliest.
+            // Removes from the front of the list, which holds the objects added earliest.
             this.Remove(this.IncludeObject[0]);
         }
     }
