@@ -110,6 +110,7 @@ class Box2DManager : ProcessBase, IBox2DManager
     //戻り値    : なし
     public void RayCast(b2RayCastCallback callback, b2Vec2 point1, b2Vec2 point2)
     {
+        b2RayCastCallback.SetRayCastCallback(callback);
         world.World.RayCast(callback, point1, point2);
     }
 

@@ -22,6 +22,17 @@ public class b2RayCastCallback : IDisposable {
     SwigDirectorConnect();
   }
 
+  private static b2RayCastCallback rayCastCallback;
+
+  /// <summary>
+  /// Every native report goes to the instance stored here, not to the one that was connected, so
+  /// set it before a ray cast runs.
+  /// </summary>
+  public static void SetRayCastCallback(b2RayCastCallback callback)
+  {
+      rayCastCallback = callback;
+  }
+
   public delegate float SwigDelegateb2RayCastCallback_0(IntPtr context, IntPtr fixture, IntPtr point, IntPtr normal, float fraction);
 
   internal static HandleRef getCPtr(b2RayCastCallback obj) {
@@ -71,10 +82,10 @@ public class b2RayCastCallback : IDisposable {
   }
 
   [AOT.MonoPInvokeCallback (typeof(b2RayCastCallback.SwigDelegateb2RayCastCallback_0))]
-  private float SwigDirectorReportFixture(IntPtr context, IntPtr fixture, IntPtr point, IntPtr normal, float fraction) {
+  private static float SwigDirectorReportFixture(IntPtr context, IntPtr fixture, IntPtr point, IntPtr normal, float fraction) {
     // point and normal are wrapped without a zero check, so they are never null. None of these
     // wrappers owns native memory.
-    return this.ReportFixture((context == IntPtr.Zero) ? null : new b2RayCastCallback(context, false), (fixture == IntPtr.Zero) ? null : new b2Fixture(fixture, false), new b2Vec2(point, false), new b2Vec2(normal, false), fraction);
+    return rayCastCallback.ReportFixture((context == IntPtr.Zero) ? null : new b2RayCastCallback(context, false), (fixture == IntPtr.Zero) ? null : new b2Fixture(fixture, false), new b2Vec2(point, false), new b2Vec2(normal, false), fraction);
   }
 
   /// <summary>
