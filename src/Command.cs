@@ -209,13 +209,14 @@ class CommandChecker {
 
 	/// <summary>
 	/// Walks the buffer from oldest to newest. Each frame that has the next needed key advances the
-	/// step. If the step's frame allowance has run out, the sequence restarts at the first step
-	/// before that key is counted.
+	/// step, and each frame without it uses up one frame of the step's allowance. If the allowance
+	/// has run out, the sequence restarts at the first step before that key is counted.
 	/// </summary>
 	public bool Check() {
 		for (int i = 0; i < keyInputBuffer.Length; ++i) {
 
 			if (CheckCurrentKey(keyInputBuffer[i]) == false) {
+				commandWaitFrame--;
 				continue;
 			}
 			if (IsTooLateInput) {
@@ -238,8 +239,6 @@ class CommandChecker {
 
 	void Next() {
 		commandIndex++;
-		// The allowance drops only on frames with a matching key, not on every buffer frame.
-		commandWaitFrame--;
 
 		if (!IsSuccess) {
 			commandWaitFrame = commandList[commandIndex].frame;
