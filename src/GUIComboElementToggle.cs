@@ -57,10 +57,10 @@ public class GUIComboElementToggle : GUIComboElement<Toggle, GUIComboElementTogg
 
 	public override void Setup(GUIComboElementToggle original, Transform parent)
 	{
-		// Joins the group before the entity is built, so toggles in the same content stay mutually
+		// Joins the group once the entity is built, so toggles in the same content stay mutually
 		// exclusive.
-		toggle.group = toggleGroup;
 		BuildEntity(original, parent);
+		toggle.group = toggleGroup;
 	}
 
 	public override void Reset()
