@@ -199,10 +199,10 @@ public class SubscribeMapInputModule : ApplicationInputModuleBase
         else if (input.GetButtonTrigger(BUTTON.CANCEL))
         {
             var command = commands.GetCommand<Func<bool>>((int)InputType.Main);
-            // Input is frozen before the command runs, so even a refused cancel leaves the module
-            // inert.
-            mainInput = () => { };
+            // Input is frozen only when the command accepts, so a refused cancel keeps the window
+            // live.
             if (!command()) { return; }
+            mainInput = () => { };
             SoundManager.PosEvent(AK.EVENTS.PLAY_SE_CANCEL_BUTTON);
             // CancelSubmitData lets the submit handler tell a cancel apart from a normal submit.
             ExecuteEvents.Execute<ISubmitHandler>(EventSystem.current.currentSelectedGameObject, new GUISelectableButton.CancelSubmitData(eventSystem), ExecuteEvents.submitHandler);
