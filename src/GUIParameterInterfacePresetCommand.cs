@@ -336,13 +336,11 @@ public class GUIParameterInterfacePresetCommand
     }
 
     /// <summary>
-    /// Fills the list from the door name, the same way as ResetItemObjectDoorName.
+    /// Fills the list with the beam cannon's angles, the same way as GUIBeamCannonPanel.
     /// </summary>
     protected static void GetBeamAngleList(List<string> list)
     {
         list.Clear();
-        string current = doorParameter.DoorName;
-        if (current == null || current.Length < 1) return;
-        list.Add(current);
+        foreach (float angle in GimmickBeamCannon.angleTable) list.Add(angle.ToString());
     }
 }
